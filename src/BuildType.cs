@@ -1,0 +1,6 @@
+public enum BuildType
+{
+    Freemium,
+    Premium,
+    AdsOnly
+}

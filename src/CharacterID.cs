@@ -1,0 +1,10 @@
+public enum CharacterID
+{
+    None,
+    Sazhik,
+    Lapa,
+    Shurup,
+    Noodle,
+    Gonya,
+    Gorchica
+}

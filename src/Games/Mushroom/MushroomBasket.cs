@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using System.Linq;
+using DG.Tweening;
+using UnityEngine;
+
+namespace Games.Mushroom {
+    public class MushroomBasket : AbstractDragAndDropTarget<MushroomID> {
+        [Zenject.Inject]
+        private readonly SoundManager _soundManager;
+
+        [SerializeField]
+        private MushroomCharacter character;
+
+        [SerializeField]
+        private ParticleSystem particles;
+
+        [SerializeField]
+        private Transform upperPoint;
+        [SerializeField]
+        private List<Transform> mushroomPivots;
+
+        /// <summary>
+        /// Compare also plays the reaction: only Eatable is accepted, and anything else makes the
+        /// character sad.
+        /// </summary>
+        public override bool Compare(MushroomID id) {
+            bool result = id == MushroomID.Eatable;
+            if (result) {
+                _soundManager.PlaySfx("gameCommon_rightAction");
+                character.StandHappy();
+
+            } else {
+                ActionSoundController.Instance.PlayWrongSound();
+                character.StandSad();
+            }
+            return result;
+        }
+        public void SetupMushroom(MushroomController mushroom) {
+            // Uses the first empty pivot in list order; once every pivot holds a mushroom, it
+            // stacks on a random one.
+            Transform newParentPos = mushroomPivots.TrueForAll(pivot => pivot.childCount > 0) ? mushroomPivots.GetRandomItem() : mushroomPivots.First(pivot => pivot.childCount == 0);
+            // The path runs from above the basket down to the pivot, so the mushroom drops in at
+            // 15 units per second.
+            var arrPoint = new Vector3[] { upperPoint.position, newParentPos.position };
+            mushroom.transform.SetParent(newParentPos);
+            mushroom.transform.DOPath(arrPoint, 15f, PathType.Linear, PathMode.Full3D, 10).SetEase(Ease.OutCubic).SetSpeedBased();
+        }
+
+        public void LauchRightParticles() {
+            particles.Play(true);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using Mathz;
+
+public interface IHelpObject
+{
+    bool HelpAvailable { get; }
+
+    void ShowHelp();
+    void HideHelp();
+    void SubscribeToHelpController();
+    void UnsubscribeFromHelpController();
+}

@@ -1,0 +1,13 @@
+namespace Ionic.Zlib
+{
+    /// <summary>
+    /// Values run from 0 to 3, and NeedMore is the default.
+    /// </summary>
+    internal enum BlockState
+    {
+        NeedMore = 0,		// block not completed, need more input or more output
+        BlockDone,			// block flush performed
+        FinishStarted,		// finish started, need only more output at next deflate
+        FinishDone			// finish done, accept no more input or output
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+/// <summary>
+/// Paid builds have everything unlocked from the start, so OnUnlockAll is never raised.
+/// </summary>
+public class PaidContentService : IContentService
+{
+    public PaidContentService()
+    {
+    }
+
+    public event Action OnUnlockAll;
+
+    public bool IsPaidVersion => true;
+
+    public bool IsUnlockAll => true;
+}

@@ -1,0 +1,11 @@
+using System.Linq.Expressions;
+using Extension;
+using JetBrains.Annotations;
+using Zenject;
+
+/// <summary>
+/// All behaviour comes from PopupScreenFullscreen.
+/// </summary>
+public class PopupChooseLanguage : PopupScreenFullscreen
+{
+}

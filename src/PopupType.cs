@@ -1,0 +1,9 @@
+/// <summary>
+/// window is 0, so it is the default popup type.
+/// </summary>
+public enum PopupType
+{
+	window,
+	fullscreen,
+	windowWithoutBG
+}

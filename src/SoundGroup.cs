@@ -1,0 +1,9 @@
+/// <summary>
+/// Sfx is 0, so an unset group defaults to Sfx.
+/// </summary>
+public enum SoundGroup
+{
+	Sfx,
+	Music,
+	Voice
+}

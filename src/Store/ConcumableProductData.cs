@@ -1,0 +1,16 @@
+using UnityEngine.Purchasing;
+namespace Store
+{
+	/// <summary>
+	/// Record for items that can be bought again; marks its type consumable.
+	/// </summary>
+	public sealed class ConcumableProductData : AbstractProductData
+	{
+		public ConcumableProductData(InAppProduct inApp, string inAppId, bool isActive, 
+									 string defaultPrice, string defaultCurrency, System.Action onPurchaseAction) 
+			: base(inApp, inAppId, isActive, defaultPrice, defaultCurrency, onPurchaseAction)
+		{
+			ProductType = InAppProductType.Consumable;
+		}
+	}
+}
