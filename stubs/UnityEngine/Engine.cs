@@ -54,8 +54,17 @@ namespace UnityEngine
             foreach (Transform child in go.transform) SetScene(child.gameObject, scene);
         }
 
-        public static int Order(MonoBehaviour behaviour) =>
-            behaviour.GetType().GetCustomAttribute<DefaultExecutionOrder>(true)?.order ?? 0;
+        private static readonly Dictionary<Type, int> _orders = new Dictionary<Type, int>();
+
+        public static int Order(MonoBehaviour behaviour)
+        {
+            var type = behaviour.GetType();
+            lock (_orders)
+            {
+                if (!_orders.TryGetValue(type, out var order)) _orders[type] = order = type.GetCustomAttribute<DefaultExecutionOrder>(true)?.order ?? 0;
+                return order;
+            }
+        }
 
         /// <summary>Brings the lifecycle of a subtree in line with its activeInHierarchy.</summary>
         public static void Refresh(GameObject go)
@@ -279,11 +288,8 @@ namespace UnityEngine
                 DestroyNow(go);
             }
             PendingDestroys.RemoveAll(p => p.target == null);
-            var previous = ActiveScene;
-            previous.Loaded = false;
-            SceneManager.RaiseUnloaded(new Scene(previous));
+            ActiveScene.Loaded = false;
             ActiveScene = new SceneData { Name = name, BuildIndex = buildIndex };
-            SceneManager.RaiseActiveChanged(new Scene(previous), new Scene(ActiveScene));
             HoldLifecycle++;
             try
             {

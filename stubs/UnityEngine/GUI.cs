@@ -8,22 +8,16 @@ namespace UnityEngine
     {
         internal static Vector2? PendingClick;
         public static GUISkin skin { get; internal set; } = new GUISkin();
-        public static Color color { get; set; } = Color.white;
-        public static bool enabled { get; set; } = true;
 
         public static void Box(Rect position, string text) { }
         public static void Box(Rect position, string text, GUIStyle style) { }
-        public static void Box(Rect position, GUIContent content, GUIStyle style) { }
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
         public static void DrawTexture(Rect position, Texture image) { }
 
         public static bool Button(Rect position, string text) => Button(position, text, skin.button);
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) => Button(position, content?.text, style);
 
         public static bool Button(Rect position, string text, GUIStyle style)
         {
-            if (!enabled || PendingClick == null || !position.Contains(PendingClick.Value)) return false;
+            if (PendingClick == null || !position.Contains(PendingClick.Value)) return false;
             PendingClick = null;
             return true;
         }
@@ -45,39 +39,10 @@ namespace UnityEngine
 
     public class GUIStyle
     {
-        public GUIStyle() { }
-        public GUIStyle(GUIStyle other)
-        {
-            name = other.name;
-            fontSize = other.fontSize;
-            fontStyle = other.fontStyle;
-            alignment = other.alignment;
-            richText = other.richText;
-            wordWrap = other.wordWrap;
-            normal.textColor = other.normal.textColor;
-        }
         public string name { get; set; }
         public int fontSize { get; set; }
-        public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
-        public bool richText { get; set; } = true;
-        public bool wordWrap { get; set; }
-        public GUIStyleState normal { get; set; } = new GUIStyleState();
     }
-
-    public class GUIStyleState
-    {
-        public Color textColor { get; set; } = Color.white;
-        public Texture2D background { get; set; }
-    }
-
-    public class GUIContent
-    {
-        public GUIContent(string text = "") { this.text = text; }
-        public string text { get; set; }
-    }
-
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 }

@@ -28,7 +28,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool isStatic { get; set; }
         public Scene scene => new Scene(_scene);
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (transform._parent == null || transform._parent.gameObject.activeInHierarchy);
@@ -60,7 +59,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => _components.FirstOrDefault(type.IsInstanceOfType);
-        public Component GetComponent(string type) => _components.FirstOrDefault(c => c.GetType().Name == type);
         public bool TryGetComponent<T>(out T component)
         {
             component = GetComponent<T>();
@@ -68,12 +66,6 @@ namespace UnityEngine
         }
         public T[] GetComponents<T>() => _components.OfType<T>().ToArray();
         public Component[] GetComponents(Type type) => _components.Where(type.IsInstanceOfType).ToArray();
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(_components.OfType<T>());
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false) =>
             (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         public Component GetComponentInChildren(Type type, bool includeInactive = false) =>
@@ -94,16 +86,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var result = new List<T>();
-            for (var t = transform; t != null; t = t._parent)
-            {
-                if (includeInactive || t.gameObject.activeInHierarchy) result.AddRange(t.gameObject._components.OfType<T>());
-            }
-            return result.ToArray();
-        }
-
         internal IEnumerable<GameObject> Descendants(bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy) yield break;
@@ -114,32 +96,15 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var behaviour in _components.OfType<MonoBehaviour>().ToList())
-            {
-                Engine.Send(behaviour, methodName, value == null ? Array.Empty<object>() : new[] { value });
-            }
-        }
-
+        /// <summary>An active object by name, or by path from a root ("Root/Child").</summary>
         public static GameObject Find(string name)
         {
             var path = name.TrimStart('/').Split('/');
-            foreach (var root in Engine.Live.Where(go => go.transform._parent == null && go.activeInHierarchy).ToList())
-            {
-                if (root.name != path[0]) continue;
-                var found = path.Length == 1 ? root.transform : root.transform.Find(string.Join("/", path.Skip(1)));
-                if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
-            }
-            return path.Length == 1 ? Engine.Live.FirstOrDefault(go => go.name == name && go.activeInHierarchy) : null;
+            return Engine.Live.Where(go => go.activeInHierarchy && go.name == path[0] && (path.Length == 1 || go.transform._parent == null))
+                .Select(go => path.Length == 1 ? go.transform : go.transform.Find(string.Join("/", path.Skip(1))))
+                .FirstOrDefault(t => t != null && t.gameObject.activeInHierarchy)?.gameObject;
         }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => Engine.Live.FirstOrDefault(go => go.tag == tag && go.activeInHierarchy);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Live.Where(go => go.tag == tag && go.activeInHierarchy).ToArray();
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Component : Object
     {
@@ -153,7 +118,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => _gameObject.TryGetComponent(out component);
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
         public Component[] GetComponents(Type type) => _gameObject.GetComponents(type);
         public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
@@ -162,9 +126,6 @@ namespace UnityEngine
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => _gameObject.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
         public Component GetComponentInParent(Type type) => _gameObject.GetComponentInParent(type);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            _gameObject.SendMessage(methodName, value, options);
     }
 
     public class Behaviour : Component

@@ -10,8 +10,6 @@ namespace UnityEngine
     {
         internal bool _awoken, _enabledCalled, _started;
 
-        public bool useGUILayout { get; set; } = true;
-
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
@@ -71,8 +69,6 @@ namespace UnityEngine
         {
             foreach (var c in Engine.Coroutines.Where(c => c.Owner == this).ToList()) c.Stop();
         }
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction { }
@@ -83,43 +79,14 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { Seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float _until;
-        public WaitForSecondsRealtime(float time) { _until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < _until;
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public sealed class WaitForFixedUpdate : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => _predicate();
-    }
-
     /// <summary>A running coroutine: resumes per what it yielded (see Engine's frame phases).</summary>
     public sealed class Coroutine : YieldInstruction
     {
-        internal enum Wait { Frame, Seconds, EndOfFrame, FixedUpdate, Custom, Child }
+        internal enum Wait { Frame, Seconds, EndOfFrame, FixedUpdate, Child }
 
         internal readonly MonoBehaviour Owner;
         internal readonly IEnumerator Routine;
@@ -127,7 +94,6 @@ namespace UnityEngine
         internal Wait Kind;
         internal float ResumeAt;
         internal int YieldFrame;
-        internal Func<bool> KeepWaiting;
         internal bool Done;
         private Coroutine _parent;
 
@@ -171,16 +137,6 @@ namespace UnityEngine
                     case WaitForFixedUpdate _:
                         Kind = Wait.FixedUpdate;
                         return;
-                    case CustomYieldInstruction custom:
-                        if (!custom.keepWaiting) continue;
-                        Kind = Wait.Custom;
-                        KeepWaiting = () => custom.keepWaiting;
-                        return;
-                    case AsyncOperation operation:
-                        if (operation.isDone) continue;
-                        Kind = Wait.Custom;
-                        KeepWaiting = () => !operation.isDone;
-                        return;
                     case Coroutine child:
                         if (child.Done) continue;
                         Kind = Wait.Child;
@@ -206,7 +162,6 @@ namespace UnityEngine
             {
                 case Wait.Frame: return phase == Wait.Frame;
                 case Wait.Seconds: return phase == Wait.Frame && Time.time >= ResumeAt;
-                case Wait.Custom: return phase == Wait.Frame && !KeepWaiting();
                 default: return Kind == phase && phase != Wait.Child;
             }
         }

@@ -12,14 +12,8 @@ namespace UnityEngine
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
         internal bool Works => m_Enabled && !_destroyed && _gameObject._scene != null && _gameObject.activeInHierarchy;
-        public Vector3 ClosestPoint(Vector3 position)
-        {
-            var b = bounds;
-            return Vector3.Max(b.min, Vector3.Min(b.max, position));
-        }
     }
 
     /// <summary>A box: world bounds from the transform's position, lossyScale, center and size (rotation ignored).</summary>
@@ -43,23 +37,13 @@ namespace UnityEngine
         }
     }
 
-    public class Rigidbody : Component
-    {
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
-        public Vector3 velocity { get; set; }
-    }
-
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
     }
-
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 
     public static class Physics
     {
@@ -71,8 +55,7 @@ namespace UnityEngine
             Engine.Live.Where(go => go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0)
                 .SelectMany(go => go._components.OfType<Collider>()).Where(c => c.Works);
 
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
-            QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             var hits = new List<RaycastHit>();
             foreach (var collider in Colliders(layerMask))
@@ -85,9 +68,6 @@ namespace UnityEngine
             return hits.OrderBy(h => h.distance).ToArray();
         }
 
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers) => RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             var hits = RaycastAll(ray, maxDistance, layerMask);
@@ -98,9 +78,6 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
             Raycast(ray, out _, maxDistance, layerMask);
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers) => Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask = AllLayers)
         {
             var box = new Bounds(center, halfExtents * 2f);
@@ -109,22 +86,19 @@ namespace UnityEngine
 
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents) => OverlapBox(center, halfExtents, Quaternion.identity);
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers) =>
-            Colliders(layerMask).Where(c => (c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
-
         /// <summary>One physics step: OnTriggerEnter/OnTriggerExit for pairs of overlapping colliders where one is a trigger.</summary>
         internal static void Step()
         {
-            var colliders = Colliders(AllLayers).ToList();
+            var boxes = Colliders(AllLayers).Select(c => (collider: c, bounds: c.bounds)).ToList();
             var now = new HashSet<(Collider, Collider)>();
-            for (var i = 0; i < colliders.Count; i++)
+            foreach (var (trigger, triggerBounds) in boxes.Where(b => b.collider.isTrigger))
             {
-                for (var j = i + 1; j < colliders.Count; j++)
+                foreach (var (other, otherBounds) in boxes)
                 {
-                    Collider a = colliders[i], b = colliders[j];
-                    if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && a.bounds.Intersects(b.bounds))
+                    if (other.gameObject != trigger.gameObject && (!other.isTrigger || other.GetInstanceID() < trigger.GetInstanceID()) &&
+                        triggerBounds.Intersects(otherBounds))
                     {
-                        now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
+                        now.Add(trigger.GetInstanceID() < other.GetInstanceID() ? (trigger, other) : (other, trigger));
                     }
                 }
             }

@@ -85,7 +85,6 @@ namespace UnityEngine
             foreach (var load in PendingLoads.ToList())
             {
                 PendingLoads.Remove(load);
-                Time.LevelLoadTime = Time.time;
                 load();
             }
             foreach (var behaviour in Engine.Behaviours.ToArray())
@@ -180,7 +179,7 @@ namespace UnityEngine
             _input.Clear();
             _nextFixedStep = 0f;
             Time.frameCount = 0;
-            Time.time = Time.unscaledTime = Time.realtimeSinceStartup = Time.fixedTime = Time.LevelLoadTime = 0f;
+            Time.time = Time.unscaledTime = Time.realtimeSinceStartup = Time.fixedTime = 0f;
             Time.deltaTime = Time.unscaledDeltaTime = 0f;
             Time.timeScale = 1f;
             Input.Held = Input.Down = Input.Up = false;

@@ -15,7 +15,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex => Data?.BuildIndex ?? -1;
         public bool isLoaded => Data != null && Data.Loaded;
         public bool IsValid() => Data != null;
-        public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects()
         {
             var data = Data;
@@ -31,75 +30,35 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => Player.Scenes.Count;
         public static Scene GetActiveScene() => new Scene(Engine.ActiveScene);
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneName, mode);
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            if (sceneBuildIndex >= 0 && sceneBuildIndex < Player.Scenes.Count) LoadScene(Player.Scenes[sceneBuildIndex].name, mode);
-            else Debug.LogError($"Scene with build index {sceneBuildIndex} couldn't be loaded.");
-        }
-
         /// <summary>Takes effect at the start of the next frame, as in Unity.</summary>
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
-            var index = Player.Scenes.FindIndex(s => s.name == sceneName || s.name.EndsWith("/" + sceneName));
+            var index = Player.Scenes.FindIndex(s => s.name == sceneName);
             if (index < 0)
             {
                 Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it has not been added to the build settings.");
-                return null;
+                return;
             }
-            var operation = new AsyncOperation();
-            Player.PendingLoads.Add(() =>
-            {
-                Engine.LoadScene(Player.Scenes[index].name, index, Player.Scenes[index].build);
-                operation.Complete();
-            });
-            return operation;
+            Player.PendingLoads.Add(() => Engine.LoadScene(sceneName, index, Player.Scenes[index].build));
         }
 
-        internal static void RaiseLoaded(Scene scene) => Invoke(sceneLoaded, a => a(scene, LoadSceneMode.Single));
-        internal static void RaiseUnloaded(Scene scene) => Invoke(sceneUnloaded, a => a(scene));
-        internal static void RaiseActiveChanged(Scene previous, Scene next) => Invoke(activeSceneChanged, a => a(previous, next));
-
-        private static void Invoke<T>(T handlers, Action<T> call) where T : Delegate
+        internal static void RaiseLoaded(Scene scene)
         {
-            if (handlers == null) return;
-            foreach (T handler in handlers.GetInvocationList())
+            if (sceneLoaded == null) return;
+            foreach (Action<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList())
             {
                 try
                 {
-                    call(handler);
+                    handler(scene, LoadSceneMode.Single);
                 }
                 catch (Exception exception)
                 {
                     Engine.Report(exception);
                 }
             }
-        }
-    }
-}
-
-namespace UnityEngine
-{
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; private set; }
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
-
-        internal void Complete()
-        {
-            isDone = true;
-            completed?.Invoke(this);
         }
     }
 }

@@ -20,9 +20,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static float timeSinceLevelLoad => time - LevelLoadTime;
-        internal static float LevelLoadTime;
-        public static float smoothDeltaTime => deltaTime;
     }
 
     /// <summary>Xorshift128, seeded as Unity seeds it; Range(int) excludes max, Range(float) includes it.</summary>
@@ -70,38 +67,21 @@ namespace UnityEngine
                 return new Vector2(Mathf.Cos(angle) * radius, Mathf.Sin(angle) * radius);
             }
         }
-
-        public static Quaternion rotation => Quaternion.Euler(value * 360f, value * 360f, value * 360f);
     }
 
     public static class Debug
     {
         public static bool isDebugBuild => Player.IsDebugBuild;
-        public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
-        public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
-        public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
+        public static void Log(object message) => Console.WriteLine(message?.ToString() ?? "Null");
+        public static void Log(object message, Object context) => Log(message);
+        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+        public static void LogWarning(object message) => Log("Warning: " + message);
+        public static void LogWarning(object message, Object context) => Log("Warning: " + message);
+        public static void LogError(object message) => Log("Error: " + message);
+        public static void LogError(object message, Object context) => Log("Error: " + message);
+        public static void LogErrorFormat(string format, params object[] args) => Log("Error: " + string.Format(format, args));
         public static void LogException(Exception exception) => Engine.Report(exception);
-        public static void LogException(Exception exception, Object context) => Engine.Report(exception);
-        public static void Assert(bool condition, object message = null)
-        {
-            if (!condition) Write(LogType.Assert, message ?? "Assertion failed");
-        }
-
-        private static void Write(LogType type, object message)
-        {
-            var text = message?.ToString() ?? "Null";
-            Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
-            Application.RaiseLog(text, type);
-        }
     }
-
-    public enum LogType { Error, Assert, Warning, Log, Exception }
 
     /// <summary>Kept in a file under Player.PrefsFolder, written through on each change.</summary>
     public static class PlayerPrefs
@@ -173,21 +153,12 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static event Action<string, string, LogType> logMessageReceived;
-        internal static void RaiseLog(string text, LogType type) => logMessageReceived?.Invoke(text, "", type);
-
         public static RuntimePlatform platform => Player.Platform;
         public static SystemLanguage systemLanguage => Player.SystemLanguage;
         public static NetworkReachability internetReachability => Player.InternetReachability;
         public static string identifier => Player.Identifier;
         public static string version => Player.Version;
-        public static string productName => Player.Identifier;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => Player.Platform == RuntimePlatform.Android || Player.Platform == RuntimePlatform.IPhonePlayer;
-        public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static string persistentDataPath => Player.PrefsFolder;
         public static void OpenURL(string url) => Player.OpenedUrls.Add(url);
         public static void Quit() => Player.QuitCalled = true;
     }
@@ -220,8 +191,6 @@ namespace UnityEngine
         private static ScreenOrientation? _orientation;
         public static int width => Player.ScreenSize.x;
         public static int height => Player.ScreenSize.y;
-        public static float dpi => 160f;
-        public static Rect safeArea => new Rect(0, 0, width, height);
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static ScreenOrientation orientation
         {
@@ -243,15 +212,11 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319, Mouse0 = 323, Mouse1, Mouse2
+        None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319
     }
 
     /// <summary>Pointer and keys as the host (Player) set them for the current frame; the pointer is mouse button 0 and touch 0.</summary>
@@ -261,24 +226,18 @@ namespace UnityEngine
         internal static Vector2 Point, Delta;
         internal static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
 
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported => true;
         public static Vector3 mousePosition => Point;
         public static bool GetMouseButton(int button) => button == 0 && Held;
         public static bool GetMouseButtonDown(int button) => button == 0 && Down;
         public static bool GetMouseButtonUp(int button) => button == 0 && Up;
         public static int touchCount => Held || Up ? 1 : 0;
-        public static Touch[] touches => touchCount == 0 ? new Touch[0] : new[] { GetTouch(0) };
         public static Touch GetTouch(int index)
         {
             if (index >= touchCount) throw new ArgumentException("Index out of bounds.");
             var phase = Down ? TouchPhase.Began : Up ? TouchPhase.Ended : Delta != Vector2.zero ? TouchPhase.Moved : TouchPhase.Stationary;
-            return new Touch { fingerId = 0, position = Point, deltaPosition = Delta, phase = phase, tapCount = 1 };
+            return new Touch { fingerId = 0, position = Point, deltaPosition = Delta, phase = phase };
         }
         public static bool GetKeyDown(KeyCode key) => KeysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => KeysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool anyKeyDown => Down || KeysDown.Count > 0;
     }
 
     public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress, Social = 9, Search = 10 }
@@ -291,13 +250,11 @@ namespace UnityEngine
         internal static TouchScreenKeyboard Current;
 
         public static bool isSupported => true;
-        public static bool hideInput { get; set; }
         public static bool visible => Current != null && Current.active;
         public string text { get; set; }
         public bool active { get; set; }
         public Status status { get; internal set; }
         public bool done => status == Status.Done;
-        public bool wasCanceled => status == Status.Canceled;
         public TouchScreenKeyboardType type { get; private set; }
 
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default,
