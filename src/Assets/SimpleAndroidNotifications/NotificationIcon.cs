@@ -1,7 +1,7 @@
 namespace Assets.SimpleAndroidNotifications
 {
     /// <summary>
-    /// Values run from 0 to 6 in order; inserting a member shifts later values.
+    /// Values run from 0 to 7 in order; inserting a member shifts later values.
     /// </summary>
     public enum NotificationIcon
     {
@@ -11,6 +11,7 @@ namespace Assets.SimpleAndroidNotifications
         anp_heart,
         anp_message,
         anp_star,
-        notifyiconsmall
+        notifyiconsmall,
+        Alert
     }
 }
