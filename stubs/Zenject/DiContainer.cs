@@ -139,7 +139,7 @@ namespace Zenject
 
         public T InstantiatePrefabForComponent<T>(GameObject prefab, Transform parent = null)
         {
-            return InstantiatePrefab(prefab, parent).GetComponentInChildren<T>();
+            return InstantiatePrefab(prefab, parent).GetComponentInChildren<T>(true);
         }
 
         public void InjectGameObject(GameObject gameObject)
