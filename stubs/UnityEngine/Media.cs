@@ -17,8 +17,6 @@ namespace UnityEngine
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         public Vector3 ScreenToWorldPoint(Vector3 position) => new Vector3(position.x, position.y, transform.position.z + position.z);
         public Vector3 WorldToScreenPoint(Vector3 position) => new Vector3(position.x, position.y, position.z - transform.position.z);
@@ -29,18 +27,12 @@ namespace UnityEngine
     {
         [SerializeField] private bool m_Enabled = true;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
     }
-
-    public class MeshRenderer : Renderer { }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     /// <summary>Keeps the parameters, triggers and state names it was told; plays nothing.</summary>
@@ -76,7 +68,6 @@ namespace UnityEngine
         private bool _playing;
 
         public bool isPlaying => _playing && gameObject.activeInHierarchy;
-        public bool isStopped => !_playing;
         public void Play(bool withChildren = true) => Set(withChildren, true);
         public void Stop(bool withChildren = true) => Set(withChildren, false);
 
@@ -86,62 +77,25 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>"Playing" for its clip's length (over pitch) on unscaled time, or until stopped; a looping clip plays on.</summary>
+    /// <summary>"Playing" for its clip's length on unscaled time, or until stopped; a looping clip plays on.</summary>
     public class AudioSource : Behaviour
     {
-        private bool _playing, _paused;
-        private float _startedAt, _pausedAt, _oneShotEnd;
+        private bool _playing;
+        private float _startedAt;
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
-
-        private float Now => _paused ? _pausedAt : Time.unscaledTime;
-        private float Length => clip == null ? 0f : clip.length / Math.Max(Math.Abs(pitch), 0.01f);
-
-        public bool isPlaying =>
-            isActiveAndEnabled && !_paused && (_playing && clip != null && (loop || Now - _startedAt < Length) || Time.unscaledTime < _oneShotEnd);
-
-        public float time
-        {
-            get => !_playing || Length <= 0f ? 0f : (loop ? (Now - _startedAt) % Length : Math.Min(Now - _startedAt, Length)) * Math.Abs(pitch);
-            set => _startedAt = Now - value / Math.Max(Math.Abs(pitch), 0.01f);
-        }
+        public bool isPlaying => isActiveAndEnabled && _playing && clip != null && (loop || Time.unscaledTime - _startedAt < clip.length);
 
         public void Play()
         {
             if (!isActiveAndEnabled) return;
             _playing = true;
-            _paused = false;
             _startedAt = Time.unscaledTime;
         }
 
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if (isActiveAndEnabled && clip != null) _oneShotEnd = Math.Max(_oneShotEnd, Time.unscaledTime + clip.length);
-        }
-
-        public void Stop()
-        {
-            _playing = _paused = false;
-            _oneShotEnd = 0f;
-        }
-
-        public void Pause()
-        {
-            if (_paused) return;
-            _paused = true;
-            _pausedAt = Time.unscaledTime;
-        }
-
-        public void UnPause()
-        {
-            if (!_paused) return;
-            _paused = false;
-            _startedAt += Time.unscaledTime - _pausedAt;
-        }
+        public void Stop() => _playing = false;
     }
 }

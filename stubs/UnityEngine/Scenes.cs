@@ -14,7 +14,6 @@ namespace UnityEngine.SceneManagement
         public string name => Data?.Name;
         public int buildIndex => Data?.BuildIndex ?? -1;
         public bool isLoaded => Data != null && Data.Loaded;
-        public bool IsValid() => Data != null;
         public GameObject[] GetRootGameObjects()
         {
             var data = Data;

@@ -147,8 +147,6 @@ namespace UnityEngine
             Values.Clear();
             Write();
         }
-
-        public static void Save() { }
     }
 
     public static class Application
@@ -208,9 +206,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -235,7 +231,7 @@ namespace UnityEngine
         {
             if (index >= touchCount) throw new ArgumentException("Index out of bounds.");
             var phase = Down ? TouchPhase.Began : Up ? TouchPhase.Ended : Delta != Vector2.zero ? TouchPhase.Moved : TouchPhase.Stationary;
-            return new Touch { fingerId = 0, position = Point, deltaPosition = Delta, phase = phase };
+            return new Touch { position = Point, phase = phase };
         }
         public static bool GetKeyDown(KeyCode key) => KeysDown.Contains(key);
     }
