@@ -87,9 +87,17 @@ namespace DG.Tweening
         {
             foreach (var tween in DOTween.Tweens.ToArray())
             {
-                if (tween.active)
+                try
                 {
-                    tween.Step(Time.deltaTime);
+                    if (tween.active)
+                    {
+                        tween.Step(Time.deltaTime);
+                    }
+                }
+                catch (Exception exception)
+                {
+                    // A failing callback is reported; the other tweens go on.
+                    Debug.LogException(exception);
                 }
             }
         }

@@ -67,8 +67,14 @@ namespace DG.Tweening
             if (active && !completed && _position >= FullDuration)
             {
                 completed = true;
-                onComplete?.Invoke();
-                Kill();
+                try
+                {
+                    onComplete?.Invoke();
+                }
+                finally
+                {
+                    Kill();
+                }
             }
         }
 
