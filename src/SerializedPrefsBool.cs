@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// A bool kept in PlayerPrefs under its key (as 1 or 0); every read and write goes to the prefs.
+/// </summary>
+public class SerializedPrefsBool
+{
+    private readonly string _key;
+    private readonly bool _defaultValue;
+
+    public SerializedPrefsBool(string key, bool defaultValue = false)
+    {
+        _key = key;
+        _defaultValue = defaultValue;
+    }
+
+    public bool Value
+    {
+        get { return PlayerPrefs.GetInt(_key, _defaultValue ? 1 : 0) != 0; }
+        set { PlayerPrefs.SetInt(_key, value ? 1 : 0); }
+    }
+}
