@@ -11,7 +11,7 @@ public class AndroidBackButton : SingletonMonoBehaviour<AndroidBackButton>
 
     private void Update()
     {
-        if (OnBackButtonClick != null)
+        if (Input.GetKeyDown(KeyCode.Escape) && OnBackButtonClick != null)
         {
             OnBackButtonClick();
         }

@@ -26,7 +26,7 @@ public class LevelChangerButtonWithInterstitial : LevelChangerButton
         // Ignores further taps on this button.
         buttonProtection = true;
         taps++;
-        LevelChanger.Instance.StartLoadLevel(this._levelId, true);
+        LevelChanger.Instance.StartLoadLevel(this.LevelId, true);
 
         // Interstitial on every third load: taps 3, 6, 9.
         if (taps % 3 == 0)

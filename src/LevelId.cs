@@ -1,5 +1,6 @@
 public enum LevelId
 {
+	Undefined = -1,
 	Logo = 0,
 	MainMenu = 5,
 	GameRoad = 10,

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Cozy.Util;
-using ManagerModule._REF.Scripts._REF.Scripts.ColorVisionDeficiency.Runtime;
 using UnityEngine;
 using Zenject;
 

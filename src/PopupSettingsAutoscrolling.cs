@@ -1,5 +1,4 @@
 using System;
-using Prime31;
 using DG.Tweening;
 using UnityEngine;
 
