@@ -1,0 +1,147 @@
+// Stand-in for the Unity engine: Camera, SpriteRenderer, Animator, ParticleSystem, AudioSource: they keep their state and draw or play nothing.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    /// <summary>Screen point == world x,y: ScreenToWorldPoint is identity on x,y; rays go along +z.</summary>
+    public class Camera : Behaviour
+    {
+        public static Camera main => allCameras.FirstOrDefault(c => c.CompareTag("MainCamera"));
+        public static Camera[] allCameras =>
+            Engine.Live.Where(go => go.activeInHierarchy).SelectMany(go => go._components.OfType<Camera>()).Where(c => c.enabled).ToArray();
+
+        public bool orthographic { get; set; } = true;
+        public float orthographicSize { get; set; } = 5f;
+        public float depth { get; set; }
+        public int cullingMask { get; set; } = -1;
+        public float aspect => (float)Screen.width / Screen.height;
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+
+        public Vector3 ScreenToWorldPoint(Vector3 position) => new Vector3(position.x, position.y, transform.position.z + position.z);
+        public Vector3 WorldToScreenPoint(Vector3 position) => new Vector3(position.x, position.y, position.z - transform.position.z);
+        public Ray ScreenPointToRay(Vector3 position) => new Ray(new Vector3(position.x, position.y, transform.position.z), Vector3.forward);
+    }
+
+    public class Renderer : Component
+    {
+        [SerializeField] private bool m_Enabled = true;
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+        public bool flipX { get; set; }
+        public bool flipY { get; set; }
+    }
+
+    /// <summary>Keeps the parameters, triggers and state names it was told; plays nothing.</summary>
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
+        private readonly Dictionary<int, string> _states = new Dictionary<int, string>();
+
+        public float speed { get; set; } = 1f;
+        public void SetTrigger(string name) => _parameters[name] = true;
+        public void ResetTrigger(string name) => _parameters[name] = false;
+        public void SetBool(string name, bool value) => _parameters[name] = value;
+        public bool GetBool(string name) => _parameters.TryGetValue(name, out var v) && v is bool b && b;
+        public void SetFloat(string name, float value) => _parameters[name] = value;
+        public float GetFloat(string name) => _parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
+        public void SetInteger(string name, int value) => _parameters[name] = value;
+        public int GetInteger(string name) => _parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => _states[Math.Max(layer, 0)] = stateName;
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
+            new AnimatorStateInfo(_states.TryGetValue(layerIndex, out var state) ? state : null);
+    }
+
+    public struct AnimatorStateInfo
+    {
+        private readonly string _name;
+        internal AnimatorStateInfo(string name) { _name = name; }
+        public bool IsName(string name) => _name == name;
+    }
+
+    /// <summary>Playing from Play until Stop (with its child systems unless told otherwise); emits nothing.</summary>
+    public class ParticleSystem : Component
+    {
+        private bool _playing;
+
+        public bool isPlaying => _playing && gameObject.activeInHierarchy;
+        public bool isStopped => !_playing;
+        public void Play(bool withChildren = true) => Set(withChildren, true);
+        public void Stop(bool withChildren = true) => Set(withChildren, false);
+
+        private void Set(bool withChildren, bool playing)
+        {
+            foreach (var system in withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }) system._playing = playing;
+        }
+    }
+
+    /// <summary>"Playing" for its clip's length (over pitch) on unscaled time, or until stopped; a looping clip plays on.</summary>
+    public class AudioSource : Behaviour
+    {
+        private bool _playing, _paused;
+        private float _startedAt, _pausedAt, _oneShotEnd;
+
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
+
+        private float Now => _paused ? _pausedAt : Time.unscaledTime;
+        private float Length => clip == null ? 0f : clip.length / Math.Max(Math.Abs(pitch), 0.01f);
+
+        public bool isPlaying =>
+            isActiveAndEnabled && !_paused && (_playing && clip != null && (loop || Now - _startedAt < Length) || Time.unscaledTime < _oneShotEnd);
+
+        public float time
+        {
+            get => !_playing || Length <= 0f ? 0f : (loop ? (Now - _startedAt) % Length : Math.Min(Now - _startedAt, Length)) * Math.Abs(pitch);
+            set => _startedAt = Now - value / Math.Max(Math.Abs(pitch), 0.01f);
+        }
+
+        public void Play()
+        {
+            if (!isActiveAndEnabled) return;
+            _playing = true;
+            _paused = false;
+            _startedAt = Time.unscaledTime;
+        }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
+        {
+            if (isActiveAndEnabled && clip != null) _oneShotEnd = Math.Max(_oneShotEnd, Time.unscaledTime + clip.length);
+        }
+
+        public void Stop()
+        {
+            _playing = _paused = false;
+            _oneShotEnd = 0f;
+        }
+
+        public void Pause()
+        {
+            if (_paused) return;
+            _paused = true;
+            _pausedAt = Time.unscaledTime;
+        }
+
+        public void UnPause()
+        {
+            if (!_paused) return;
+            _paused = false;
+            _startedAt += Time.unscaledTime - _pausedAt;
+        }
+    }
+}
