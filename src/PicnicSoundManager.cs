@@ -5,7 +5,6 @@ using Zenject;
 using System; 
 using UnityEngine.Scripting;
 
-using Common.UI;
 using Common.Audio;
 
 public class PicnicSoundManager : SoundManager
@@ -32,7 +31,7 @@ public class PicnicSoundManager : SoundManager
 		}
 
 		_localizableSoundPlayingInProgress = true;
-		PlaySound(key, SoundGroup.Voice, tag: tag, callback: () =>
+		PlaySound(key, SoundGroup.Voice, tag: tag, onCompleted: () =>
 		{
 			// Cleared before the caller's callback so the callback can start another voice.
 			_localizableSoundPlayingInProgress = false;

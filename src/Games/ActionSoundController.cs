@@ -2,7 +2,6 @@ namespace Games
 {
     using Common.SoundController;
     using UnityEngine;
-    using UnityEngine.UI.Extensions;
     using Zenject;
 
     public class ActionSoundController : MonoBehaviour
