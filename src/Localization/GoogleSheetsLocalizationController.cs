@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using Localization.Data;
@@ -12,7 +13,7 @@ namespace Localization
     /// SavedLanguageCodePrefs; before the first change it answers in the saved language, or else the
     /// settings' default one.
     /// </summary>
-    public class GoogleSheetsLocalizationController : ILocalizationController
+    public class GoogleSheetsLocalizationController : ILocalizationController, IDisposable
     {
         private readonly LanguagesSettings _settings;
         private Dictionary<string, string> _texts;
@@ -37,6 +38,11 @@ namespace Localization
             }
 
             return text;
+        }
+
+        public void Dispose()
+        {
+            LocalizationController.OnLocalizationChange -= SetLanguage;
         }
 
         private void SetLanguage(string languageCode)

@@ -6,8 +6,9 @@ namespace Localization
     {
         public override void InstallBindings()
         {
-            // Made at install, so it hears every language change from the first one on.
-            Container.Bind<ILocalizationController>().To<T>().AsSingle().NonLazy();
+            // Made at install, so it hears every language change from the first one on; bound to its
+            // interfaces, so the container disposes of it when the project goes away.
+            Container.BindInterfacesAndSelfTo<T>().AsSingle().NonLazy();
         }
     }
 }
