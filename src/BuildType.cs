@@ -2,5 +2,6 @@ public enum BuildType
 {
     Freemium,
     Premium,
-    AdsOnly
+    AdsOnly,
+    CHINA
 }

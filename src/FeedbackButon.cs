@@ -1,3 +1,4 @@
+using Common.ContentService;
 using Zenject;
 
 public class FeedbackButon : AbstractButton

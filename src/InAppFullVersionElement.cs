@@ -1,4 +1,5 @@
 using UnityEngine;
+using Common.ContentService;
 using Zenject;
 
 public class InAppFullVersionElement : MonoBehaviour

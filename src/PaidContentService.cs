@@ -1,4 +1,5 @@
 using System;
+using Common.ContentService;
 
 /// <summary>
 /// Paid builds have everything unlocked from the start, so OnUnlockAll is never raised.
@@ -14,4 +15,10 @@ public class PaidContentService : IContentService
     public bool IsPaidVersion => true;
 
     public bool IsUnlockAll => true;
+
+    public BuildType BuildType => BuildType.Premium;
+
+    public bool AdsEnabled => false;
+
+    public bool InAppsEnabled => false;
 }

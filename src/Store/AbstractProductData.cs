@@ -1,6 +1,6 @@
 using System;
 
-namespace Store
+namespace InAppPurchasing
 {
     /// <summary>
     /// Product description plus prices kept in prefs wrappers under keys derived from the product
@@ -16,7 +16,7 @@ namespace Store
         public InAppProduct InApp;
         public string InAppId;
 
-        public InAppProductType ProductType;
+        public UnityEngine.Purchasing.ProductType ProductType;
 
         public string PrefsName;
 
@@ -32,6 +32,8 @@ namespace Store
         public SerializedPrefsString CurrencyCode;
 
         public Action OnPurchaseAction;
+
+        public PricesData PricesData;
 
         public AbstractProductData(InAppProduct inApp, string inAppId, bool isActive, string defaultPrice, string defaultCurrency, Action onPurchaseAction)
         {
@@ -54,6 +56,7 @@ namespace Store
             Price = new SerializedPrefsString(string.Format(PricePrefsFormat, PrefsName), DefaultPrice);
             Currency = new SerializedPrefsString(string.Format(CurrencyPrefsFormat, PrefsName), DefaultCurrency);
             CurrencyCode = new SerializedPrefsString(string.Format(CurrencyCodePrefsFormat, PrefsName), string.Empty);
+            PricesData = new PricesData(this);
         }
 
 

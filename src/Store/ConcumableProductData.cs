@@ -1,5 +1,5 @@
 using UnityEngine.Purchasing;
-namespace Store
+namespace InAppPurchasing
 {
 	/// <summary>
 	/// Record for items that can be bought again; marks its type consumable.
@@ -10,7 +10,7 @@ namespace Store
 									 string defaultPrice, string defaultCurrency, System.Action onPurchaseAction) 
 			: base(inApp, inAppId, isActive, defaultPrice, defaultCurrency, onPurchaseAction)
 		{
-			ProductType = InAppProductType.Consumable;
+			ProductType = ProductType.Consumable;
 		}
 	}
 }

@@ -1,12 +1,18 @@
 using System.Collections.Generic;
+using InAppPurchasing;
 using SmartLocalization;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Purchasing;
+using Zenject;
 
 namespace Store
 {
     public class InAppPurchaseProductButton : AbstractButton
     {
+        [Inject] private readonly InAppController _inAppController;
+        [Inject] private readonly InAppDictionary _inAppDictionary;
+
         [SerializeField] protected InAppProduct _productType;
 
         protected AbstractProductData _productData;
@@ -19,23 +25,23 @@ namespace Store
 
             // Prices are redrawn when the store price list arrives and when this product is
             // bought; both handlers are removed in OnDisable.
-            InAppController.OnProductListReceived += PriceRefresh;
-            InAppController.OnPurchaseSuccesses += PurchaseComplete;
+            _inAppController.Store.OnProductListReceived += PriceRefresh;
+            _inAppController.OnPurchaseSuccesses += PurchaseComplete;
         }
 
         protected override void OnDisable()
         {
             base.OnDisable();
 
-            InAppController.OnProductListReceived -= PriceRefresh;
-            InAppController.OnPurchaseSuccesses -= PurchaseComplete;
+            _inAppController.Store.OnProductListReceived -= PriceRefresh;
+            _inAppController.OnPurchaseSuccesses -= PurchaseComplete;
         }
         
 
         private void Start()
         {
             // PriceRefresh reads _productData, and this is the only place it is set.
-            _productData = InAppController.InAppDic.GetObject(_productType);
+            _productData = _inAppDictionary.GetObject(_productType);
 
             PriceRefresh();
         }
@@ -60,16 +66,16 @@ namespace Store
 
             switch (_productData.ProductType)
             {
-                case InAppProductType.Consumable:
+                case ProductType.Consumable:
                     {
                         SetPriceText(_productData.FormattedPrice);
                         break;
                     }
-                case InAppProductType.NonConsumable:
+                case ProductType.NonConsumable:
                     {
                         // A bought non-consumable stops taking clicks and shows the localized
                         // Bought text instead of its price.
-                        if ((_productData as NonConcumableProductData).IsPurchased.Value)
+                        if ((_productData as NonConcumableProductData).IsPurchased)
                         {
                             GetComponent<Collider>().enabled = false;
 
@@ -99,7 +105,7 @@ namespace Store
         /// </summary>
         protected override void ButtonAction()
         {
-            InAppController.PurchaseProduct(_productType);
+            _inAppController.PurchaseProduct(_productType);
         }
     }
 }

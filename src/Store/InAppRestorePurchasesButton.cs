@@ -1,3 +1,5 @@
+using Common.ContentService;
+using InAppPurchasing;
 using UnityEngine;
 using Zenject;
 
@@ -6,6 +8,7 @@ namespace Store
 	public class InAppRestorePurchasesButton : AbstractButton
 	{
 		[Inject] private readonly IContentService _contentService;
+		[Inject] private readonly InAppController _inAppController;
 
 		private void Start()
 		{
@@ -15,7 +18,7 @@ namespace Store
 
 		protected override void ButtonPressed()
 		{
-			InAppController.RestorePurchases();
+			_inAppController.RestorePurchases();
 		}
 	}
 }

@@ -1,18 +1,21 @@
-namespace Store
+using UnityEngine.Purchasing;
+
+namespace InAppPurchasing
 {
 	public sealed class NonConcumableProductData : AbstractProductData
 	{
 		private const string IsPurcasedPrefsFormat = "{0}_ADD";
 
-		public SerializedPrefsBool IsPurchased;
+		private SerializedPrefsBool _isPurchased;
 
-		public NonConcumableProductData(InAppProduct inApp, string inAppId, bool isActive, 
-			                            string defaultPrice, string defaultCurrency, System.Action onPurchaseAction)
-			: base(inApp, inAppId, isActive, defaultPrice, defaultCurrency, onPurchaseAction)
+		public bool IsPurchased { get => _isPurchased.Value; set => _isPurchased.Value = value; }
+
+		public NonConcumableProductData(InAppProduct inApp, string inAppId, System.Action onPurchaseAction)
+			: base(inApp, inAppId, true, string.Empty, string.Empty, onPurchaseAction)
 		{
-			ProductType = InAppProductType.NonConsumable;
+			ProductType = ProductType.NonConsumable;
 			// Ownership flag stored under PrefsName with "_ADD" appended, defaulting to false.
-			IsPurchased = new SerializedPrefsBool(string.Format(IsPurcasedPrefsFormat, PrefsName), false);
+			_isPurchased = new SerializedPrefsBool(string.Format(IsPurcasedPrefsFormat, PrefsName), false);
 		}
 	}
 }
