@@ -1,5 +1,4 @@
 using System;
-using QuameFen.PlayerPrefs2;
 using UnityEngine;
 using Zenject;
 

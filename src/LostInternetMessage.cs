@@ -1,4 +1,3 @@
-using SmartLocalization;
 using UnityEngine;
 
 /// <summary>

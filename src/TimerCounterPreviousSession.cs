@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using Analytics;
 
 /// <summary>
 /// Reports the stored previous session at start and saves the current one when the app pauses.

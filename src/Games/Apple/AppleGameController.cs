@@ -111,7 +111,7 @@ namespace Games.Apple
             Picnic.PicnicController.WinLevel(LevelId.GameApple);
             // Session minutes round up, so 61 s counts as 2.
             float sessionTimeMin =
-                Mathf.Ceil((AnalyticsBaseEventsSender.CurrentSessionTimer - _startGameTime) / 60f);
+                Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - _startGameTime) / 60f);
             string analyticSessionTime =
                 AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
             AnalyticsController.LogEventToAppMetrica("GAME",

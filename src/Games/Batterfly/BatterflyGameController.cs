@@ -128,7 +128,7 @@ namespace Games.Batterfly
             CancelInvoke("SpawnBatterfly");
             PicnicController.WinLevel(LevelId.GameBatterfly);
             // Elapsed time is rounded up to whole minutes, so 61 seconds counts as 2.
-            var sessionTimeMin = Mathf.Ceil((SessionTimer.CurrentSessionTimer - _startGameTime) / 60);
+            var sessionTimeMin = Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - _startGameTime) / 60);
             var periodData = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
             AnalyticsController.LogEventToAppMetrica("GAME", new List<string>()
             {

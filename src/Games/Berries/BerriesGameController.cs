@@ -111,7 +111,7 @@ namespace Games.Berries
                     obj.Collider.enabled = false;
                 });
             PicnicController.WinLevel(LevelId.GameBerries);
-            var sessionTimeMin = Mathf.Ceil((SessionTimer.CurrentSessionTimer - _startGameTime) / 60);
+            var sessionTimeMin = Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - _startGameTime) / 60);
             var periodData = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
             AnalyticsController.LogEventToAppMetrica("GAME", new List<string>()
             {

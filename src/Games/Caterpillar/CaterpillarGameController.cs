@@ -2,6 +2,7 @@ namespace Games.Caterpillar
 {
     using System.Collections.Generic;
     using System.Linq;
+    using Analytics;
     using Common.SoundController;
     using DG.Tweening;
     using TMPro;
@@ -101,7 +102,7 @@ namespace Games.Caterpillar
             State = BaseGameState.Started;
 
             var eventName = StartGameEventName;
-            this._startGameTime = we.CurrentSessionTimer;
+            this._startGameTime = _appTimeCounterService.CurrentSessionTimer;
             if (!string.IsNullOrEmpty(eventName))
             {
                 AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { eventName });
@@ -140,7 +141,7 @@ namespace Games.Caterpillar
 
             // Elapsed minutes rounded up: 61 seconds gives 2. When no entry matches, Find yields
             // the default value.
-            float sessionTimeMin = Mathf.Ceil((we.CurrentSessionTimer - _startGameTime) / 60f);
+            float sessionTimeMin = Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - _startGameTime) / 60f);
 
             var txtValue = Analytics.AnalyticsBaseEventsSender.PeriodDatas1
                 .Find(obj => obj == sessionTimeMin).ToString();

@@ -127,7 +127,7 @@ namespace Games.Fishing
         {
             Picnic.PicnicController.WinLevel(LevelId.GameFish);
             // Minutes are rounded up, so 90 s gives 2.
-            float sessionTimeMin = Mathf.Ceil((SystemTimer.Instance.CurrentSessionTimer - this._startGameTime) / 60f);
+            float sessionTimeMin = Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - this._startGameTime) / 60f);
             // If the rounded minutes are not in PeriodDatas1, Find returns the element type's
             // default value.
             string sessionPeriod = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();

@@ -104,7 +104,7 @@ namespace Games.Mushroom
         {
             Picnic.PicnicController.WinLevel(LevelId.GameMushroom);
             // Rounds the session length up to whole minutes, so 61 s becomes 2.
-            float sessionTimeMin = Mathf.Ceil((SessionTimer.CurrentSessionTimer - _startGameTime) / 60);
+            float sessionTimeMin = Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - _startGameTime) / 60);
             var analyticsData = AnalyticsBaseEventsSender.PeriodDatas1.Find(
                 obj => obj == sessionTimeMin).ToString();
             var sectorEventParams = new List<string>

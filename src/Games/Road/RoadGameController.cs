@@ -247,7 +247,7 @@ namespace Games.Road
                     AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "start_L_2" });
                     // The L_2 timer starts when the camera reaches the characters, not when the
                     // level loads.
-                    _startGameTime = we.CurrentSessionTimer;
+                    _startGameTime = _appTimeCounterService.CurrentSessionTimer;
 
                     idleSoundsAvailble = true;
                     characters.ForEach(character => {
@@ -291,7 +291,7 @@ namespace Games.Road
         public void SelectCharacter(RoadCharacter character)
         {
             // Elapsed time is rounded up to whole minutes, so 61 s gives 2.
-            float sessionTimeMin = Mathf.Ceil((we.CurrentSessionTimer - _startGameTime) / 60f);
+            float sessionTimeMin = Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - _startGameTime) / 60f);
             string sessionTimeString = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
 
             if (sessionTimeString != null)
@@ -322,7 +322,7 @@ namespace Games.Road
 
                 AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "start_L_3" });
                 // Restarting the timer here means Time_to_finish_L_3 covers only the drive.
-                _startGameTime = we.CurrentSessionTimer;
+                _startGameTime = _appTimeCounterService.CurrentSessionTimer;
 
                 MoveToObstacle();
             });
@@ -420,7 +420,7 @@ namespace Games.Road
             })
             .OnComplete(() =>
             {
-                float sessionTimeMin = Mathf.Ceil((we.CurrentSessionTimer - _startGameTime)/60f);
+                float sessionTimeMin = Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - _startGameTime)/60f);
 
 
                 string sessionTimeString = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class BuildVersionHolder
+{
+    public static string GetVersion()
+    {
+        return Application.version;
+    }
+}

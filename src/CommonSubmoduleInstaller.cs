@@ -1,0 +1,14 @@
+using Zenject;
+
+/// <summary>
+/// The common services that the scenes inject and that nothing else binds.
+/// </summary>
+public class CommonSubmoduleInstaller : Installer<CommonSubmoduleInstaller>
+{
+    public override void InstallBindings()
+    {
+        Container.BindInterfacesTo<DebugService>().AsSingle();
+        // A MonoBehaviour for its Update and OnApplicationPause, and an IInitializable.
+        Container.BindInterfacesAndSelfTo<AppTimeCounterService>().FromNewComponentOnNewGameObject().AsSingle();
+    }
+}
