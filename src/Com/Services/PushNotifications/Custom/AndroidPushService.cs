@@ -1,6 +1,7 @@
 using System;
 using Assets.SimpleAndroidNotifications;
 using UnityEngine;
+using PushNotifications;
 
 namespace Com.Services.PushNotifications.Custom
 {

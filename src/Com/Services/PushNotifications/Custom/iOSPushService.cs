@@ -1,4 +1,5 @@
 using System;
+using PushNotifications;
 
 namespace Com.Services.PushNotifications.Custom
 {
