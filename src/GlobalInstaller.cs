@@ -21,7 +21,7 @@ public class GlobalInstaller : MonoInstaller
     {
         Installer<CommonSubmoduleInstaller>.Install(Container);
                 
-        Installer<LocalPushNotificationInstaller<PushController, LocalPushRequestChecker>>.Install(Container);
+        Installer<LocalPushNotificationInstaller<CatsPushController, LocalPushRequestChecker>>.Install(Container);
         Installer<GlobalPushNotificationInstaller>.Install(Container);
         
         Container.BindInterfacesAndSelfTo<RateController>().AsSingle();
