@@ -1,5 +1,4 @@
 using System.Linq.Expressions;
-using Extension;
 using JetBrains.Annotations;
 using Zenject;
 using UnityEngine.SceneManagement;

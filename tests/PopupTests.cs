@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class PopupTests : IDisposable
+{
+    private static readonly Vector2 CloseButtonPoint = new Vector2(300, 200);
+    private readonly List<PopupId> _shown = new List<PopupId>();
+    private readonly List<PopupId> _closed = new List<PopupId>();
+
+    public PopupTests()
+    {
+        Scenes.Start();
+        Scenes.Popup<PopupWin>(PopupId.MiniGameWin, (popup, window) => Scenes.Button<PopupCloseButton>(CloseButtonPoint, window));
+        Scenes.Popup<PopupConfirmExit>(PopupId.ConfirmExit);
+        Scenes.Scene(LevelId.MainMenu);
+        Scenes.Scene(LevelId.GameBerries);
+        Scenes.Scene(LevelId.Picnic);
+        Scenes.Load(LevelId.MainMenu);
+        Scenes.PopupManager.OnPopupShow += _shown.Add;
+        Scenes.PopupManager.OnPopupClose += _closed.Add;
+    }
+
+    public void Dispose()
+    {
+        var exceptions = Player.Exceptions.ToArray();
+        Player.Reset();
+        Assert.Empty(exceptions);
+    }
+
+    [Fact]
+    public void WinPopupOpensDimmedAndItsCloseButtonLoadsTheLevelToReturn()
+    {
+        PopupWin.LevelToReturn = LevelId.Picnic;
+        var dummySprite = UnityEngine.Object.FindObjectOfType<PopupDummy>().GetComponent<tk2dSprite>();
+
+        Scenes.PopupManager.ShowPopup(PopupId.MiniGameWin);
+        Player.RunSeconds(0.5f);
+        Assert.True(Scenes.PopupManager.IsAnyPopupsOpened);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupWin>());
+        Assert.Equal(0.7f, dummySprite.color.a, 3);
+
+        Player.Tap(CloseButtonPoint);
+        Assert.False(Scenes.PopupManager.PopupCamera.InputEnabled);
+        Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "Picnic" && Scenes.LevelChanger.CurrentLevel == LevelId.Picnic, 600));
+        Player.RunSeconds(0.5f);
+
+        Assert.Equal(new[] { PopupId.MiniGameWin }, _closed);
+        Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
+        Assert.True(Scenes.PopupManager.PopupCamera.InputEnabled);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<PopupWin>());
+        Assert.Equal(0f, dummySprite.color.a, 3);
+    }
+
+    [Fact]
+    public void PopupShownWhileAnotherIsOpenWaitsUntilItCloses()
+    {
+        Scenes.PopupManager.ShowPopup(PopupId.ConfirmExit);
+        Scenes.PopupManager.ShowPopup(PopupId.MiniGameWin);
+        Player.RunSeconds(1f);
+        Assert.Equal(new[] { PopupId.ConfirmExit }, _shown);
+
+        Scenes.PopupManager.ClosePopup();
+        Player.RunSeconds(1f);
+
+        Assert.Equal(new[] { PopupId.ConfirmExit }, _closed);
+        Assert.Equal(new[] { PopupId.ConfirmExit, PopupId.MiniGameWin }, _shown);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<PopupConfirmExit>());
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupWin>());
+    }
+
+    [Fact]
+    public void RemoveAllFromStackDropsTheWaitingPopups()
+    {
+        Scenes.PopupManager.ShowPopup(PopupId.ConfirmExit);
+        Scenes.PopupManager.ShowPopup(PopupId.MiniGameWin);
+        Scenes.PopupManager.RemoveAllFromStack();
+
+        Scenes.PopupManager.ClosePopup();
+        Player.RunSeconds(1f);
+
+        Assert.Equal(new[] { PopupId.ConfirmExit }, _shown);
+        Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
+    }
+
+    [Fact]
+    public void PopupWithoutConfigEntryLogsAndOpensNothing()
+    {
+        var output = new StringWriter();
+        var standardOutput = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            Scenes.PopupManager.ShowPopup(PopupId.None);
+            Player.RunSeconds(0.5f);
+        }
+        finally
+        {
+            Console.SetOut(standardOutput);
+        }
+
+        Assert.Contains("Missing data for Popup = None", output.ToString());
+        Assert.Empty(_shown);
+        Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
+    }
+
+    [Fact]
+    public void ConfirmExitQuitsInMainMenuAndElsewhereGoesBackToMainMenu()
+    {
+        // The popup's yes button calls LoadMainScene by name (tk2dUIItem's message), as the prefab wires it.
+        Scenes.PopupManager.ShowPopup(PopupId.ConfirmExit);
+        Player.RunSeconds(0.5f);
+        UnityEngine.Object.FindObjectOfType<PopupConfirmExit>().Invoke("LoadMainScene", 0f);
+        Player.RunFrames(2);
+        Assert.True(Player.QuitCalled);
+
+        Assert.Empty(Player.Exceptions);
+        Player.Reset(false);
+        Scenes.Start();
+        Scenes.Popup<PopupConfirmExit>(PopupId.ConfirmExit);
+        Scenes.Scene(LevelId.MainMenu);
+        Scenes.Scene(LevelId.GameBerries);
+        Scenes.Load(LevelId.GameBerries);
+        Scenes.PopupManager.ShowPopup(PopupId.ConfirmExit);
+        Player.RunSeconds(0.5f);
+        UnityEngine.Object.FindObjectOfType<PopupConfirmExit>().Invoke("LoadMainScene", 0f);
+        Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "MainMenu", 600));
+        Player.RunFrames(2);
+
+        Assert.False(Player.QuitCalled);
+        Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<PopupConfirmExit>());
+    }
+}
