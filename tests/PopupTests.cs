@@ -55,6 +55,28 @@ public class PopupTests : IDisposable
     }
 
     [Fact]
+    public void SettingsButtonOpensSettingsFullscreenUndimmedWithTheAuthorsBlockOfTheScreenRatio()
+    {
+        var settingsButtonPoint = new Vector2(-300, 200);
+        Scenes.Scene(LevelId.MainMenu, () => Scenes.Set(Scenes.Button<PopupOpenButton>(settingsButtonPoint), "_popupId", PopupId.Settings));
+        Scenes.Load(LevelId.MainMenu);
+        Scenes.Popup<PopupSettings>(PopupId.Settings, (popup, window) =>
+        {
+            Scenes.Set(popup, "authors4x3", Scenes.Child(popup.transform, "Authors4x3").transform);
+            Scenes.Set(popup, "authors16x9", Scenes.Child(popup.transform, "Authors16x9").transform);
+        });
+
+        Player.Tap(settingsButtonPoint);
+        Player.RunSeconds(0.5f);
+
+        var settings = UnityEngine.Object.FindObjectOfType<PopupSettings>().transform;
+        Assert.Equal(Vector3.one, settings.localScale);
+        Assert.True(settings.Find("Authors16x9").gameObject.activeSelf);
+        Assert.False(settings.Find("Authors4x3").gameObject.activeSelf);
+        Assert.Equal(0f, UnityEngine.Object.FindObjectOfType<PopupDummy>().GetComponent<tk2dSprite>().color.a, 3);
+    }
+
+    [Fact]
     public void PopupShownWhileAnotherIsOpenWaitsUntilItCloses()
     {
         Scenes.PopupManager.ShowPopup(PopupId.ConfirmExit);
