@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.SimpleAndroidNotifications;
+using Analytics;
 using Localization;
 using PushNotifications;
+using SoundsFramework;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -14,21 +16,14 @@ public class PushTests : IDisposable
     private const string CooldownText = "All the cats are rested and ready to play!";
     private static readonly string[] ReminderTexts = { "The cats are waiting for you at the picnic!", "Come back and play with the cats!" };
 
-    // GlobalInstaller's push and localization lines.
-    private class PushTestInstaller : MonoInstaller
-    {
-        public override void InstallBindings()
-        {
-            Installer<LocalPushNotificationInstaller<CatsPushController, LocalPushRequestChecker>>.Install(Container);
-            Installer<GlobalPushNotificationInstaller>.Install(Container);
-            Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Container);
-        }
-    }
+    private static readonly Vector2 YesPoint = new Vector2(-100, -100);
+    private static readonly Vector2 NoPoint = new Vector2(100, -100);
 
     public PushTests()
     {
-        Player.Reset();
+        Scenes.Start();
         NotificationManager.Scheduled.Clear();
+        AppMetrica.ReportedEvents.Clear();
         // Two characters; neither has had a picnic, so neither is on cooldown.
         CharacterConfig.Config = new List<CharacterConfig>
         {
@@ -39,19 +34,46 @@ public class PushTests : IDisposable
 
     public void Dispose()
     {
+        var exceptions = Player.Exceptions.ToArray();
         Player.Reset();
         NotificationManager.Scheduled.Clear();
-        Player.Platform = RuntimePlatform.Android;
+        Assert.Empty(exceptions);
     }
 
+    // GlobalInstaller's push, localization, sound and analytics lines, over the popup manager of Scenes.
     private static DiContainer StartProject()
     {
-        Player.Prefab("ProjectContext", project =>
+        DiContainer container = Scenes.Container;
+        Installer<LocalPushNotificationInstaller<CatsPushController, LocalPushRequestChecker>>.Install(container);
+        Installer<GlobalPushNotificationInstaller>.Install(container);
+        Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(container);
+        container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
+        container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
+        container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
+        container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
+        return container;
+    }
+
+    // The push request popup: a yes button and a no (close) button, each reporting its answer.
+    private static void ShowPushRequest()
+    {
+        Scenes.Popup<PopupPushRequest>(PopupId.PushRequest, (popup, window) =>
         {
-            project.AddComponent<ProjectContext>();
-            project.AddComponent<PushTestInstaller>();
+            var yesButton = Scenes.Button<PopupPushRequestYesButton>(YesPoint, window);
+            Scenes.Set(yesButton.gameObject.AddComponent<PopupReportPush>(), "_state", true);
+            var noButton = Scenes.Button<PopupCloseButton>(NoPoint, window);
+            Scenes.Set(noButton.gameObject.AddComponent<PopupReportPush>(), "_state", false);
         });
-        return ProjectContext.Instance.Container;
+        Scenes.PopupManager.ShowPopup(PopupId.PushRequest);
+        Player.RunSeconds(0.5f);
+    }
+
+    private static string[] AudibleClips()
+    {
+        return Scenes.Container.Resolve<SoundManager>().GetComponents<AudioSource>()
+            .Where(source => source.isPlaying)
+            .Select(source => source.clip.name)
+            .ToArray();
     }
 
     // The time CharacterConfig keeps for a character's last picnic.
@@ -69,6 +91,50 @@ public class PushTests : IDisposable
             Assert.Contains(push.Message, ReminderTexts);
             Assert.Equal(NotificationIcon.Alert, push.SmallIcon);
         });
+    }
+
+    [Fact]
+    public void PushRequestPopup_PlaysItsVoice_MarksTheCycle_AndItsYesButtonSchedulesThePushes()
+    {
+        GameController.CompletedGameCycles.Value = 2;
+        DateTime now = DateTime.Now;
+        StartProject();
+
+        ShowPushRequest();
+
+        Assert.Equal(new[] { "v_d_popupPush" }, AudibleClips());
+        Assert.True(new SerializedPrefsBool("PUSH_REQUESTSHOWED_ON_CYCLE_2", false).Value);
+        Assert.False(new SerializedPrefsBool("PUSH_REQUESTSHOWED_ON_CYCLE_3", false).Value);
+
+        Player.Tap(YesPoint);
+        Player.RunSeconds(0.5f);
+
+        AssertReminders(NotificationManager.Scheduled, now);
+        Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
+        Assert.Empty(AudibleClips());
+        Assert.Equal("yes", AppMetrica.ReportedEvents.Single().Parameters["answer"]);
+    }
+
+    [Fact]
+    public void PushRequestPopup_NoButton_ReportsNo_SchedulesNothing_AndRunsTheDestroyActionOnce()
+    {
+        int destroyActionRuns = 0;
+        PopupPushRequest.SetDestroyAction(() => destroyActionRuns++);
+        StartProject();
+        ShowPushRequest();
+
+        Player.Tap(NoPoint);
+        Player.RunSeconds(0.5f);
+
+        Assert.Empty(NotificationManager.Scheduled);
+        Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
+        Assert.Equal("no", AppMetrica.ReportedEvents.Single().Parameters["answer"]);
+        Assert.Equal(1, destroyActionRuns);
+        ShowPushRequest();
+        Assert.True(Scenes.PopupManager.IsAnyPopupsOpened);
+        Scenes.PopupManager.ClosePopup();
+        Player.RunSeconds(0.5f);
+        Assert.Equal(1, destroyActionRuns);
     }
 
     [Fact]
@@ -144,16 +210,5 @@ public class PushTests : IDisposable
             GameController.CompletedGameCycles.Value = cycle;
             Assert.False(checker.CheckPushRequest());
         }
-    }
-
-    [Fact]
-    public void Checker_SetShowed_MarksTheCycleCountedAtCallTime()
-    {
-        GameController.CompletedGameCycles.Value = 2;
-
-        StartProject().Resolve<LocalPushRequestChecker>().SetShowed();
-
-        Assert.True(new SerializedPrefsBool("PUSH_REQUESTSHOWED_ON_CYCLE_2", false).Value);
-        Assert.False(new SerializedPrefsBool("PUSH_REQUESTSHOWED_ON_CYCLE_3", false).Value);
     }
 }
