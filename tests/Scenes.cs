@@ -139,6 +139,7 @@ public class TestInstaller : MonoInstaller
         Container.Bind<LevelChanger>().AsSingle();
         Container.Bind<LoadscreenManager>().FromComponentInNewPrefab(LoadScreen).AsSingle();
         Container.Bind<IAdsService>().To<AdsRecord>().AsSingle();
+        Container.BindInterfacesAndSelfTo<BackButtonController>().AsSingle();
     }
 }
 
