@@ -66,6 +66,23 @@ public class LocalizationTests : IDisposable
         return text;
     }
 
+    // A language button of the language popup: collider, tk2dUIItem and the tinted state sprite.
+    private static tk2dSprite LanguageButton(string languageCode, float x)
+    {
+        var gameObject = new GameObject("Language " + languageCode);
+        gameObject.SetActive(false);
+        gameObject.transform.position = new Vector3(x, 0f, 0f);
+        gameObject.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
+        gameObject.AddComponent<tk2dUIItem>();
+        var sprite = new GameObject("State").AddComponent<tk2dSprite>();
+        sprite.transform.SetParent(gameObject.transform);
+        LocalizationChangerButton button = gameObject.AddComponent<LocalizationChangerButton>();
+        SetField(button, "localizationCode", languageCode);
+        SetField(button, "_stateSprite", sprite);
+        gameObject.SetActive(true);
+        return sprite;
+    }
+
     [Theory]
     [InlineData(SystemLanguage.Russian, "ru", "Пикник котят")]
     [InlineData(SystemLanguage.Ukrainian, "ru", "Пикник котят")]
@@ -84,23 +101,30 @@ public class LocalizationTests : IDisposable
     }
 
     [Fact]
-    public void AChosenLanguageChangesTheLabelsAndTextsAndSurvivesARestart()
+    public void TappingALanguageButtonChangesTheLabelsTextsAndTintsAndTheChoiceSurvivesARestart()
     {
         ILocalizationController localization = StartProject();
         new GameObject("Localization").AddComponent<LocalizationController>();
-        TextMeshPro label = Label("Store.Dialog.Ok");
+        TextMeshPro label = Label("Store.Dialog.Title");
+        tk2dSprite english = LanguageButton("en", 0f);
+        tk2dSprite russian = LanguageButton("ru", 5f);
+        tk2dSprite chinese = LanguageButton("zh-CN", 10f);
 
-        LocalizationController.Instance.ChangeLanguage("zh-CN");
+        Player.Tap(new Vector2(5f, 0f));
 
-        Assert.Equal("确定", label.text);
-        Assert.Equal("否", localization.GetText("Popup.Rate.CloseWarning.NoButton"));
+        Assert.Equal("ru", LocalizationController.CurrentLanguageCode);
+        Assert.Equal("Магазин", label.text);
+        Assert.Equal("Внимание", localization.GetText("Common.Allert.Attention"));
+        Assert.Equal(new Color32(0x8f, 0xca, 0x00, 0xff), (Color32)russian.color);
+        Assert.Equal(new Color32(0xc3, 0xc9, 0xbc, 0xff), (Color32)english.color);
+        Assert.Equal(new Color32(0xc3, 0xc9, 0xbc, 0xff), (Color32)chinese.color);
 
         Player.Reset(clearPrefs: false);
         localization = StartProject();
-        Assert.Equal("否", localization.GetText("Popup.Rate.CloseWarning.NoButton"));
+        Assert.Equal("Внимание", localization.GetText("Common.Allert.Attention"));
         new GameObject("Localization").AddComponent<LocalizationController>();
-        Assert.Equal("zh-CN", LocalizationController.CurrentLanguageCode);
-        Assert.Equal("确定", Label("Store.Dialog.Ok").text);
+        Assert.Equal("ru", LocalizationController.CurrentLanguageCode);
+        Assert.Equal("Магазин", Label("Store.Dialog.Title").text);
     }
 
     [Fact]
