@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Module.Core;
 using UnityEngine;
 using Analytics;
 using Advertisment;
