@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DG.Tweening;
+using Games;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Zenject;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Analytics;
 using DG.Tweening;
+using Games;
 using Games.Road;
 using TMPro;
 using UnityEngine;

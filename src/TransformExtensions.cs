@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 
 public static class TransformExtensions
@@ -9,5 +10,13 @@ public static class TransformExtensions
     public static Transform InstantiateAsChild(this Transform parent, GameObject prefab)
     {
         return Object.Instantiate(prefab, parent).transform;
+    }
+
+    /// <summary>
+    /// Whether a tween on this transform is running.
+    /// </summary>
+    public static bool IsTweening(this Transform transform)
+    {
+        return DOTween.IsTweening(transform);
     }
 }
