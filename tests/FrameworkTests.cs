@@ -6,6 +6,8 @@ using Analytics;
 using Common.ContentService;
 using Games;
 using Games.Basement;
+using Games.Berries;
+using Games.Brushwood;
 using Games.Fishing;
 using SoundsFramework;
 using TMPro;
@@ -25,19 +27,16 @@ public class FrameworkTests : IDisposable
         Player.Reset();
     }
 
-    private static void SetField(object target, string name, object value)
+    // The project services that the games inject, besides those of Scenes.
+    private static void StartProject()
     {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-
-        throw new MissingFieldException(target.GetType().Name, name);
+        Scenes.Start();
+        DiContainer container = Scenes.Container;
+        Installer<CommonSubmoduleInstaller>.Install(container);
+        container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
+        container.Bind<SoundManager>().FromNewComponentOnNewGameObject().AsSingle();
+        container.Bind<IContentService>().To<PaidContentService>().AsSingle();
+        AnalyticsController.Init(new AppMetricaService());
     }
 
     private static void MainCamera()
@@ -46,16 +45,6 @@ public class FrameworkTests : IDisposable
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3(0f, 0f, -10f);
         camera.AddComponent<Camera>();
-    }
-
-    // An object that takes the pointer as a scene holds it: a box collider and a tk2dUIItem.
-    private static GameObject Touchable(string name, Vector3 position)
-    {
-        var gameObject = new GameObject(name);
-        gameObject.transform.position = position;
-        gameObject.AddComponent<BoxCollider>();
-        gameObject.AddComponent<tk2dUIItem>();
-        return gameObject;
     }
 
     private static void Drag(Vector2 from, Vector2 to)
@@ -73,7 +62,7 @@ public class FrameworkTests : IDisposable
     [Fact]
     public void ATapOnAButtonRunsItsAction()
     {
-        Touchable("End", Vector3.zero).AddComponent<EndButton>();
+        Scenes.Button<EndButton>(Vector2.zero);
 
         Player.Tap(Vector2.zero);
 
@@ -84,7 +73,7 @@ public class FrameworkTests : IDisposable
     [Fact]
     public void ADisabledButtonTakesNoTap()
     {
-        var button = Touchable("End", Vector3.zero).AddComponent<EndButton>();
+        var button = Scenes.Button<EndButton>(Vector2.zero);
         button.enabled = false;
 
         Player.Tap(Vector2.zero);
@@ -120,13 +109,7 @@ public class FrameworkTests : IDisposable
         // The product list unlocks its starter products in prefs when first read: read it before
         // the prefs are cleared, so that only the two unlocked below are asked for.
         List<ProductConfig> products = ProductConfig.Config;
-        Scenes.Start();
-        DiContainer container = Scenes.Container;
-        Installer<CommonSubmoduleInstaller>.Install(container);
-        container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
-        container.Bind<SoundManager>().FromNewComponentOnNewGameObject().AsSingle();
-        container.Bind<IContentService>().To<PaidContentService>().AsSingle();
-        AnalyticsController.Init(new AppMetricaService());
+        StartProject();
         foreach (ProductId product in new[] { ProductId.tomato, ProductId.cucumber })
         {
             ProductConfig config = products.Find(entry => entry.Product == product);
@@ -149,20 +132,20 @@ public class FrameworkTests : IDisposable
         new GameObject("HelpController").AddComponent<HelpController>();
 
         var sounds = new GameObject("ActionSounds").AddComponent<ActionSoundController>();
-        SetField(sounds, "_rightSounds", new List<string> { "v_d_berries_rightTap2" });
-        SetField(sounds, "_wrongSounds", new List<string> { "gameCommon_wrongAction" });
+        Scenes.Set(sounds, "_rightSounds", new List<string> { "v_d_berries_rightTap2" });
+        Scenes.Set(sounds, "_wrongSounds", new List<string> { "gameCommon_wrongAction" });
 
         var character = new GameObject("Character").AddComponent<BasementCharacter>();
-        SetField(character, "_armHappy", character.gameObject.AddComponent<tk2dSprite>());
-        SetField(character, "_faceHappy", new GameObject("FaceHappy").AddComponent<tk2dSprite>());
-        SetField(character, "_faceBase", new GameObject("FaceBase").AddComponent<tk2dSprite>());
+        Scenes.Set(character, "_armHappy", character.gameObject.AddComponent<tk2dSprite>());
+        Scenes.Set(character, "_faceHappy", new GameObject("FaceHappy").AddComponent<tk2dSprite>());
+        Scenes.Set(character, "_faceBase", new GameObject("FaceBase").AddComponent<tk2dSprite>());
 
         var bucket = new GameObject("Bucket");
         bucket.layer = 8;
         bucket.transform.position = BucketPosition;
         bucket.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
         var basementBucket = bucket.AddComponent<BasementBucket>();
-        SetField(basementBucket, "particles", bucket.AddComponent<ParticleSystem>());
+        Scenes.Set(basementBucket, "particles", bucket.AddComponent<ParticleSystem>());
 
         basement.TomatoGhost = Ghost("TomatoGhost");
         basement.CucumberGhost = Ghost("CucumberGhost");
@@ -177,21 +160,21 @@ public class FrameworkTests : IDisposable
         basement.BasketPivots = new List<Transform> { Point("BasketPivot0", BucketPosition), Point("BasketPivot1", BucketPosition + Vector3.up * 0.5f) };
         basement.Counter = new GameObject("Counter").AddComponent<TextMeshPro>();
         var controller = new GameObject("BasementController").AddComponent<BasementController>();
-        SetField(controller, "winProductCount", 2);
-        SetField(controller, "counterProgressBar", new GameObject("Progress").AddComponent<tk2dUIProgressBar>());
-        SetField(controller, "counterVisualizer", basement.Counter);
-        SetField(controller, "mainCamera", camera);
-        SetField(controller, "productWishPrefabs", wishes);
-        SetField(controller, "productsInScene", new List<GameProduct> { basement.Tomato, basement.Cucumber });
-        SetField(controller, "basketUpPathPivotLeft", Point("BasketLeft", BucketPosition + new Vector3(-1f, 2f, 0f)));
-        SetField(controller, "basketUpPathPivotRight", Point("BasketRight", BucketPosition + new Vector3(1f, 2f, 0f)));
-        SetField(controller, "basketProductPivots", basement.BasketPivots);
-        SetField(controller, "character", character.transform);
-        SetField(controller, "bubbleParent", Point("BubbleParent", new Vector3(0f, 3f, 0f)));
-        SetField(controller, "bubble", Point("Bubble", new Vector3(0f, 3f, 0f)));
-        SetField(controller, "basket", Point("Basket", BucketPosition));
-        SetField(controller, "productBubbleSetupPoint", Point("BubbleSetupPoint", new Vector3(0f, 3f, 0f)));
-        SetField(controller, "_char", character);
+        Scenes.Set(controller, "winProductCount", 2);
+        Scenes.Set(controller, "counterProgressBar", new GameObject("Progress").AddComponent<tk2dUIProgressBar>());
+        Scenes.Set(controller, "counterVisualizer", basement.Counter);
+        Scenes.Set(controller, "mainCamera", camera);
+        Scenes.Set(controller, "productWishPrefabs", wishes);
+        Scenes.Set(controller, "productsInScene", new List<GameProduct> { basement.Tomato, basement.Cucumber });
+        Scenes.Set(controller, "basketUpPathPivotLeft", Point("BasketLeft", BucketPosition + new Vector3(-1f, 2f, 0f)));
+        Scenes.Set(controller, "basketUpPathPivotRight", Point("BasketRight", BucketPosition + new Vector3(1f, 2f, 0f)));
+        Scenes.Set(controller, "basketProductPivots", basement.BasketPivots);
+        Scenes.Set(controller, "character", character.transform);
+        Scenes.Set(controller, "bubbleParent", Point("BubbleParent", new Vector3(0f, 3f, 0f)));
+        Scenes.Set(controller, "bubble", Point("Bubble", new Vector3(0f, 3f, 0f)));
+        Scenes.Set(controller, "basket", Point("Basket", BucketPosition));
+        Scenes.Set(controller, "productBubbleSetupPoint", Point("BubbleSetupPoint", new Vector3(0f, 3f, 0f)));
+        Scenes.Set(controller, "_char", character);
         basement.Controller = controller;
     }
 
@@ -221,28 +204,116 @@ public class FrameworkTests : IDisposable
         product.AddComponent<BoxCollider>();
         product.AddComponent<tk2dUIItem>();
         var gameProduct = product.AddComponent<GameProduct>();
-        SetField(gameProduct, "_productID", productId);
-        SetField(gameProduct, "_basket", bucket);
-        SetField(gameProduct, "helpGhost", helpGhost);
-        SetField(gameProduct, "helpGhostTarget", bucket.transform);
+        Scenes.Set(gameProduct, "_productID", productId);
+        Scenes.Set(gameProduct, "_basket", bucket);
+        Scenes.Set(gameProduct, "helpGhost", helpGhost);
+        Scenes.Set(gameProduct, "helpGhostTarget", bucket.transform);
         return gameProduct;
     }
 
-    [Fact]
-    public void ADropOnTheBucketPutsTheRequestedProductInTheBasket()
+    // The berries game as its scene holds it: a bush sample (two red berries and a blue one) that
+    // the controller pools through the container and sets on its pivot, and the basket on layer 8.
+    private static BerriesBush StartBerries()
     {
-        Basement basement = StartBasement();
-        GameProduct requested = basement.Requested;
+        StartProject();
+        // The first berries cycle asks for red.
+        GameController.CompletedBerriesGameCycles.Value = 0;
 
-        Drag(requested.transform.position, BucketPosition);
-        Assert.False(requested.DragInProgress);
-        Player.RunSeconds(2f);
+        Transform bushPivot = null;
+        Scenes.Scene(LevelId.GameBerries, () =>
+        {
+            MainCamera();
+            bushPivot = Point("BushPivot", new Vector3(-3f, 0f, 0f));
+            var sounds = new GameObject("ActionSounds").AddComponent<ActionSoundController>();
+            Scenes.Set(sounds, "_rightSounds", new List<string> { "v_d_berries_rightTap2" });
+            var character = new GameObject("Character").AddComponent<BerriesCharacter>();
+            foreach (string sprite in new[] { "_faceBase", "_faceHappy", "_faceWrong", "_armsBase", "_armsHappy" })
+            {
+                Scenes.Set(character, sprite, new GameObject(sprite).AddComponent<tk2dSprite>());
+            }
 
-        // Asked once: a second Compare would have taken the next request too.
-        Assert.Equal("1", basement.Counter.text);
-        Assert.Equal(basement.BasketPivots[0].position, requested.transform.position);
-        Assert.False(requested.DragEnabled);
-        Assert.False(requested.Collider.enabled);
+            var basketObject = new GameObject("Basket");
+            basketObject.layer = 8;
+            basketObject.transform.position = BucketPosition;
+            basketObject.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
+            var basket = basketObject.AddComponent<BerryBasket>();
+            Scenes.Set(basket, "particles", basketObject.AddComponent<ParticleSystem>());
+            Scenes.Set(basket, "leftPathPoint", Point("Left", BucketPosition + new Vector3(-1f, 2f, 0f)));
+            Scenes.Set(basket, "rightPathPoint", Point("Right", BucketPosition + new Vector3(1f, 2f, 0f)));
+            Scenes.Set(basket, "pivots", new List<Transform> { Point("BasketPivot", BucketPosition) });
+            foreach (string label in new[] { "redLabel", "blueLabel", "raspberryLabel" })
+            {
+                Scenes.Set(basket, label, Point(label, BucketPosition));
+            }
+
+            var bush = new GameObject("Bush");
+            bush.SetActive(false);
+            var berries = new List<BerryController>
+            {
+                Berry(bush.transform, BerriesID.Red, new Vector3(-1f, 0f, 0f), basket),
+                Berry(bush.transform, BerriesID.Blue, Vector3.zero, basket),
+                Berry(bush.transform, BerriesID.Red, new Vector3(1f, 0f, 0f), basket)
+            };
+            Scenes.Set(bush.AddComponent<BerriesBush>(), "berries", berries);
+
+            var controller = new GameObject("BerriesGameController").AddComponent<BerriesGameController>();
+            Scenes.Set(controller, "basket", basket);
+            Scenes.Set(controller, "_bushes", new List<BerriesBush> { bush.GetComponent<BerriesBush>() });
+            Scenes.Set(controller, "bushesPivots", new List<Transform> { bushPivot });
+        });
+        Scenes.Load(LevelId.GameBerries);
+        return bushPivot.GetComponentInChildren<BerriesBush>();
+    }
+
+    private static BerryController Berry(Transform bush, BerriesID berryId, Vector3 localPosition, BerryBasket basket)
+    {
+        var berry = new GameObject(berryId.ToString());
+        berry.transform.SetParent(bush, false);
+        berry.transform.localPosition = localPosition;
+        berry.AddComponent<BoxCollider>();
+        berry.AddComponent<tk2dUIItem>();
+        var berryController = berry.AddComponent<BerryController>();
+        Scenes.Set(berryController, "_berry", berryId);
+        Scenes.Set(berryController, "_basket", basket);
+        Scenes.Set(berryController, "_helpObject", new GameObject("Ghost").transform);
+        Scenes.Set(berryController, "_helpGhostTarget", basket.transform);
+        return berryController;
+    }
+
+    [Fact]
+    public void ADropOnTheBasketPutsTheAskedBerryInIt()
+    {
+        BerriesBush bush = StartBerries();
+        BerryController red = bush.Berries.Find(berry => berry.BerryID == BerriesID.Red);
+
+        Drag(red.transform.position, BucketPosition);
+        Assert.False(red.DragInProgress);
+        Player.RunSeconds(1f);
+
+        Transform basketPivot = red.transform.parent;
+        Assert.Equal("BasketPivot", basketPivot.name);
+        Assert.Equal(basketPivot.position, red.transform.position);
+        Assert.Equal(2, bush.Berries.Count);
+        Assert.False(red.DragEnabled);
+        Assert.False(red.Collider.enabled);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void ADropGoesToTheTargetFoundUnderTheItem()
+    {
+        // An item with no target of its own: only the collider search can place it.
+        MainCamera();
+        var hand = new GameObject("Hand");
+        hand.transform.position = BucketPosition;
+        hand.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
+        hand.AddComponent<BrushwoodCharacterHand>();
+        var stick = Scenes.Button<GameDragAndClickItem<int, BrushwoodCharacterHand>>(Vector2.zero);
+
+        Drag(Vector2.zero, BucketPosition);
+        Player.RunSeconds(1f);
+
+        Assert.Equal(BucketPosition, stick.transform.position);
         Assert.Empty(Player.Exceptions);
     }
 
@@ -304,7 +375,7 @@ public class FrameworkTests : IDisposable
     {
         var parent = new GameObject("Water").transform;
         var sample = new GameObject("Fish");
-        SetField(sample.AddComponent<FishController>(), "collider", sample.AddComponent<BoxCollider>());
+        Scenes.Set(sample.AddComponent<FishController>(), "collider", sample.AddComponent<BoxCollider>());
         var pool = new GenericPool<BaseObjectInWater>(null, sample, 1, parent);
 
         BaseObjectInWater fish = pool.GetObjectFromPool();
