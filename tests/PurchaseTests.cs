@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
+using Advertisment;
 using Common.ContentService;
 using InAppPurchasing;
+using Localization;
+using SoundsFramework;
+using Store;
+using TMPro;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
@@ -12,41 +16,43 @@ using Zenject;
 public class PurchaseTests : IDisposable
 {
     private const string UnlockAllId = "com.torravo.catspicnic.unlockall";
+    private static readonly Vector2 BuyButtonPoint = new Vector2(0, -200);
 
-    // GlobalInstaller's purchase and content lines, with the connection-to-store screen prefab.
+    // GlobalInstaller's lines that the purchase, the content service and the full-version button need.
     private class PurchaseTestInstaller : MonoInstaller
     {
         public GameObject ConnectionToStoreScreenPrefab;
 
         public override void InstallBindings()
         {
-            // The debug log and the internet check are issue 13's (CommonSubmoduleInstaller,
-            // InternetConnectionInstaller); until they land the test binds plain ones.
-            Container.Bind<IDebugService>().To<DebugLog>().AsSingle();
+            Installer<CommonSubmoduleInstaller>.Install(Container);
+            // AskForConsent (issue 9) has not landed: a consent already given stands in for it.
+            Container.Bind<IAskForConsent>().To<ConsentGiven>().AsSingle();
+            Installer<AdvertismentInstaller<AdvertismentController, AppodealAdBehavior>>.Install(Container);
+            Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Container);
+            Container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
+            Container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
+            // InternetConnection (issue 13) has not landed: an online connection stands in for it.
             Container.Bind<IInternetConnection>().To<Online>().AsSingle();
-
             InAppPurchasingInstaller.Install(Container, ConnectionToStoreScreenPrefab);
             Installer<ContentServiceInstaller>.Install(Container);
             Container.Instantiate<CharacterConfigHolder>();
         }
     }
 
-    private class DebugLog : IDebugService
+    private class ConsentGiven : IAskForConsent
     {
-        public event Action<string> OnLog;
+        public event Action<bool> OnConsentAnswer;
+        public bool ConsentExists => true;
+        public bool ConsentResult => true;
 
-        public void Initialize()
+        public void Ask() => OnConsentAnswer?.Invoke(true);
+
+        public void SetConsentResult(bool result)
         {
         }
 
-        public void Dispose()
-        {
-        }
-
-        public void Log(string message) => OnLog?.Invoke(message);
-        public void Log(string message, Color color) => Log(message);
-        public void Log(string tag, string message) => Log($"{tag}: {message}");
-        public void Log(string tag, string message, Color color) => Log(tag, message);
+        public bool IsAskingNeeded() => false;
     }
 
     private class Online : IInternetConnection
@@ -61,56 +67,74 @@ public class PurchaseTests : IDisposable
     }
 
     private GameObject _connectionToStoreScreen;
+    private GameObject _fullVersionButton;
     private GameObject _fullVersionElement;
     private GameObject _disabledOnSubscription;
+    private TextMeshPro _priceLabel;
 
     public PurchaseTests()
     {
-        Player.Reset();
         StoreStandIn.Reset();
         ContentServiceInstaller.BuildType = BuildType.Freemium;
     }
 
     public void Dispose()
     {
+        var exceptions = Player.Exceptions.ToArray();
         Player.Reset();
         StoreStandIn.Reset();
         ContentServiceInstaller.BuildType = BuildType.Freemium;
+        Assert.Empty(exceptions);
     }
 
-    private static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    // The project context as the game starts it, then a menu scene with the full-version elements.
-    private DiContainer StartGame()
+    // The project context as the game starts it (with the popup camera and load screen of Scenes.Start).
+    private DiContainer StartProject(TestInstaller popupsAndLevels = null)
     {
         GameObject screenPrefab = Player.Prefab(null, root =>
         {
-            var screen = new GameObject("ConnectionToStore");
-            screen.transform.SetParent(root.transform);
+            var screen = Scenes.Child(root.transform, "ConnectionToStore");
             screen.SetActive(false);
-            SetField(root.AddComponent<InAppController>(), "_connectionToStoreScreen", screen);
+            Scenes.Set(root.AddComponent<InAppController>(), "_connectionToStoreScreen", screen);
         });
-        Player.Prefab("ProjectContext", project =>
+        Player.Prefab("ProjectContext", root =>
         {
-            project.AddComponent<ProjectContext>();
-            project.AddComponent<PurchaseTestInstaller>().ConnectionToStoreScreenPrefab = screenPrefab;
+            root.AddComponent<ProjectContext>();
+            if (popupsAndLevels != null)
+            {
+                var installer = root.AddComponent<TestInstaller>();
+                installer.PopupCamera = popupsAndLevels.PopupCamera;
+                installer.LoadScreen = popupsAndLevels.LoadScreen;
+            }
+            root.AddComponent<PurchaseTestInstaller>().ConnectionToStoreScreenPrefab = screenPrefab;
         });
-        DiContainer container = ProjectContext.Instance.Container;
-        _connectionToStoreScreen = container.Resolve<InAppController>().transform.GetChild(0).gameObject;
+        _connectionToStoreScreen = Scenes.Container.Resolve<InAppController>().transform.GetChild(0).gameObject;
+        return Scenes.Container;
+    }
 
-        Player.RegisterScene("MainMenu", () =>
+    // The main menu with the full-version button and elements, then the buy button of the full-version popup.
+    private DiContainer StartGame()
+    {
+        Scenes.Start();
+        DiContainer container = StartProject(Resources.Load<GameObject>("ProjectContext").GetComponent<TestInstaller>());
+        Scenes.Scene(LevelId.MainMenu, () =>
         {
-            new GameObject("SceneContext").AddComponent<SceneContext>();
-            _fullVersionElement = new GameObject("FullVersionElement");
+            _fullVersionButton = Scenes.Button<FullVersionButtonSound>(new Vector2(0, 200)).gameObject;
+            _fullVersionElement = Scenes.Child(null, "FullVersionElement");
             _fullVersionElement.AddComponent<InAppFullVersionElement>();
-            _disabledOnSubscription = new GameObject("DisabledOnSubscription");
+            _disabledOnSubscription = Scenes.Child(null, "DisabledOnSubscription");
             _disabledOnSubscription.AddComponent<DisabledOnSubscription>();
         });
-        SceneManager.LoadScene("MainMenu");
-        Player.RunFrames(2);
+        Scenes.Load(LevelId.MainMenu);
+
+        // The full-version popup's buy button, made later as the popup manager makes its window.
+        GameObject window = Player.Prefab(null, root =>
+        {
+            var buyButton = Scenes.Button<InAppPurchaseProductButton>(BuyButtonPoint, root.transform);
+            Scenes.Set(buyButton, "_productType", InAppProduct.UnlockAll);
+            Scenes.Set(buyButton, "_priceTextMeshes", new List<TextMeshPro> { buyButton.gameObject.AddComponent<TextMeshPro>() });
+        });
+        _priceLabel = container.InstantiatePrefab(window).GetComponentInChildren<TextMeshPro>();
+        Player.RunFrames(1);
         return container;
     }
 
@@ -126,16 +150,19 @@ public class PurchaseTests : IDisposable
         var controller = container.Resolve<InAppController>();
         var purchased = new List<InAppProduct>();
         controller.OnPurchaseSuccesses += purchased.Add;
+        var screenShown = new List<bool>();
+        controller.Store.OnConnectionStateChange += state => screenShown.Add(_connectionToStoreScreen.activeSelf);
 
-        controller.PurchaseProduct(InAppProduct.UnlockAll);
-
-        Assert.True(_connectionToStoreScreen.activeSelf);
+        Player.Tap(BuyButtonPoint);
         Player.RunFrames(2);
+
         Assert.Equal(new[] { UnlockAllId }, StoreStandIn.InitiatedPurchases);
-        Assert.False(_connectionToStoreScreen.activeSelf);
+        Assert.Equal(new[] { true, false }, screenShown);
         Assert.Empty(purchased);
         Assert.False(container.Resolve<IContentService>().IsUnlockAll);
+        Assert.True(_fullVersionButton.activeSelf);
         Assert.True(_fullVersionElement.activeSelf);
+        Assert.NotEqual("Bought", _priceLabel.text);
         Assert.False(Character(CharacterID.Noodle).Opened);
     }
 
@@ -149,21 +176,24 @@ public class PurchaseTests : IDisposable
         StoreStandIn.ApprovePurchases = true;
         StoreStandIn.AcceptReceipts = true;
 
-        controller.PurchaseProduct(InAppProduct.UnlockAll);
+        Player.Tap(BuyButtonPoint);
         Player.RunFrames(2);
 
         Assert.Equal(new[] { InAppProduct.UnlockAll }, purchased);
         Assert.True(container.Resolve<IContentService>().IsUnlockAll);
         Assert.False(_connectionToStoreScreen.activeSelf);
+        Assert.False(_fullVersionButton.activeSelf);
         Assert.False(_fullVersionElement.activeSelf);
         Assert.True(_disabledOnSubscription.activeSelf);
+        Assert.Equal("Bought", _priceLabel.text);
         Assert.All(CharacterConfig.Config, config => Assert.True(config.Opened));
 
         Player.Reset(clearPrefs: false);
         StoreStandIn.Reset();
-        container = StartGame();
+        container = StartProject();
         Assert.True(container.Resolve<IContentService>().IsUnlockAll);
-        Assert.False(_fullVersionElement.activeSelf);
+        Assert.All(CharacterConfig.Config, config => Assert.True(config.Opened));
+        Assert.False(container.InstantiateComponentOnNewGameObject<InAppFullVersionElement>().gameObject.activeSelf);
         Assert.Empty(StoreStandIn.InitiatedPurchases);
     }
 
@@ -176,7 +206,7 @@ public class PurchaseTests : IDisposable
         controller.Store.OnPurchaseCancel += () => cancelled++;
         StoreStandIn.ApprovePurchases = true;
 
-        controller.PurchaseProduct(InAppProduct.UnlockAll);
+        Player.Tap(BuyButtonPoint);
         Player.RunFrames(2);
 
         Assert.Equal(1, cancelled);
@@ -193,6 +223,7 @@ public class PurchaseTests : IDisposable
         Assert.Equal(BuildType.Premium, contentService.BuildType);
         Assert.True(contentService.IsUnlockAll);
         Assert.False(contentService.AdsEnabled);
+        Assert.False(_fullVersionButton.activeSelf);
         Assert.False(_fullVersionElement.activeSelf);
         Assert.All(CharacterConfig.Config, config => Assert.True(config.Opened));
     }

@@ -8,6 +8,8 @@ namespace InAppPurchasing
 {
     public sealed class InAppDictionary : AbstractFactory<AbstractProductData, InAppProduct>
     {
+        [Inject] private AdvertismentController _advertismentController;
+
         private List<AbstractProductData> _productsData = new List<AbstractProductData>();
 
         public InAppDictionary()
