@@ -229,6 +229,23 @@ public class PurchaseTests : IDisposable
     }
 
     [Fact]
+    public void AChinaBuildSellsOnlyOnceTheLogoHasConnectedTheStore()
+    {
+        ContentServiceInstaller.BuildType = BuildType.CHINA;
+        DiContainer container = StartGame();
+
+        Player.Tap(BuyButtonPoint);
+        Player.RunFrames(2);
+        Assert.Empty(StoreStandIn.InitiatedPurchases);
+
+        // What LogoLoadMainMenu does in a China build.
+        container.Resolve<InAppController>().Store.Connection();
+        Player.Tap(BuyButtonPoint);
+        Player.RunFrames(2);
+        Assert.Equal(new[] { UnlockAllId }, StoreStandIn.InitiatedPurchases);
+    }
+
+    [Fact]
     public void APicnicPutsTheCharacterOnCooldownAndAnAdOpensOnlyAnAdsCharacter()
     {
         StartGame();
