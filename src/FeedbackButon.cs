@@ -5,11 +5,13 @@ public class FeedbackButon : AbstractButton
 {
     [Inject]
     private readonly IContentService _contentService;
+    [Inject] private readonly IInternetConnection _internetConnection;
+    [Inject] private readonly FeedbackController _feedbackController;
 
     protected override void ButtonAction()
     {
         // Mail opens only after the connection check succeeds. Failure has no callback here.
-        InternetConnection.CheckConnection(InternetSuccesses, null, InternetConnection.LostInternetMessage.transition);
+        _internetConnection.CheckConnection(InternetSuccesses, null, LostInternetMessage.transition);
     }
 
     private void InternetSuccesses()
@@ -19,6 +21,6 @@ public class FeedbackButon : AbstractButton
 
     private void Transition()
     {
-        Feedback.OpenMailTemplate("support@weltano.example", Feedback.GetFeedbackSubject(), Feedback.GetFeedbackBody(""));
+        _feedbackController.OpenMailTemplate("support@weltano.example", _feedbackController.GetFeedbackSubject(), _feedbackController.GetFeedbackBody(""));
     }
 }
