@@ -22,7 +22,7 @@ public class NodeGraph : MonoBehaviour
         
         for (int i = 0; i < Nodes.Count; i++)
         {
-            if (Nodes[i].State == NodeState.Empty)
+            if (Nodes[i].State == NodeState.InActive)
             {
                 // For example, with 5 nodes and index 2 the first Empty one, the bar is at 0.4 and
                 // the text shows 3.

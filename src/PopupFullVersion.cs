@@ -1,4 +1,3 @@
-using Extension;
 using JetBrains.Annotations;
 using TMPro;
 using Zenject;

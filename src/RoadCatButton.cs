@@ -1,3 +1,4 @@
+using Games;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;

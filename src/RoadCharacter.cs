@@ -1,3 +1,4 @@
+using Games;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -50,7 +50,7 @@ namespace Games.Apple
         {
             // Flips the character with the X scale: +1 faces the left tree and -1 faces any other
             // position.
-            selfTransform.localScale = new Vector3((threePosition == AppleThreePosition.Left ? 1 : -1), 1f, 1f);
+            selfTransform.localScale = new Vector3((threePosition == AppleThreePosition.left ? 1 : -1), 1f, 1f);
         }
 
         public void PickUpFruit(AppleThreeFruit fruit)

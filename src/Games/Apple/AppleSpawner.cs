@@ -49,7 +49,7 @@ namespace Games.Apple
 		private void SpawnFruit()
 		{
 			AppleThree tree = GetTree();
-			if (tree.ThreePosition == AppleThreePosition.Left)
+			if (tree.ThreePosition == AppleThreePosition.left)
 			{
 				tree.SpawnFruit(conePool.GetObjectFromPool());
 			}
@@ -98,7 +98,7 @@ namespace Games.Apple
 		{
 			// Must pick the same pool as SpawnFruit, so each fruit prefab's inspector position has
 			// to match the side its tree spawns it for.
-			if (fruit.ThreePosition == AppleThreePosition.Left)
+			if (fruit.ThreePosition == AppleThreePosition.left)
 			{
 				conePool.ReleaseObject(fruit);
 			}

@@ -3,7 +3,6 @@ namespace Games.Brushwood
     using System.Collections.Generic;
     using Common.SoundController;
     using UnityEngine;
-    using UnityEngine.UI.Extensions;
     using Zenject;
 
     /// <summary>

@@ -2,7 +2,6 @@ namespace Games.Caterpillar
 {
     using DG.Tweening;
     using UnityEngine;
-    using UnityEngine.UI.Extensions;
 
     public class CaterpillarBatterfly : MonoBehaviour
     {

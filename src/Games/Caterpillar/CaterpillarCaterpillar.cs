@@ -5,7 +5,6 @@ namespace Games.Caterpillar
     using System.Linq;
     using DG.Tweening;
     using UnityEngine;
-    using UnityEngine.UI.Extensions;
 
     public class CaterpillarCaterpillar : CaterpillarClickableObject
     {

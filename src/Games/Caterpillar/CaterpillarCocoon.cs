@@ -5,7 +5,6 @@ namespace Games.Caterpillar
     using Common.SoundController;
     using DG.Tweening;
     using UnityEngine;
-    using UnityEngine.UI.Extensions;
     using Zenject;
 
     public class CaterpillarCocoon : CaterpillarClickableObject

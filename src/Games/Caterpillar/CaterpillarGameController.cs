@@ -7,7 +7,6 @@ namespace Games.Caterpillar
     using DG.Tweening;
     using TMPro;
     using UnityEngine;
-    using UnityEngine.UI.Extensions;
     using Zenject;
 
     public class CaterpillarGameController : BaseGameController<CaterpillarGameController>
