@@ -42,7 +42,7 @@ public class PicnicCharacterGonya : PicnicAbstractCharacter
     {
         // The left arm is checked for both. The endless idle yoyos are killed before the base
         // tween starts so they cannot drag the arms back.
-        if (_armLeft.transform.IsTweening())
+        if (_armLeft.transform.DOIsTweening())
         {
             _armLeft.transform .DOKill();
             _armRight.transform.DOKill();

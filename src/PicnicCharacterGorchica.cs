@@ -43,7 +43,7 @@ public class PicnicCharacterGorchica : PicnicAbstractCharacter
         IdleAnimationStop();
         // A running mouth tween is killed before the fade so it cannot keep animating the hidden
         // mouth.
-        if (_faceMouthEat.transform.IsTweening())
+        if (_faceMouthEat.transform.DOIsTweening())
         {
             _faceMouthEat.transform.DOKill();
         }
@@ -63,7 +63,7 @@ public class PicnicCharacterGorchica : PicnicAbstractCharacter
 
     protected override void ArmsBase()
     {
-        if (_armLeft.transform.IsTweening())
+        if (_armLeft.transform.DOIsTweening())
         {
             _armLeft  .transform.DOKill();
             _armRight .transform.DOKill();
@@ -121,7 +121,7 @@ public class PicnicCharacterGorchica : PicnicAbstractCharacter
     {
         // IdleAnimationStart reruns after every blink, so the sway is started only when none is
         // running. From 0° the body goes to -3°, then loops between -3° and 3°.
-        if (!_body.IsTweening())
+        if (!_body.DOIsTweening())
         {
             _body  .DOLocalRotate(Vector3.forward * (_body.localEulerAngles.z - 3.0f), 0.5f).SetEase(Ease.Linear).OnComplete(
                 () =>

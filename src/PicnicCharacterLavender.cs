@@ -49,7 +49,7 @@ public class PicnicCharacterLavender : PicnicAbstractCharacter
     /// </summary>
     public override void StandHappy()
     {
-        if (_faceMouthEat.transform.IsTweening())
+        if (_faceMouthEat.transform.DOIsTweening())
         {
             _faceMouthEat.transform.DOKill();
         }
@@ -71,7 +71,7 @@ public class PicnicCharacterLavender : PicnicAbstractCharacter
 
     protected override void ArmsBase()
     {
-        if (_armLeft.transform.IsTweening())
+        if (_armLeft.transform.DOIsTweening())
         {
             _armLeft  .transform.DOKill();
             _armRight .transform.DOKill();
@@ -129,7 +129,7 @@ public class PicnicCharacterLavender : PicnicAbstractCharacter
     {
         // IdleAnimationStart reruns after every blink, so each sway starts only if that part is
         // not already tweening. From 0° the body goes to -1.5°, then loops between -1.5° and 1.5°.
-        if (!_body.IsTweening())
+        if (!_body.DOIsTweening())
         {
             _body  .DOLocalRotate(Vector3.forward * (_body.localEulerAngles.z - 1.5f), 1.0f).OnComplete(
                 () =>
@@ -140,14 +140,14 @@ public class PicnicCharacterLavender : PicnicAbstractCharacter
                 }
             );
         }
-        if (!_legLeft.IsTweening())
+        if (!_legLeft.DOIsTweening())
         {
             // The target is the leg's world Z angle plus 3.5°, applied as a local rotation.
             _legLeft.DOLocalRotate(Vector3.forward * (_legLeft.eulerAngles.z + 3.5f), 1.5f)
                 .SetLoops(-1, LoopType.Yoyo)
                 .SetEase(Ease.InOutSine);
         }
-        if (!_legRight.IsTweening())
+        if (!_legRight.DOIsTweening())
         {
             // The 0.3 s delay keeps the right leg out of step with the left.
             _legRight.DOLocalRotate(Vector3.forward * (_legRight.eulerAngles.z + 2.5f), 1.5f)

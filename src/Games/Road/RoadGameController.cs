@@ -136,7 +136,7 @@ namespace Games.Road
 
         protected override void Init()
         {
-            FirstSolution = new SerializedPrefsBool($"Level.{LevelId.GameMushroom.ToString()}.FirstSolution".EncryptToBase64());
+            FirstSolution = new SerializedPrefsBool($"Level.{LevelId.GameRoad.ToString()}.FirstSolution".EncryptToBase64());
 
             routine = null;
             PopupWin.LevelToReturn = LevelId.Picnic;

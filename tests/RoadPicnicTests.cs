@@ -1,0 +1,394 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Advertisment;
+using Analytics;
+using Common.ContentService;
+using Games;
+using Games.Picnic;
+using Games.Road;
+using InAppPurchasing;
+using Localization;
+using PushNotifications;
+using SoundsFramework;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+public class RoadPicnicTests : IDisposable
+{
+    private static readonly Vector2 CatPoint = new Vector2(-20f, 10f);
+    private static readonly Vector2 ShurupPoint = new Vector2(-20f, -10f);
+    private static readonly Vector2 SazhikPoint = new Vector2(-16f, -10f);
+    private static readonly Vector2 CarPoint = new Vector2(-20f, -20f);
+    private static readonly Vector2 ClosePoint = new Vector2(30f, 30f);
+
+    private static readonly Vector2 BasketPoint = new Vector2(-10f, 0f);
+    private static readonly Vector2 TableClothPoint = new Vector2(-5f, 5f);
+    private static readonly Vector2 GuestPoint = new Vector2(5f, 5f);
+    private static readonly Vector2 BerriesButtonPoint = new Vector2(10f, 10f);
+    private static readonly Vector2 RawPoint = new Vector2(-5f, -8f);
+    private static readonly Vector2 FirePoint = new Vector2(0f, -8f);
+    private static readonly Vector2 FriedPoint = new Vector2(-5f, -14f);
+    private static readonly Vector2 PlaidPoint = new Vector2(5f, -14f);
+
+    private readonly List<PopupId> _shown = new List<PopupId>();
+    private readonly List<PopupId> _closed = new List<PopupId>();
+
+    public RoadPicnicTests()
+    {
+        Scenes.Start();
+        DiContainer container = Scenes.Container;
+        // GlobalInstaller's lines that the two games and their popups reach (ads through the Scenes record).
+        Installer<CommonSubmoduleInstaller>.Install(container);
+        Installer<LocalPushNotificationInstaller<CatsPushController, LocalPushRequestChecker>>.Install(container);
+        Installer<GlobalPushNotificationInstaller>.Install(container);
+        container.BindInterfacesAndSelfTo<RateController>().AsSingle();
+        Installer<AdvertismentInstaller<AdvertismentController, AppodealAdBehavior>>.Install(container);
+        Installer<FeedbackInstaller<FeedbackController, LocalFeedbackRequestChecker>>.Install(container);
+        Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(container);
+        container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
+        container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
+        container.Bind<IInternetConnection>().To<Online>().AsSingle();
+        InAppPurchasingInstaller.Install(container, Player.Prefab(null, root => Rig(root.AddComponent<InAppController>())));
+        Installer<ContentServiceInstaller>.Install(container);
+        container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
+        container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
+        container.Instantiate<CharacterConfigHolder>();
+        // Bound after the project context started: its start hands the analytics service over.
+        container.Resolve<AnalyticsBaseEventsSender>().Initialize();
+        Scenes.PopupManager.OnPopupShow += _shown.Add;
+        Scenes.PopupManager.OnPopupClose += _closed.Add;
+        AppMetrica.ReportedEvents.Clear();
+    }
+
+    public void Dispose()
+    {
+        var exceptions = Player.Exceptions.ToArray();
+        Player.Reset();
+        PicnicController.ResetProgress();
+        GameController.BasementGameComplete = false;
+        GameController.UnlockNewProduct = false;
+        GameController.ProductsFromBasement.Clear();
+        Assert.Empty(exceptions);
+    }
+
+    // ---------------------------------------------------------------- Road
+
+    [Fact]
+    public void TheCarDrivenPastEveryObstacleEndsTheRoadWithTheWinPopupThatReturnsToThePicnic()
+    {
+        // Back from the basement.
+        GameController.BasementGameComplete = true;
+        BuildRoad();
+        Scenes.Scene(LevelId.Picnic);
+        Scenes.Popup<PopupWin>(PopupId.MiniGameWin);
+        Scenes.Load(LevelId.GameRoad);
+        var game = RoadGameController.Instance;
+        var quest = (RoadQuestLanding)Scenes.Get(game, "_roadQuest");
+        var camera = (Transform)Scenes.Get(game, "cameraTR");
+
+        // The cat in the street taken into the car fills the quest; the camera turns to the characters.
+        Player.Tap(CatPoint);
+        Player.RunSeconds(1f);
+        Assert.Empty(quest._catsInStreetStack);
+        Player.RunSeconds(4f);
+        Drag(ShurupPoint, CarPoint);
+        Assert.Equal(CharacterID.Shurup, GameController.SelectedCharacter);
+
+        var obstacles = game.RoadGenerator.GeneratedObstacles;
+        Assert.Equal(2, obstacles.Count);
+        Assert.True(Player.RunUntil(() => Math.Abs(camera.position.x - obstacles[0].ObstacleCameraPivot.position.x) < 0.001f));
+        // Only the first obstacle not yet fixed takes a tap.
+        Player.Tap(obstacles[1].transform.position);
+        Player.RunSeconds(1f);
+        Assert.False(obstacles[1].Fixed);
+        Player.Tap(obstacles[0].transform.position);
+        Assert.True(Player.RunUntil(() => Math.Abs(camera.position.x - obstacles[1].ObstacleCameraPivot.position.x) < 0.001f));
+        Assert.True(obstacles[0].Fixed);
+        Player.Tap(obstacles[1].transform.position);
+
+        Assert.True(Player.RunUntil(() => Scenes.PopupManager.IsAnyPopupsOpened));
+        Assert.Equal(game.RoadGenerator.FinishPoint.x + 5f, camera.position.x, 3);
+        Assert.Equal(BaseGameState.Ended, game.State);
+        Assert.Equal(new[] { PopupId.MiniGameWin }, _shown);
+        Assert.Contains(AppMetrica.ReportedEvents, e => e.Parameters != null && e.Parameters.ContainsKey("finish_2_GameRoad"));
+        // The first win is kept under the road's own key.
+        Assert.True(PlayerPrefs.HasKey("Level.GameRoad.FirstSolution".EncryptToBase64()));
+        Assert.False(PlayerPrefs.HasKey("Level.GameMushroom.FirstSolution".EncryptToBase64()));
+
+        Scenes.PopupManager.ClosePopup();
+        Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "Picnic"));
+    }
+
+    [Fact]
+    public void TheProductUnlockedAfterAPicnicShowsInItsPopupThenTheSecondCycleAsksForTheRate()
+    {
+        // The picnic of the second cycle has just ended; every product but the banana is open.
+        GameController.UnlockNewProduct = true;
+        GameController.CompletedGameCycles.Value = 2;
+        ProductConfig.Config.FindAll(product => product.Product != ProductId.banana).ForEach(product => product.IsUnlocked = true);
+        var banana = Player.Prefab(null, root =>
+        {
+            root.AddComponent<BoxCollider>();
+            root.AddComponent<tk2dUIItem>();
+            Rig(root.AddComponent<GameProduct>(), "_productID", ProductId.banana);
+        }).GetComponent<GameProduct>();
+        Scenes.Popup<PopupUnlockProduct>(PopupId.UnlockProduct, (popup, window) =>
+        {
+            Rig(popup, "products", new List<GameProduct> { banana });
+            Rig(Scenes.Button<PopupUnlockProductCloseButton>(ClosePoint, window), "_popupUnlockProduct", popup);
+        });
+        Scenes.Popup<PopupScreenWindow>(PopupId.Rate);
+        BuildRoad();
+        Scenes.Load(LevelId.GameRoad);
+
+        Assert.Equal(new[] { PopupId.UnlockProduct }, _shown);
+        Assert.True(ProductConfig.Config.Find(product => product.Product == ProductId.banana).IsJustUnlocked);
+        var shownProduct = UnityEngine.Object.FindObjectsOfType<GameProduct>().Single();
+        Assert.Equal(ProductId.banana, shownProduct.ProductID);
+        Assert.Equal(30, shownProduct.gameObject.layer);
+        Assert.False(shownProduct.DragEnabled);
+
+        // A second tap while the product flies to the door closes nothing more.
+        Player.RunSeconds(1f);
+        Player.Tap(ClosePoint);
+        Player.Tap(ClosePoint);
+        Player.RunSeconds(2f);
+        Assert.Equal(new[] { PopupId.UnlockProduct }, _closed);
+        Assert.Equal(new[] { PopupId.UnlockProduct, PopupId.Rate }, _shown);
+        Assert.Equal(2, GameController.LastCallVoteCompletedGameCycles.Value);
+    }
+
+    // ---------------------------------------------------------------- Picnic
+
+    [Fact]
+    public void APicnicRoundFeedsTheGuestCooksTheWonGameAndEndsTheCycleBackToTheRoad()
+    {
+        GameController.ProductsFromBasement.Add(ProductId.tomato);
+        BuildPicnic();
+        Scenes.Scene(LevelId.GameRoad);
+        Scenes.Popup<PopupWin>(PopupId.MiniGameWin);
+        Scenes.Load(LevelId.Picnic);
+        var game = PicnicController.Instance;
+        var guest = ((List<PicnicAbstractCharacter>)Scenes.Get(game, "guests")).Single();
+        // No character chosen on the road: Sazhik comes, and wishes for the basement's tomato.
+        Assert.Equal(CharacterID.Sazhik, GameController.SelectedCharacter);
+        Assert.Equal(ProductId.tomato, guest.ProductWish);
+
+        // The basket tapped lays the food on the cloth; the tomato fed to Sazhik ends the enter phase.
+        Player.Tap(BasketPoint);
+        Player.RunSeconds(1.5f);
+        Drag(TableClothPoint, GuestPoint);
+        Assert.False(guest.BoxCollider.enabled);
+        Player.RunSeconds(4.5f);
+        Assert.True(((Transform)Scenes.Get(game, "brushwoodLevelButton")).localScale.x >= 1f);
+
+        // Back from the brushwood game the round's game (cycle 0: berries) waits on its button.
+        GameController.BrushwoodGameComplete = true;
+        Scenes.Load(LevelId.Picnic);
+        Player.RunSeconds(1.5f);
+        var berriesButton = ((List<LevelChangerButton>)Scenes.Get(PicnicController.Instance, "_levelsButtons")).Single();
+        Assert.True(berriesButton.gameObject.activeSelf);
+        Assert.True(berriesButton.transform.localScale.x >= 1f);
+
+        // Back from the berries game: its berries go to the fire, then onto the plaid, and the cats eat.
+        PicnicController.WinLevel(LevelId.GameBerries);
+        Scenes.Load(LevelId.Picnic);
+        Drag(RawPoint, FirePoint);
+        Player.RunSeconds(1f);
+        Drag(FriedPoint, PlaidPoint);
+        Player.RunSeconds(2f);
+
+        Assert.Equal(BaseGameState.Ended, PicnicController.Instance.State);
+        Assert.Equal(1, GameController.CompletedGameCycles.Value);
+        Assert.True(GameController.UnlockNewProduct);
+        Assert.Equal(CharacterID.Sazhik, GameController.LastPlayedCharacter);
+        Assert.True(CharacterConfig.Config.Find(config => config.Character == CharacterID.Sazhik).OnCooldown);
+        Assert.Equal(0, PicnicController.WinLevelsCount);
+        Assert.Equal(LevelId.GameRoad, PopupWin.LevelToReturn);
+        Assert.True(Player.RunUntil(() => Scenes.PopupManager.IsAnyPopupsOpened));
+        Scenes.PopupManager.ClosePopup();
+        Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "GameRoad"));
+    }
+
+    // ---------------------------------------------------------------- builders
+
+    private static void Drag(Vector2 from, Vector2 to)
+    {
+        Player.Press(from);
+        Player.RunFrames(1);
+        Player.Move((from + to) / 2f);
+        Player.RunFrames(1);
+        Player.Move(to);
+        Player.RunFrames(1);
+        Player.Release(to);
+        Player.RunFrames(1);
+    }
+
+    private static T At<T>(Transform parent, Vector2 point, bool collider = false) where T : Component
+    {
+        var item = Scenes.Child(parent, typeof(T).Name);
+        item.transform.position = point;
+        if (collider)
+        {
+            item.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
+        }
+        return item.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// Sets the named fields, then fills each empty serialized reference to engine content (transform,
+    /// sprite, collider, particles, text...) with a child of its own, as the scene's art holds them;
+    /// an empty list of the game's classes becomes an empty list.
+    /// </summary>
+    private static T Rig<T>(T component, params object[] fields) where T : Component
+    {
+        for (var i = 0; i < fields.Length; i += 2)
+        {
+            Scenes.Set(component, (string)fields[i], fields[i + 1]);
+        }
+        for (var type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+        {
+            foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                var serialized = field.IsPublic ? !field.IsNotSerialized : field.IsDefined(typeof(SerializeField));
+                if (!serialized || field.GetValue(component) != null)
+                {
+                    continue;
+                }
+                var list = field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>);
+                var contentType = list ? field.FieldType.GetGenericArguments()[0] : field.FieldType;
+                object content = null;
+                if (contentType.Assembly == typeof(Transform).Assembly)
+                {
+                    var child = Scenes.Child(component.transform, field.Name);
+                    content = contentType == typeof(GameObject) ? child : contentType == typeof(Transform) ? child.transform : (object)child.AddComponent(contentType);
+                }
+                if (list)
+                {
+                    var items = (System.Collections.IList)Activator.CreateInstance(field.FieldType);
+                    if (content != null)
+                    {
+                        items.Add(content);
+                    }
+                    content = items;
+                }
+                field.SetValue(component, content);
+            }
+        }
+        return component;
+    }
+
+    /// <summary>GameRoad: the controller, its road (two tap obstacles), the cat quest, Shurup (open) and Sazhik (ads), the car.</summary>
+    private static void BuildRoad()
+    {
+        // The dirt (the father's obstacle) was cleared on an earlier drive.
+        PlayerPrefs.SetInt("Gameplay.SpawnDirtObstacle", 0);
+        var scenery = Enumerable.Range(0, 2).Select(i => Player.Prefab(null, null)).ToList();
+        var obstacles = new List<RoadObstacleBase> { Obstacle<RoadObstacleMole>(), Obstacle<RoadObstacleTree>() };
+        Scenes.Scene(LevelId.GameRoad, () =>
+        {
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            var root = new GameObject("Road").transform;
+            var game = root.gameObject.AddComponent<RoadGameController>();
+            var generator = Rig(Scenes.Child(root, "Generator").AddComponent<RoadGenerator>(),
+                "_obstacleSamples", obstacles, "frontHillSample", scenery, "treesSample", scenery, "backHillSample", scenery,
+                "fruitSample", scenery, "bushesSample", scenery, "roadSample", scenery, "roadLenght", 20f, "frontHillLenght", 10f,
+                "roadPartLenght", 10f, "obstacleGenerationLenght", 10f, "fruitLenghtMin", 5f, "fruitLenghtMax", 5f,
+                "bushesLenghtMin", 5f, "bushesLenghtMax", 5f);
+            ((Transform)Scenes.Get(generator, "obstacleStartGenerationPivot")).position = new Vector3(5f, 0f, 0f);
+
+            var car = At<RoadCar>(root, CarPoint, true);
+            var characters = new List<RoadCharacter>
+            {
+                Rig(Scenes.Button<RoadCharacter>(ShurupPoint, root), "character", CharacterID.Shurup, "_car", car),
+                Rig(Scenes.Button<RoadCharacter>(SazhikPoint, root), "character", CharacterID.Sazhik, "_car", car)
+            };
+            var inCar = characters.Select(character => Rig(Scenes.Child(root, "InCar").AddComponent<RoadCharacterInCar>(), "character", character.Character)).ToList();
+
+            var quest = Scenes.Child(root, "Quest").AddComponent<RoadQuestLanding>();
+            var bucket = Scenes.Child(root, "Bucket").AddComponent<RoadCarBucket>();
+            var seat = Rig(Scenes.Button<RoadCatButton>(CarPoint + Vector2.up * 3f, bucket.transform), "RoadCatId", RoadCatsId.Kompot);
+            var cat = Rig(Scenes.Button<RoadCatButton>(CatPoint, root), "RoadCatId", RoadCatsId.Kompot, "_car", bucket);
+            Rig(bucket, "_dupeCatInCar", new List<RoadCatButton> { seat }, "_roadQuestLanding", quest);
+            Rig(quest, "_catsInStreetStack", new List<RoadCatButton> { cat }, "_roadGame", game);
+
+            Rig(game, "characters", characters, "charactersInCar", inCar, "roadGenerator", generator, "_roadQuest", quest,
+                "mama", Rig(Scenes.Child(root, "Mama").AddComponent<RoadMama>()),
+                "motherOfCatsInCar", Scenes.Child(root, "MamaInCar").AddComponent<RoadCharacterInCar>(),
+                "motherOfCatsNearDoor", Scenes.Child(root, "MamaAtDoor").AddComponent<RoadCharacterInCar>(),
+                "_bgMusicController", Scenes.Child(root, "Music").AddComponent<BGMusicController>());
+        });
+    }
+
+    private static RoadObstacleBase Obstacle<T>() where T : RoadObstacleBase
+    {
+        return Player.Prefab(null, root =>
+        {
+            root.AddComponent<tk2dUIItem>();
+            Rig(root.AddComponent<T>(), "_boxCollider", root.AddComponent<BoxCollider>());
+        }).GetComponent<T>();
+    }
+
+    /// <summary>Picnic: Sazhik as the guest, the basket, the tomato's prefab, the berries' button and their cooking (raw, fried, on the plaid).</summary>
+    private static void BuildPicnic()
+    {
+        var tomato = Player.Prefab(null, root =>
+        {
+            root.AddComponent<BoxCollider>();
+            root.AddComponent<tk2dUIItem>();
+            Rig(root.AddComponent<PicnicProduct>(), "_productID", ProductId.tomato);
+        }).GetComponent<PicnicProduct>();
+        Scenes.Scene(LevelId.Picnic, () =>
+        {
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            var root = new GameObject("Picnic").transform;
+            var game = root.gameObject.AddComponent<PicnicController>();
+            var guest = At<PicnicCharacterSazhik>(root, GuestPoint, true);
+            Rig(guest, "character", CharacterID.Sazhik, "boxCollider", guest.GetComponent<BoxCollider>(),
+                "_mouthPath", new List<Transform> { Scenes.Child(guest.transform, "Mouth").transform });
+            var basket = Scenes.Button<PicnicBasket>(BasketPoint, root);
+            Rig(basket, "boxCollider", basket.GetComponent<BoxCollider>());
+            var berriesButton = Rig(Scenes.Button<LevelChangerButton>(BerriesButtonPoint, root), "_levelId", LevelId.GameBerries);
+
+            var onPlaid = Rig(Scenes.Child(root, "BerriesOnPlaid").AddComponent<PicnicProductFriedOnPlaid>(), "levelID", LevelId.GameBerries);
+            var fried = Rig(Scenes.Button<PicnicProductFried>(FriedPoint, root), "nextStatement", onPlaid);
+            var raw = Rig(Scenes.Button<PicnicProductOnPlaid>(RawPoint, root), "_productID", LevelId.GameBerries, "nextState", fried);
+            raw.gameObject.SetActive(false);
+            Rig(At<PicnicFireplace>(root, FirePoint, true));
+            Rig(At<PicnicPlaid>(root, PlaidPoint, true));
+            GameObject.Find("SceneContext").AddComponent<PicnicBindings>().CookObjects.Add(raw);
+
+            Rig(game, "guests", new List<PicnicAbstractCharacter> { guest }, "allcharacters", new List<PicnicAbstractCharacter> { guest },
+                "productPrefabs", new List<PicnicProduct> { tomato }, "_levelsButtons", new List<LevelChangerButton> { berriesButton },
+                "basket", basket, "_bgMusicController", Scenes.Child(root, "Music").AddComponent<BGMusicController>());
+            ((List<Transform>)Scenes.Get(game, "onTableClothProductPivots"))[0].position = TableClothPoint;
+        });
+    }
+
+    /// <summary>The connection check (issue 13 brings InternetConnection): online.</summary>
+    private class Online : IInternetConnection
+    {
+        public bool IsInternetExists => true;
+
+        public void CheckConnection(Action onSuccess, Action onFail, LostInternetMessage messageType = LostInternetMessage.none) => onSuccess();
+
+        public void ShowLostInternetMessage(LostInternetMessage messageType, Action onClose = null)
+        {
+        }
+    }
+
+    /// <summary>The Picnic scene's bindings of its level effects (none here) and cook objects.</summary>
+    private class PicnicBindings : MonoInstaller
+    {
+        public readonly List<IPicnicLevelCookObject> CookObjects = new List<IPicnicLevelCookObject>();
+
+        public override void InstallBindings()
+        {
+            Container.Bind<List<IPicnicLevelEffectObject>>().FromInstance(new List<IPicnicLevelEffectObject>());
+            Container.Bind<List<IPicnicLevelCookObject>>().FromInstance(CookObjects);
+        }
+    }
+}
