@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Analytics;
+using Localization;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -14,6 +15,8 @@ public class ServicesTests : IDisposable
         public override void InstallBindings()
         {
             Installer<CommonSubmoduleInstaller>.Install(Container);
+            Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Container);
+            Installer<InternetConnectionInstaller<InternetConnection>>.Install(Container);
             Container.BindInterfacesAndSelfTo<ScreenNeverSleep>().AsSingle().NonLazy();
             Container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
             Container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
@@ -24,6 +27,7 @@ public class ServicesTests : IDisposable
     {
         Player.Reset();
         AppMetrica.ReportedEvents.Clear();
+        NativeDialogs.Shown.Clear();
     }
 
     public void Dispose()
@@ -59,6 +63,35 @@ public class ServicesTests : IDisposable
         Assert.Equal(string.Empty, AppMetrica.ReportedEvents[0].Parameters["start_L_5"]);
         Assert.Equal("GAME", LastEvent.Message);
         Assert.Equal("2", LastEvent.Parameters["Time_to_finish_L_5"]);
+    }
+
+    [Fact]
+    public void CheckConnection_Offline_FailsAndShowsTheLostInternetMessage()
+    {
+        var connection = StartProject().Resolve<IInternetConnection>();
+        Player.InternetReachability = NetworkReachability.NotReachable;
+        var results = new List<string>();
+
+        connection.CheckConnection(() => results.Add("success"), () => results.Add("fail"), LostInternetMessage.transition);
+
+        Assert.Equal(new List<string> { "fail" }, results);
+        var dialog = Assert.Single(NativeDialogs.Shown);
+        Assert.Equal("Attention", dialog.Title);
+        Assert.Equal("No internet connection: connect and try again.", dialog.Message);
+        Assert.Equal(new[] { "OK" }, dialog.Buttons);
+    }
+
+    [Fact]
+    public void CheckConnection_OfflineWithKindNone_FailsWithoutAMessage()
+    {
+        var connection = StartProject().Resolve<IInternetConnection>();
+        Player.InternetReachability = NetworkReachability.NotReachable;
+        var failed = false;
+
+        connection.CheckConnection(() => { }, () => failed = true);
+
+        Assert.True(failed);
+        Assert.Empty(NativeDialogs.Shown);
     }
 
     [Fact]
