@@ -1,6 +1,6 @@
+using Games;
 using System.Collections.Generic;
 using DG.Tweening;
-using Games;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Zenject;

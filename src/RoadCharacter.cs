@@ -1,10 +1,10 @@
+using Games;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Analytics;
 using DG.Tweening;
-using Games;
 using Games.Road;
 using TMPro;
 using UnityEngine;
