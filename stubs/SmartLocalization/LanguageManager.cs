@@ -8,7 +8,7 @@ using UnityEngine;
 namespace SmartLocalization
 {
     /// <summary>
-    /// Made on first use on its own GameObject, with the default language of the settings file
+    /// Made on first use on its own GameObject in the world, with the default language of the settings file
     /// loaded. The settings file maps each supported language code to its English name, which is
     /// matched against Application.systemLanguage; each language has a file of key/text pairs.
     /// </summary>
@@ -30,7 +30,9 @@ namespace SmartLocalization
         {
             get
             {
-                if (_instance == null)
+                // One made while the engine tears the world down (a listener's OnDisable) is not in
+                // the world afterwards: a new one replaces it.
+                if (_instance == null || FindObjectOfType<LanguageManager>() != _instance)
                 {
                     _instance = new GameObject("LanguageManager").AddComponent<LanguageManager>();
                     _instance.LoadSettings();
