@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Advertisment;
 using Analytics;
+using AppodealAds.Unity.Api;
 using Common.ContentService;
 using Games;
 using Games.Picnic;
@@ -22,6 +23,7 @@ public class RoadPicnicTests : IDisposable
     private static readonly Vector2 ShurupPoint = new Vector2(-20f, -10f);
     private static readonly Vector2 SazhikPoint = new Vector2(-16f, -10f);
     private static readonly Vector2 CarPoint = new Vector2(-20f, -20f);
+    private static readonly Vector2 FatherPoint = new Vector2(0f, -30f);
     private static readonly Vector2 ClosePoint = new Vector2(30f, 30f);
 
     private static readonly Vector2 BasketPoint = new Vector2(-10f, 0f);
@@ -46,6 +48,7 @@ public class RoadPicnicTests : IDisposable
         Installer<GlobalPushNotificationInstaller>.Install(container);
         container.BindInterfacesAndSelfTo<RateController>().AsSingle();
         Installer<AdvertismentInstaller<AdvertismentController, AppodealAdBehavior>>.Install(container);
+        container.Bind<IAskForConsent>().To<Consented>().AsSingle();
         Installer<FeedbackInstaller<FeedbackController, LocalFeedbackRequestChecker>>.Install(container);
         Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(container);
         container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
@@ -67,6 +70,7 @@ public class RoadPicnicTests : IDisposable
     {
         var exceptions = Player.Exceptions.ToArray();
         Player.Reset();
+        Appodeal.Reset();
         PicnicController.ResetProgress();
         GameController.BasementGameComplete = false;
         GameController.UnlockNewProduct = false;
@@ -79,38 +83,26 @@ public class RoadPicnicTests : IDisposable
     [Fact]
     public void TheCarDrivenPastEveryObstacleEndsTheRoadWithTheWinPopupThatReturnsToThePicnic()
     {
-        // Back from the basement.
-        GameController.BasementGameComplete = true;
-        BuildRoad();
         Scenes.Scene(LevelId.Picnic);
         Scenes.Popup<PopupWin>(PopupId.MiniGameWin);
-        Scenes.Load(LevelId.GameRoad);
-        var game = RoadGameController.Instance;
-        var quest = (RoadQuestLanding)Scenes.Get(game, "_roadQuest");
-        var camera = (Transform)Scenes.Get(game, "cameraTR");
-
-        // The cat in the street taken into the car fills the quest; the camera turns to the characters.
-        Player.Tap(CatPoint);
-        Player.RunSeconds(1f);
-        Assert.Empty(quest._catsInStreetStack);
-        Player.RunSeconds(4f);
+        var game = StartRoad(false);
         Drag(ShurupPoint, CarPoint);
         Assert.Equal(CharacterID.Shurup, GameController.SelectedCharacter);
 
         var obstacles = game.RoadGenerator.GeneratedObstacles;
         Assert.Equal(2, obstacles.Count);
-        Assert.True(Player.RunUntil(() => Math.Abs(camera.position.x - obstacles[0].ObstacleCameraPivot.position.x) < 0.001f));
+        Assert.True(Player.RunUntil(() => CarAt(game, obstacles[0])));
         // Only the first obstacle not yet fixed takes a tap.
         Player.Tap(obstacles[1].transform.position);
         Player.RunSeconds(1f);
         Assert.False(obstacles[1].Fixed);
         Player.Tap(obstacles[0].transform.position);
-        Assert.True(Player.RunUntil(() => Math.Abs(camera.position.x - obstacles[1].ObstacleCameraPivot.position.x) < 0.001f));
+        Assert.True(Player.RunUntil(() => CarAt(game, obstacles[1])));
         Assert.True(obstacles[0].Fixed);
         Player.Tap(obstacles[1].transform.position);
 
         Assert.True(Player.RunUntil(() => Scenes.PopupManager.IsAnyPopupsOpened));
-        Assert.Equal(game.RoadGenerator.FinishPoint.x + 5f, camera.position.x, 3);
+        Assert.Equal(game.RoadGenerator.FinishPoint.x + 5f, ((Transform)Scenes.Get(game, "cameraTR")).position.x, 3);
         Assert.Equal(BaseGameState.Ended, game.State);
         Assert.Equal(new[] { PopupId.MiniGameWin }, _shown);
         Assert.Contains(AppMetrica.ReportedEvents, e => e.Parameters != null && e.Parameters.ContainsKey("finish_2_GameRoad"));
@@ -120,6 +112,54 @@ public class RoadPicnicTests : IDisposable
 
         Scenes.PopupManager.ClosePopup();
         Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "Picnic"));
+    }
+
+    [Fact]
+    public void TheDirtHoldsTheCarUntilTheFatherTappedFiveTimesPushesItOutAndNoLaterRoadHasDirt()
+    {
+        var game = StartRoad(true);
+        Drag(ShurupPoint, CarPoint);
+        var dirt = game.RoadGenerator.GeneratedObstacles[0];
+        Assert.IsType<RoadObstacleDirt>(dirt);
+        var father = UnityEngine.Object.FindObjectOfType<RoadPapaDirtAnimatorController>();
+        Assert.True(Player.RunUntil(() => father.GetComponent<BoxCollider>().enabled));
+
+        // A tap during a push is dropped: four pushes leave the car in the dirt.
+        for (var tap = 0; tap < 4; tap++)
+        {
+            Player.Tap(FatherPoint);
+            Player.Tap(FatherPoint);
+            Player.RunSeconds(2.1f);
+        }
+        Assert.Equal("1", ((TMPro.TextMeshPro)Scenes.Get(father, "_pimpCounterVisualizer")).text);
+        Assert.False(dirt.Fixed);
+        Player.Tap(FatherPoint);
+        Assert.True(Player.RunUntil(() => dirt.Fixed));
+        Assert.Equal(1f, ((tk2dUIProgressBar)Scenes.Get(father, "_progressBar")).Value);
+        Assert.Equal(0, PlayerPrefs.GetInt("Gameplay.SpawnDirtObstacle", 1));
+        Assert.True(Player.RunUntil(() => CarAt(game, game.RoadGenerator.GeneratedObstacles[1])));
+    }
+
+    [Fact]
+    public void ACharacterOpenForAdsDroppedOnTheCarAsksForItsAdAndTheWatchedVideoTakesItToTheRoad()
+    {
+        Scenes.Popup<PopupFullVersionWithAds>(PopupId.OpenForAds, (popup, window) => Rig(popup));
+        var game = StartRoad(false);
+        var sazhik = CharacterConfig.Config.Find(config => config.Character == CharacterID.Sazhik);
+        Drag(SazhikPoint, CarPoint);
+        Player.RunSeconds(1f);
+        Assert.Equal(new[] { PopupId.OpenForAds }, _shown);
+        Assert.Equal(CharacterID.None, GameController.SelectedCharacter);
+        Assert.Equal(SazhikPoint, (Vector2)((List<RoadCharacter>)Scenes.Get(game, "characters"))[1].transform.position);
+
+        // The popup's watch button (its inspector message) shows the rewarded video; the stand-in rewards and closes it.
+        var popup = UnityEngine.Object.FindObjectOfType<PopupFullVersionWithAds>();
+        typeof(PopupFullVersionWithAds).GetMethod("ShowRewardedVideoAds", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(popup, null);
+        Player.RunSeconds(1.5f);
+        Assert.True(sazhik.Opened);
+        Assert.Equal(new[] { PopupId.OpenForAds }, _closed);
+        Assert.Equal(CharacterID.Sazhik, GameController.SelectedCharacter);
+        Assert.True(Player.RunUntil(() => CarAt(game, game.RoadGenerator.GeneratedObstacles[0])));
     }
 
     [Fact]
@@ -213,7 +253,48 @@ public class RoadPicnicTests : IDisposable
         Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "GameRoad"));
     }
 
+    [Fact]
+    public void FromTheFifthCycleNoGameComesThreeRoundsInARowThoughTheRoadResetsEachPicnic()
+    {
+        GameController.CompletedGameCycles.Value = 5;
+        BuildPicnic();
+        UnityEngine.Random.InitState(5);
+        var levelsToPlay = typeof(PicnicController).GetField("levelsToPlay", BindingFlags.NonPublic | BindingFlags.Static);
+        var rounds = new List<List<LevelId>>();
+        for (var round = 0; round < 12; round++)
+        {
+            PicnicController.ResetProgress();
+            Scenes.Load(LevelId.Picnic);
+            rounds.Add(new List<LevelId>((List<LevelId>)levelsToPlay.GetValue(null)));
+        }
+
+        for (var round = 2; round < rounds.Count; round++)
+        {
+            Assert.DoesNotContain(rounds[round], game => game != LevelId.GameTent && rounds[round - 1].Contains(game) && rounds[round - 2].Contains(game));
+        }
+    }
+
     // ---------------------------------------------------------------- builders
+
+    /// <summary>GameRoad back from the basement: the cat in the street tapped takes its seat, which fills the
+    /// quest; the basket goes to the car and the camera turns to the characters, who can now be chosen.</summary>
+    private RoadGameController StartRoad(bool dirt)
+    {
+        GameController.BasementGameComplete = true;
+        BuildRoad(dirt);
+        Scenes.Load(LevelId.GameRoad);
+        var game = RoadGameController.Instance;
+        Player.Tap(CatPoint);
+        Player.RunSeconds(1f);
+        Assert.Empty(((RoadQuestLanding)Scenes.Get(game, "_roadQuest"))._catsInStreetStack);
+        Player.RunSeconds(4f);
+        return game;
+    }
+
+    private static bool CarAt(RoadGameController game, RoadObstacleBase obstacle)
+    {
+        return Math.Abs(((Transform)Scenes.Get(game, "cameraTR")).position.x - obstacle.ObstacleCameraPivot.position.x) < 0.001f;
+    }
 
     private static void Drag(Vector2 from, Vector2 to)
     {
@@ -281,11 +362,12 @@ public class RoadPicnicTests : IDisposable
         return component;
     }
 
-    /// <summary>GameRoad: the controller, its road (two tap obstacles), the cat quest, Shurup (open) and Sazhik (ads), the car.</summary>
-    private static void BuildRoad()
+    /// <summary>GameRoad: the controller, its road (two tap obstacles, or the dirt first with the father to push the
+    /// car out), the cat quest, Shurup (open) and Sazhik (ads), the car.</summary>
+    private static void BuildRoad(bool dirt = false)
     {
-        // The dirt (the father's obstacle) was cleared on an earlier drive.
-        PlayerPrefs.SetInt("Gameplay.SpawnDirtObstacle", 0);
+        // Without dirt: it was cleared on an earlier drive.
+        PlayerPrefs.SetInt("Gameplay.SpawnDirtObstacle", dirt ? 1 : 0);
         var scenery = Enumerable.Range(0, 2).Select(i => Player.Prefab(null, null)).ToList();
         var obstacles = new List<RoadObstacleBase> { Obstacle<RoadObstacleMole>(), Obstacle<RoadObstacleTree>() };
         Scenes.Scene(LevelId.GameRoad, () =>
@@ -293,6 +375,14 @@ public class RoadPicnicTests : IDisposable
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             var root = new GameObject("Road").transform;
             var game = root.gameObject.AddComponent<RoadGameController>();
+            if (dirt)
+            {
+                var father = Scenes.Button<RoadPapaDirtAnimatorController>(FatherPoint, root);
+                var sample = Scenes.Child(root, "Dirt");
+                sample.SetActive(false);
+                sample.AddComponent<tk2dUIItem>();
+                obstacles.Add(Rig(sample.AddComponent<RoadObstacleDirt>(), "_boxCollider", sample.AddComponent<BoxCollider>(), "_papaDirtAnimatorController", Rig(father)));
+            }
             var generator = Rig(Scenes.Child(root, "Generator").AddComponent<RoadGenerator>(),
                 "_obstacleSamples", obstacles, "frontHillSample", scenery, "treesSample", scenery, "backHillSample", scenery,
                 "fruitSample", scenery, "bushesSample", scenery, "roadSample", scenery, "roadLenght", 20f, "frontHillLenght", 10f,
@@ -378,6 +468,23 @@ public class RoadPicnicTests : IDisposable
         public void ShowLostInternetMessage(LostInternetMessage messageType, Action onClose = null)
         {
         }
+    }
+
+    /// <summary>The consent (issue 9 brings AskForConsent): given.</summary>
+    private class Consented : IAskForConsent
+    {
+        public event Action<bool> OnConsentAnswer;
+
+        public bool ConsentExists => true;
+        public bool ConsentResult => true;
+
+        public void Ask() => OnConsentAnswer?.Invoke(true);
+
+        public void SetConsentResult(bool result)
+        {
+        }
+
+        public bool IsAskingNeeded() => false;
     }
 
     /// <summary>The Picnic scene's bindings of its level effects (none here) and cook objects.</summary>

@@ -198,10 +198,9 @@ namespace Games.Picnic
                 // end
 
                 levelsToPlay.Clear();
-                // From here levelsToPlay and GameController.PlayingLevels are the same list
-                // object, so the Clear calls here and in ResetProgress also empty the list
-                // GameController holds.
-                levelsToPlay = GameController.PlayingLevels;
+                // A copy: the Clear calls here and in ResetProgress must not empty the round
+                // history that GameController keeps in the list it returns.
+                levelsToPlay = GameController.PlayingLevels.ToList();
                 potFire.gameObject.SetActive(false);
                 pot.gameObject.SetActive(false);
                 brushwoodLevelButton.localScale = Vector3.zero;
