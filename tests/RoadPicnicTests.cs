@@ -141,6 +141,39 @@ public class RoadPicnicTests : IDisposable
     }
 
     [Fact]
+    public void TheFatherPumpsTheTireFiveTimesWithTapsDuringAPumpMergedIntoOneThenTheTireIsFixed()
+    {
+        RoadPapaAnimationController father = null;
+        Scenes.Scene(LevelId.GameRoad, () => father = Rig(Scenes.Button<RoadPapaAnimationController>(FatherPoint)));
+        Scenes.Load(LevelId.GameRoad);
+        var counter = (TMPro.TextMeshPro)Scenes.Get(father, "_pimpCounterVisualizer");
+        var fixes = 0;
+        father.OnTireFix += () => fixes++;
+        father.MoveFatherOutOfCar();
+        Player.RunSeconds(1f);
+
+        // Three taps during the first pump: the two late ones make one more pump when its clip ends.
+        Player.Tap(FatherPoint);
+        Player.Tap(FatherPoint);
+        Player.Tap(FatherPoint);
+        Message(father, "AnimationComplete");
+        Assert.Equal("3", counter.text);
+        Message(father, "AnimationComplete");
+        for (var tap = 0; tap < 3; tap++)
+        {
+            Player.Tap(FatherPoint);
+            Message(father, "AnimationComplete");
+        }
+        // The fifth pump's end makes him happy; a tap then is ignored, and the happy clip's end takes him back in.
+        Player.Tap(FatherPoint);
+        Message(father, "AnimationComplete");
+        Player.RunSeconds(1f);
+        Assert.Equal("0", counter.text);
+        Assert.Equal(1, fixes);
+        Assert.False(father.GetComponent<BoxCollider>().enabled);
+    }
+
+    [Fact]
     public void ACharacterOpenForAdsDroppedOnTheCarAsksForItsAdAndTheWatchedVideoTakesItToTheRoad()
     {
         Scenes.Popup<PopupFullVersionWithAds>(PopupId.OpenForAds, (popup, window) => Rig(popup));
@@ -153,8 +186,7 @@ public class RoadPicnicTests : IDisposable
         Assert.Equal(SazhikPoint, (Vector2)((List<RoadCharacter>)Scenes.Get(game, "characters"))[1].transform.position);
 
         // The popup's watch button (its inspector message) shows the rewarded video; the stand-in rewards and closes it.
-        var popup = UnityEngine.Object.FindObjectOfType<PopupFullVersionWithAds>();
-        typeof(PopupFullVersionWithAds).GetMethod("ShowRewardedVideoAds", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(popup, null);
+        Message(UnityEngine.Object.FindObjectOfType<PopupFullVersionWithAds>(), "ShowRewardedVideoAds");
         Player.RunSeconds(1.5f);
         Assert.True(sazhik.Opened);
         Assert.Equal(new[] { PopupId.OpenForAds }, _closed);
@@ -289,6 +321,12 @@ public class RoadPicnicTests : IDisposable
         Assert.Empty(((RoadQuestLanding)Scenes.Get(game, "_roadQuest"))._catsInStreetStack);
         Player.RunSeconds(4f);
         return game;
+    }
+
+    /// <summary>Calls a method that the scene's content calls by name (an animation clip's event, a button's message).</summary>
+    private static void Message(object target, string method)
+    {
+        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);
     }
 
     private static bool CarAt(RoadGameController game, RoadObstacleBase obstacle)
