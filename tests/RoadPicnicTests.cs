@@ -48,12 +48,12 @@ public class RoadPicnicTests : IDisposable
         Installer<GlobalPushNotificationInstaller>.Install(container);
         container.BindInterfacesAndSelfTo<RateController>().AsSingle();
         Installer<AdvertismentInstaller<AdvertismentController, AppodealAdBehavior>>.Install(container);
-        container.Bind<IAskForConsent>().To<Consented>().AsSingle();
+        container.Bind<IAskForConsent>().To<AskForConsent>().AsSingle();
         Installer<FeedbackInstaller<FeedbackController, LocalFeedbackRequestChecker>>.Install(container);
         Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(container);
         container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
         container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
-        container.Bind<IInternetConnection>().To<Online>().AsSingle();
+        Installer<InternetConnectionInstaller<InternetConnection>>.Install(container);
         InAppPurchasingInstaller.Install(container, Player.Prefab(null, root => Rig(root.AddComponent<InAppController>())));
         Installer<ContentServiceInstaller>.Install(container);
         container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
@@ -494,35 +494,6 @@ public class RoadPicnicTests : IDisposable
                 "basket", basket, "_bgMusicController", Scenes.Child(root, "Music").AddComponent<BGMusicController>());
             ((List<Transform>)Scenes.Get(game, "onTableClothProductPivots"))[0].position = TableClothPoint;
         });
-    }
-
-    /// <summary>The connection check (issue 13 brings InternetConnection): online.</summary>
-    private class Online : IInternetConnection
-    {
-        public bool IsInternetExists => true;
-
-        public void CheckConnection(Action onSuccess, Action onFail, LostInternetMessage messageType = LostInternetMessage.none) => onSuccess();
-
-        public void ShowLostInternetMessage(LostInternetMessage messageType, Action onClose = null)
-        {
-        }
-    }
-
-    /// <summary>The consent (issue 9 brings AskForConsent): given.</summary>
-    private class Consented : IAskForConsent
-    {
-        public event Action<bool> OnConsentAnswer;
-
-        public bool ConsentExists => true;
-        public bool ConsentResult => true;
-
-        public void Ask() => OnConsentAnswer?.Invoke(true);
-
-        public void SetConsentResult(bool result)
-        {
-        }
-
-        public bool IsAskingNeeded() => false;
     }
 
     /// <summary>The Picnic scene's bindings of its level effects (none here) and cook objects.</summary>
