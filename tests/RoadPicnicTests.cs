@@ -115,6 +115,25 @@ public class RoadPicnicTests : IDisposable
     }
 
     [Fact]
+    public void ATreeOffersItsHelpOnlyOnceTheCarHasReachedIt()
+    {
+        RoadObstacleTree tree = null;
+        Scenes.Scene(LevelId.GameRoad, () =>
+        {
+            new GameObject("Help").AddComponent<HelpController>();
+            tree = Scenes.Button<RoadObstacleTree>(Vector2.zero);
+            Rig(tree, "_boxCollider", tree.GetComponent<BoxCollider>());
+        });
+        Scenes.Load(LevelId.GameRoad);
+        var hint = (Transform)Scenes.Get(tree, "_helpItem");
+        Player.RunSeconds(4f);
+        Assert.Equal(0f, hint.localPosition.y);
+
+        tree.CarArrivedNearby = true;
+        Assert.True(Player.RunUntil(() => hint.localPosition.y > 0f, 240));
+    }
+
+    [Fact]
     public void TheDirtHoldsTheCarUntilTheFatherTappedFiveTimesPushesItOutAndNoLaterRoadHasDirt()
     {
         var game = StartRoad(true);

@@ -20,7 +20,7 @@ namespace Games.Road
 		{
 			set
 			{
-				carArrivedNearby = value;
+				base.CarArrivedNearby = value;
 			}	
 		}
 
