@@ -407,6 +407,16 @@ public class FrameworkTests : IDisposable
     }
 
     [Fact]
+    public void TheAspectRatioIsTheListedOneNearestToTheScreenInEitherOrientation()
+    {
+        Player.ScreenSize = new Vector2Int(2436, 1125);
+        Assert.Equal(DeviceAspectRatio.ratio_217x100, DeviceInfo.DeviceAspectRatio);
+
+        Player.ScreenSize = new Vector2Int(1536, 2048);
+        Assert.Equal(DeviceAspectRatio.ratio_4x3, DeviceInfo.DeviceAspectRatio);
+    }
+
+    [Fact]
     public void EncryptToBase64GivesTheSameKeyEveryTime()
     {
         string key = "Gameplay.CountPlayedCycles".EncryptToBase64();
