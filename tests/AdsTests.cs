@@ -1,9 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Advertisment;
+using Analytics;
 using AppodealAds.Unity.Api;
 using Common.ContentService;
+using Feedback;
+using Games.Road;
+using Localization;
+using ParentalControl;
+using PushNotifications;
+using SoundsFramework;
 using InAppPurchasing;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -14,39 +22,41 @@ public class AdsTests : IDisposable
 {
     private static readonly Vector2 ButtonPoint = new Vector2(100, 100);
 
-    /// <summary>GlobalInstaller's lines for ads, consent, popups, levels, purchase and content.</summary>
-    private class AdsTestInstaller : MonoInstaller
+    /// <summary>
+    /// GlobalInstaller's bindings in its order, with its three prefabs (GlobalInstaller itself joins the
+    /// build with CheatPanel, issue 14).
+    /// </summary>
+    private class GlobalBindings : MonoInstaller
     {
+        public GameObject ConnectionToStoreScreen;
         public GameObject PopupCamera;
         public GameObject LoadScreen;
-        public GameObject ConnectionToStoreScreen;
 
         public override void InstallBindings()
         {
             Installer<CommonSubmoduleInstaller>.Install(Container);
+            Installer<LocalPushNotificationInstaller<CatsPushController, LocalPushRequestChecker>>.Install(Container);
+            Installer<GlobalPushNotificationInstaller>.Install(Container);
+            Container.BindInterfacesAndSelfTo<RateController>().AsSingle();
             Installer<AdvertismentInstaller<AdvertismentController, AppodealAdBehavior>>.Install(Container);
             Container.Bind<IAdsService>().To<AdsService>().AsSingle();
+            Installer<ParentalControlInstaller<WithoutParentalControl>>.Install(Container);
+            Installer<FeedbackInstaller<FeedbackController, LocalFeedbackRequestChecker>>.Install(Container);
             Container.Bind<PopupManager>().FromComponentInNewPrefab(PopupCamera).AsSingle();
-            // The internet check is issue 13's; until it lands the test binds a plain one.
-            Container.Bind<IInternetConnection>().To<Online>().AsSingle();
+            Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Container);
+            Container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
+            Container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
+            Installer<InternetConnectionInstaller<InternetConnection>>.Install(Container);
             InAppPurchasingInstaller.Install(Container, ConnectionToStoreScreen);
             Installer<ContentServiceInstaller>.Install(Container);
             Container.Bind<LevelChanger>().AsSingle();
             Container.Bind<LoadscreenManager>().FromComponentInNewPrefab(LoadScreen).AsSingle();
             Container.Bind<IAskForConsent>().To<AskForConsent>().AsSingle();
+            Container.BindInterfacesAndSelfTo<ScreenNeverSleep>().AsSingle().NonLazy();
+            Container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
+            Container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
             Container.Instantiate<CharacterConfigHolder>();
             Container.BindInterfacesAndSelfTo<BackButtonController>().AsSingle();
-        }
-    }
-
-    private class Online : IInternetConnection
-    {
-        public bool IsInternetExists => true;
-
-        public void CheckConnection(Action onSuccess, Action onFail, LostInternetMessage messageType = LostInternetMessage.none) => onSuccess();
-
-        public void ShowLostInternetMessage(LostInternetMessage messageType, Action onClose = null)
-        {
         }
     }
 
@@ -57,10 +67,10 @@ public class AdsTests : IDisposable
         ContentServiceInstaller.BuildType = BuildType.Freemium;
         Scenes.Start();
         var project = Resources.Load<GameObject>("ProjectContext");
-        var common = project.GetComponent<TestInstaller>();
-        var installer = project.AddComponent<AdsTestInstaller>();
-        installer.PopupCamera = common.PopupCamera;
-        installer.LoadScreen = common.LoadScreen;
+        var scenesInstaller = project.GetComponent<TestInstaller>();
+        var installer = project.AddComponent<GlobalBindings>();
+        installer.PopupCamera = scenesInstaller.PopupCamera;
+        installer.LoadScreen = scenesInstaller.LoadScreen;
         installer.ConnectionToStoreScreen = Player.Prefab(null, root =>
         {
             var screen = Scenes.Child(root.transform, "ConnectionToStore");
@@ -68,6 +78,13 @@ public class AdsTests : IDisposable
             Scenes.Set(root.AddComponent<InAppController>(), "_connectionToStoreScreen", screen);
         });
         project.GetComponent<ProjectContext>().Installers = new List<MonoInstaller> { installer };
+        Scenes.Scene(LevelId.MainMenu, () =>
+        {
+            var menu = new GameObject("MainMenu").AddComponent<MainMenuController>();
+            Scenes.Set(menu, "car", Scenes.Child(menu.transform, "Car").transform);
+            Scenes.Set(Scenes.Button<MiniGameExitButton>(ButtonPoint), "_levelId", LevelId.GameRoad);
+        });
+        Scenes.Scene(LevelId.GameBerries);
     }
 
     public void Dispose()
@@ -77,6 +94,7 @@ public class AdsTests : IDisposable
         Appodeal.Reset();
         StoreStandIn.Reset();
         ContentServiceInstaller.BuildType = BuildType.Freemium;
+        GameController.BasementGameComplete = false;
         Assert.Empty(exceptions);
     }
 
@@ -94,41 +112,96 @@ public class AdsTests : IDisposable
         Player.RunFrames(2);
     }
 
-    [Fact]
-    public void AdsServiceShowsAnInterstitialThroughTheSdk()
-    {
-        Assert.True(Resolve<IAdsService>().ShowInterstitialRewardAd());
+    private static CharacterConfig Character(CharacterID character) => CharacterConfig.Config.Find(config => config.Character == character);
 
-        Assert.True(Appodeal.IsInitialized);
-        Assert.Equal(new[] { Appodeal.INTERSTITIAL }, ShownTypes);
-        Assert.Equal(new[] { "chartboost", "amazon_ads" }, Appodeal.DisabledNetworks);
+    private static void BackToTheMenuFromAGame()
+    {
+        Scenes.Load(LevelId.GameBerries);
+        Scenes.Load(LevelId.MainMenu);
+    }
+
+    private static void TapTheExitButtonToTheRoad()
+    {
+        RoadPicnicTests.BuildRoad();
+        Player.Tap(ButtonPoint);
+        Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "GameRoad", 120));
+        Player.RunFrames(2);
     }
 
     [Fact]
-    public void AnUnlockPurchaseHidesTheMenuBannerAndStopsTheInterstitials()
+    public void ReturningToTheMenuFromAGameShowsAnInterstitialBesideTheBottomBanner()
     {
-        Resolve<Advertisment.Additional.AdvertismentBannerController>().Init(AdType.Banner_bottom);
-        Assert.True(Appodeal.IsBannerShown);
+        Scenes.Load(LevelId.MainMenu);
         Assert.Equal(new[] { Appodeal.BANNER_BOTTOM }, ShownTypes);
+        Assert.True(Appodeal.IsBannerShown);
+        Assert.Equal(new[] { "chartboost", "amazon_ads" }, Appodeal.DisabledNetworks);
+
+        BackToTheMenuFromAGame();
+
+        Assert.Equal(new[] { Appodeal.BANNER_BOTTOM, Appodeal.INTERSTITIAL, Appodeal.BANNER_BOTTOM }, ShownTypes);
+    }
+
+    [Fact]
+    public void AnUnlockPurchaseHidesTheMenuBannerAndTheMenuShowsNoMoreAds()
+    {
+        Scenes.Load(LevelId.MainMenu);
 
         BuyUnlockAllApproved();
-
         Assert.False(Appodeal.IsBannerShown);
-        Assert.False(Resolve<IAdsService>().ShowInterstitialRewardAd());
+        BackToTheMenuFromAGame();
+
+        Assert.Equal(new[] { Appodeal.BANNER_BOTTOM }, ShownTypes);
         Assert.False(Resolve<IAdsService>().ShowInterstitialAd());
-        Assert.Single(Appodeal.ShownAds);
     }
 
     [Fact]
-    public void APremiumBuildShowsNoBannerAndNoAds()
+    public void ClosingSettingsShowsAnInterstitialUnlessEscFromSettingsWithRateIsSet()
+    {
+        Scenes.Popup<PopupSettings>(PopupId.Settings, (popup, window) =>
+        {
+            Scenes.Set(popup, "authors4x3", Scenes.Child(window, "Authors4x3").transform);
+            Scenes.Set(popup, "authors16x9", Scenes.Child(window, "Authors16x9").transform);
+        });
+        Scenes.Load(LevelId.MainMenu);
+
+        foreach (var escWithRate in new[] { 0, 1, 0 })
+        {
+            PlayerPrefs.SetInt("EscFromSettingsWithRate", escWithRate);
+            Scenes.PopupManager.ShowPopup(PopupId.Settings);
+            Player.RunSeconds(0.5f);
+            Scenes.PopupManager.ClosePopup();
+            Player.RunSeconds(0.5f);
+        }
+
+        Assert.Equal(new[] { Appodeal.BANNER_BOTTOM, Appodeal.INTERSTITIAL, Appodeal.INTERSTITIAL }, ShownTypes);
+        Assert.Equal(0, PlayerPrefs.GetInt("EscFromSettingsWithRate"));
+    }
+
+    [Fact]
+    public void MiniGameExitButtonArmsAnInterstitialThatTheNextGamesStartShowsOnce()
+    {
+        Scenes.Load(LevelId.MainMenu);
+
+        TapTheExitButtonToTheRoad();
+        Assert.Equal(new[] { Appodeal.BANNER_BOTTOM, Appodeal.INTERSTITIAL }, ShownTypes);
+        Assert.False(Resolve<IAdsService>().IsNeedAdsOnLoad);
+
+        Scenes.Load(LevelId.GameRoad);
+        Assert.Equal(2, Appodeal.ShownAds.Count);
+    }
+
+    [Fact]
+    public void APremiumBuildShowsNoAdsAndLeavesTheArmedOneSet()
     {
         ContentServiceInstaller.BuildType = BuildType.Premium;
+        Scenes.Load(LevelId.MainMenu);
+        BackToTheMenuFromAGame();
 
-        Resolve<Advertisment.Additional.AdvertismentBannerController>().Init(AdType.Banner_bottom);
+        TapTheExitButtonToTheRoad();
 
-        Assert.False(Resolve<IAdsService>().ShowInterstitialRewardAd());
-        Assert.False(Resolve<IAdsService>().ShowRewardAd());
         Assert.Empty(Appodeal.ShownAds);
+        Assert.True(Resolve<IAdsService>().IsNeedAdsOnLoad);
+        Assert.False(Resolve<IAdsService>().ShowRewardAd());
     }
 
     [Fact]
@@ -143,17 +216,38 @@ public class AdsTests : IDisposable
     }
 
     [Fact]
-    public void ARewardedVideoRewardsWithItsTagBeforeItCloses()
+    public void TheUnlockPopupsRewardedVideoOpensTheCharacterAfterTheAdClosesAndAnotherRewardDoesNot()
     {
-        var controller = Resolve<AdvertismentController>();
-        var events = new List<string>();
-        controller.OnRewardRecieved += (amount, tag) => events.Add($"reward {amount} {tag}");
-        controller.OnClosed += adType => events.Add($"closed {adType}");
+        RoadPicnicTests.BuildRoad();
+        Scenes.Popup<PopupFullVersionWithAds>(PopupId.OpenForAds, (popup, window) =>
+        {
+            Scenes.Set(popup, "adsPulseButton", Scenes.Child(window, "AdsButton").transform);
+            Scenes.Set(popup, "disabledButton", Scenes.Child(window, "Disabled").transform);
+        });
+        Scenes.Load(LevelId.GameRoad);
+        // As RoadCharacter does when the ads character is dropped on the car.
+        PopupFullVersionWithAds.characterForUnlock = UnityEngine.Object.FindObjectsOfType<RoadCharacter>().Single(character => character.Character == CharacterID.Sazhik);
+        Scenes.PopupManager.ShowPopup(PopupId.OpenForAds);
+        Player.RunSeconds(1f);
+        var popup = UnityEngine.Object.FindObjectOfType<PopupFullVersionWithAds>();
+        Assert.False(popup.transform.Find("Window/Disabled").gameObject.activeSelf);
 
-        Assert.True(controller.Show(AdType.Rewarded, "Advertisment.UnlockCharacter"));
+        Assert.True(Resolve<IAdsService>().ShowRewardAd());
+        Player.RunSeconds(1f);
+        Assert.False(Character(CharacterID.Sazhik).Opened);
+        Assert.True(Scenes.PopupManager.IsAnyPopupsOpened);
 
-        Assert.Equal(new[] { "reward 1 Advertisment.UnlockCharacter", "closed Rewarded" }, events);
-        Assert.Equal("Advertisment.UnlockCharacter", Appodeal.ShownAds.Single().Placement);
+        var openedAtReward = new List<bool>();
+        Resolve<AdvertismentController>().OnRewardRecieved += (amount, tag) => openedAtReward.Add(Character(CharacterID.Sazhik).Opened);
+        // The ads button's message, as the popup's prefab sends it.
+        typeof(PopupFullVersionWithAds).GetMethod("ShowRewardedVideoAds", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(popup, null);
+
+        Assert.Equal(new[] { false }, openedAtReward);
+        Assert.True(Character(CharacterID.Sazhik).Opened);
+        Assert.Equal("Advertisment.UnlockCharacter", Appodeal.ShownAds.Last().Placement);
+        Player.RunSeconds(1.5f);
+        Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
+        Assert.Equal(CharacterID.Sazhik, GameController.SelectedCharacter);
     }
 
     [Fact]
@@ -183,7 +277,7 @@ public class AdsTests : IDisposable
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void TheConsentScreenAnswerReachesTheCallbacksAndTheNextStart(bool agree)
+    public void TheConsentScreenAnswerReachesTheCallbacksAndTheSdk(bool agree)
     {
         var pages = new Dictionary<string, GameObject>();
         Scenes.Popup<AppodealConsentPopupManagerCrutch>(PopupId.AppodealAskForConsent, (popup, window) =>
@@ -199,6 +293,9 @@ public class AdsTests : IDisposable
         var answers = new List<bool>();
         askForConsent.OnConsentAnswer += answers.Add;
         Assert.True(askForConsent.IsAskingNeeded());
+        // The ads started with the project, before any answer.
+        Assert.True(Appodeal.IsInitialized);
+        Assert.False(Appodeal.HasConsent);
 
         askForConsent.Ask();
         Player.RunSeconds(0.5f);
@@ -220,9 +317,7 @@ public class AdsTests : IDisposable
         Assert.Equal(new[] { agree }, answers);
         Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
         Assert.False(askForConsent.IsAskingNeeded());
-        Assert.False(Appodeal.IsInitialized);
 
-        Resolve<AdvertismentController>();
         Assert.Equal(agree, Appodeal.HasConsent);
     }
 }

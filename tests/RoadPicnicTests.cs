@@ -20,8 +20,8 @@ public class RoadPicnicTests : IDisposable
 {
     private static readonly Vector2 CatPoint = new Vector2(-20f, 10f);
     private static readonly Vector2 ShurupPoint = new Vector2(-20f, -10f);
-    private static readonly Vector2 SazhikPoint = new Vector2(-16f, -10f);
-    private static readonly Vector2 CarPoint = new Vector2(-20f, -20f);
+    internal static readonly Vector2 SazhikPoint = new Vector2(-16f, -10f);
+    internal static readonly Vector2 CarPoint = new Vector2(-20f, -20f);
     private static readonly Vector2 ClosePoint = new Vector2(30f, 30f);
 
     private static readonly Vector2 BasketPoint = new Vector2(-10f, 0f);
@@ -46,6 +46,7 @@ public class RoadPicnicTests : IDisposable
         Installer<GlobalPushNotificationInstaller>.Install(container);
         container.BindInterfacesAndSelfTo<RateController>().AsSingle();
         Installer<AdvertismentInstaller<AdvertismentController, AppodealAdBehavior>>.Install(container);
+        container.Bind<IAskForConsent>().To<AskForConsent>().AsSingle();
         Installer<FeedbackInstaller<FeedbackController, LocalFeedbackRequestChecker>>.Install(container);
         Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(container);
         container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
@@ -215,7 +216,7 @@ public class RoadPicnicTests : IDisposable
 
     // ---------------------------------------------------------------- builders
 
-    private static void Drag(Vector2 from, Vector2 to)
+    internal static void Drag(Vector2 from, Vector2 to)
     {
         Player.Press(from);
         Player.RunFrames(1);
@@ -282,7 +283,7 @@ public class RoadPicnicTests : IDisposable
     }
 
     /// <summary>GameRoad: the controller, its road (two tap obstacles), the cat quest, Shurup (open) and Sazhik (ads), the car.</summary>
-    private static void BuildRoad()
+    internal static void BuildRoad()
     {
         // The dirt (the father's obstacle) was cleared on an earlier drive.
         PlayerPrefs.SetInt("Gameplay.SpawnDirtObstacle", 0);

@@ -33,6 +33,8 @@ namespace Advertisment
             Consts.DisabledAdNetworks.ForEach(Appodeal.disableNetwork);
             Appodeal.setInterstitialCallbacks(this);
             Appodeal.setRewardedVideoCallbacks(this);
+            // An answer given later, on the consent screen, reaches the SDK too.
+            _askForConsent.OnConsentAnswer += Appodeal.updateConsent;
             Appodeal.initialize(ServicesIds.AppodealApiKey, Consts.AdsType, _askForConsent.ConsentResult);
             OnAdvertismentInit?.Invoke();
         }

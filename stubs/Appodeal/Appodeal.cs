@@ -68,6 +68,8 @@ namespace AppodealAds.Unity.Api
             Load(Kinds(adTypes) & ~_manualCacheKinds);
         }
 
+        public static void updateConsent(bool hasConsent) => HasConsent = hasConsent;
+
         public static void cache(int adTypes)
         {
             Load(Kinds(adTypes) & _initializedKinds);
