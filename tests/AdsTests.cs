@@ -8,11 +8,11 @@ using AppodealAds.Unity.Api;
 using Common.ContentService;
 using Feedback;
 using Games.Road;
+using InAppPurchasing;
 using Localization;
 using ParentalControl;
 using PushNotifications;
 using SoundsFramework;
-using InAppPurchasing;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -94,7 +94,6 @@ public class AdsTests : IDisposable
         Appodeal.Reset();
         StoreStandIn.Reset();
         ContentServiceInstaller.BuildType = BuildType.Freemium;
-        GameController.BasementGameComplete = false;
         Assert.Empty(exceptions);
     }
 
@@ -106,9 +105,7 @@ public class AdsTests : IDisposable
     {
         StoreStandIn.ApprovePurchases = true;
         StoreStandIn.AcceptReceipts = true;
-        var inAppController = Resolve<InAppController>();
-        Player.RunFrames(2);
-        inAppController.PurchaseProduct(InAppProduct.UnlockAll);
+        Resolve<InAppController>().PurchaseProduct(InAppProduct.UnlockAll);
         Player.RunFrames(2);
     }
 
