@@ -1,0 +1,357 @@
+// The mini-games played on the engine stand-in: each scene built as the engine content would hold it
+// (the controller, the items and targets that its serialized fields name, blank art), played through
+// the host side as a child would, and checked by what the game itself records.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Analytics;
+using Common.ContentService;
+using Games;
+using Games.Apple;
+using Games.Berries;
+using Games.Fishing;
+using Games.Mushroom;
+using Games.Picnic;
+using InAppPurchasing;
+using Localization;
+using SoundsFramework;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+public class GamesTests : IDisposable
+{
+    /// <summary>GlobalInstaller's lines for the services that the games inject.</summary>
+    private class GameServicesInstaller : MonoInstaller
+    {
+        public GameObject ConnectionToStoreScreen;
+
+        public override void InstallBindings()
+        {
+            Installer<CommonSubmoduleInstaller>.Install(Container);
+            Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Container);
+            Container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
+            Container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
+            // The internet check (InternetConnection) has not landed: a connection that is there.
+            Container.Bind<IInternetConnection>().To<Online>().AsSingle();
+            InAppPurchasingInstaller.Install(Container, ConnectionToStoreScreen);
+            Installer<ContentServiceInstaller>.Install(Container);
+            Container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
+            Container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
+            Container.Instantiate<CharacterConfigHolder>();
+        }
+    }
+
+    private class Online : IInternetConnection
+    {
+        public bool IsInternetExists => true;
+        public void CheckConnection(Action onSuccess, Action onFail, LostInternetMessage messageType = LostInternetMessage.none) => onSuccess();
+        public void ShowLostInternetMessage(LostInternetMessage messageType, Action onClose = null) { }
+    }
+
+    private readonly List<PopupId> _shown = new List<PopupId>();
+
+    public GamesTests()
+    {
+        Scenes.Start();
+        var store = Player.Prefab(null, root => Scenes.Set(root.AddComponent<InAppController>(), "_connectionToStoreScreen", Scenes.Child(root.transform, "Screen")));
+        Resources.Load<GameObject>("ProjectContext").AddComponent<GameServicesInstaller>().ConnectionToStoreScreen = store;
+        Scenes.Popup<PopupWin>(PopupId.MiniGameWin);
+        Player.ScreenSize = new Vector2Int(24, 16);
+        AppMetrica.ReportedEvents.Clear();
+        PicnicController.ResetProgress();
+        PopupWin.LevelToReturn = LevelId.Undefined;
+    }
+
+    public void Dispose()
+    {
+        var exceptions = Player.Exceptions.ToArray();
+        Player.Reset();
+        PicnicController.ResetProgress();
+        Assert.Empty(exceptions);
+    }
+
+    // ---- the scene content ----
+
+    /// <summary>Registers the level's scene (main camera, background music, action sounds, then the
+    /// game's content) and loads it.</summary>
+    private void Play(LevelId level, Action<Transform> build)
+    {
+        Scenes.Scene(level, () =>
+        {
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.transform.position = new Vector3(0f, 0f, -10f);
+            camera.AddComponent<Camera>();
+            Add<ActionSoundController>(null, 0, 0, "_rightSounds", new List<string> { "v_d_berries_rightTap2" }, "_wrongSounds", new List<string> { "v_d_tutor_berries" });
+            build(new GameObject("Game").transform);
+        });
+        Scenes.PopupManager.OnPopupShow += _shown.Add;
+        Scenes.Load(level);
+    }
+
+    /// <summary>The game's controller on the scene root with its background music.</summary>
+    private static T Controller<T>(Transform root, params object[] fields) where T : Component
+    {
+        return Add<T>(root, 0, 0, fields.Concat(new object[] { "_bgMusicController", Add<BGMusicController>(root) }).ToArray());
+    }
+
+    /// <summary>A child at a local position with the component and the given field values (name, value
+    /// pairs). A tappable item also gets its collider and tk2dUIItem, a drop target its collider; each
+    /// engine or toolkit part that its fields name and the pairs leave unset (sprite, transform,
+    /// particles, label, collider) is a blank placeholder.</summary>
+    private static T Add<T>(Transform parent, float x = 0f, float y = 0f, params object[] fields) where T : Component
+    {
+        var gameObject = Scenes.Child(parent, typeof(T).Name);
+        gameObject.transform.localPosition = new Vector3(x, y, 0f);
+        if (Is(typeof(T), typeof(AbstractButton), typeof(AbstractDragAndClickItem<,>), typeof(AbstractDragAndDropTarget<>)))
+        {
+            gameObject.AddComponent<BoxCollider>();
+            if (!Is(typeof(T), typeof(AbstractDragAndDropTarget<>)))
+            {
+                gameObject.AddComponent<tk2dUIItem>();
+            }
+        }
+        var component = gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
+        for (var i = 0; i < fields.Length; i += 2)
+        {
+            Scenes.Set(component, (string)fields[i], fields[i + 1]);
+        }
+        for (var type = typeof(T); type.Assembly == typeof(BaseGameState).Assembly; type = type.BaseType)
+        {
+            foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsNotSerialized && field.GetValue(component) == null && Placeholder(field.FieldType, gameObject, field.Name) is object art)
+                {
+                    field.SetValue(component, art);
+                }
+            }
+        }
+        return component;
+    }
+
+    private static object Placeholder(Type type, GameObject owner, string name)
+    {
+        if (type == typeof(Collider) || type == typeof(BoxCollider))
+        {
+            return owner.GetComponent<BoxCollider>() ?? owner.AddComponent<BoxCollider>();
+        }
+        if (type == typeof(GameObject) || type == typeof(Transform))
+        {
+            var child = Scenes.Child(owner.transform, name);
+            return type == typeof(GameObject) ? child : child.transform;
+        }
+        return typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(BaseGameState).Assembly && !type.IsAbstract
+            ? Scenes.Child(owner.transform, name).AddComponent(type)
+            : null;
+    }
+
+    private static bool Is(Type type, params Type[] bases)
+    {
+        for (; type != null; type = type.BaseType)
+        {
+            if (bases.Contains(type.IsGenericType ? type.GetGenericTypeDefinition() : type))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    private static List<Transform> Points(Transform parent, params float[] xy)
+    {
+        return Enumerable.Range(0, xy.Length / 2).Select(i => Add<Transform>(parent, xy[2 * i], xy[2 * i + 1])).ToList();
+    }
+
+    // ---- the child's hand ----
+
+    private static void Drag(Vector3 from, Vector3 to)
+    {
+        Player.Press(from);
+        Player.RunFrames(1);
+        Player.Move((from + to) / 2f);
+        Player.RunFrames(1);
+        Player.Move(to);
+        Player.RunFrames(1);
+        Player.Release(to);
+        Player.RunFrames(1);
+    }
+
+    // ---- what the game records ----
+
+    /// <summary>The GAME events as "name" or "name=minutes".</summary>
+    private static string[] GameEvents()
+    {
+        return AppMetrica.ReportedEvents.Where(e => e.Message == "GAME")
+            .Select(e => e.Parameters.Single())
+            .Select(p => p.Value as string == string.Empty ? p.Key : $"{p.Key}={p.Value}")
+            .ToArray();
+    }
+
+    /// <summary>The win as BaseGameController states it: level changes locked, then 2 s later the win
+    /// popup, and the lock lifted half a second after.</summary>
+    private void AssertWon(LevelId levelToReturn)
+    {
+        Assert.Equal(1, PlayerPrefs.GetInt("isNOTchangeLevel"));
+        Assert.DoesNotContain(PopupId.MiniGameWin, _shown);
+        Player.RunSeconds(2.6f);
+        Assert.Equal(new[] { PopupId.MiniGameWin }, _shown);
+        Assert.Equal(levelToReturn, PopupWin.LevelToReturn);
+        Assert.Equal(0, PlayerPrefs.GetInt("isNOTchangeLevel"));
+    }
+
+    // ---- the games ----
+
+    [Fact]
+    public void Berries_TheRequestedColourDraggedIntoTheBasketWinsAndCountsTheCycle()
+    {
+        BerryBasket basket = null;
+        Play(LevelId.GameBerries, root =>
+        {
+            basket = Add<BerryBasket>(root, 0, -5);
+            basket.gameObject.layer = 8;
+            basket.GetComponent<BoxCollider>().size = new Vector3(4f, 2f, 1f);
+            Scenes.Set(basket, "pivots", Points(basket.transform, -1, 0, 0, 0, 1, 0));
+            var bush = Player.Prefab(null, sample => Scenes.Set(sample.AddComponent<BerriesBush>(), "berries",
+                new[] { BerriesID.Red, BerriesID.Blue, BerriesID.Red }.Select((id, i) => Add<BerryController>(sample.transform, i - 1, 0, "_berry", id, "_basket", basket)).ToList()));
+            Add<BerriesCharacter>(root, 6, -5);
+            Controller<BerriesGameController>(root, "basket", basket, "_bushes", new List<BerriesBush> { bush.GetComponent<BerriesBush>() }, "bushesPivots", Points(root, -6, 4, 6, 4));
+        });
+        var berries = UnityEngine.Object.FindObjectsOfType<BerryController>().Where(berry => berry.gameObject.activeInHierarchy).ToList();
+        Assert.Equal(BerriesID.Red, GameController.BerryToCollect);
+        Assert.Equal(6, berries.Count);
+
+        // A blue berry is refused and flies back to its bush.
+        var blue = berries.First(berry => berry.BerryID == BerriesID.Blue);
+        var bluePosition = blue.transform.position;
+        Drag(bluePosition, basket.transform.position);
+        Player.RunSeconds(1f);
+        Assert.True(Vector3.Distance(bluePosition, blue.transform.position) < 0.01f);
+
+        foreach (var red in berries.Where(berry => berry.BerryID == BerriesID.Red))
+        {
+            Drag(red.transform.position, basket.transform.position);
+            Player.RunSeconds(1f);
+            Assert.Same(basket.transform, red.transform.parent.parent);
+        }
+
+        AssertWon(LevelId.Picnic);
+        Assert.False(blue.DragEnabled);
+        Assert.Equal(1, GameController.CompletedBerriesGameCycles.Value);
+        Assert.Equal(BerriesID.Blue, GameController.BerryToCollect);
+        Assert.Equal(1, PicnicController.WinLevelsCount);
+        Assert.Equal(new[] { "start_L_5", "Time_to_finish_mini_game_sbor_yagod=1", "Time_to_finish_L_6=1" }, GameEvents());
+    }
+
+    [Fact]
+    public void Mushroom_EatableMushroomsFromTheOpeningBushesFillTheBasketToTheWin()
+    {
+        MushroomBasket basket = null;
+        Play(LevelId.GameMushroom, root =>
+        {
+            basket = Add<MushroomBasket>(root, 0, -5, "character", Add<MushroomCharacter>(root, 6, -5));
+            basket.gameObject.layer = 8;
+            basket.GetComponent<BoxCollider>().size = new Vector3(4f, 2f, 1f);
+            Scenes.Set(basket, "mushroomPivots", Points(basket.transform, -1, 0, 1, 0));
+            var samples = new[] { MushroomID.Eatable, MushroomID.Poison }.Select(id => Player.Prefab(null, sample => Add<MushroomController>(sample.transform, 0, 0, "_mushroom", id)).GetComponentInChildren<MushroomController>()).ToList();
+            var bush = Player.Prefab(null, sample => Add<MushroomBush>(sample.transform)).GetComponentInChildren<MushroomBush>();
+            Controller<MushroomGameController>(root, "mushroomCollectedToWin", 3, "basket", basket, "mushroomSamples", samples, "bushSamples", new List<MushroomBush> { bush }, "bushPivots", Points(root, -6, 3, 6, 3));
+        });
+        var game = BaseGameController<MushroomGameController>.Instance;
+        var counter = (TMPro.TextMeshPro)Scenes.Get(game, "counterVisualizer");
+        Assert.Equal("3", counter.text);
+
+        // The child drags every mushroom that a bush offers to the basket: only the eatable ones stay.
+        while (game.State == BaseGameState.Started)
+        {
+            MushroomController offered = null;
+            Assert.True(Player.RunUntil(() => (offered = UnityEngine.Object.FindObjectsOfType<MushroomController>().FirstOrDefault(m => m.DragEnabled)) != null || game.State != BaseGameState.Started, 600));
+            if (offered != null)
+            {
+                Drag(offered.transform.position, basket.transform.position);
+                Assert.True(Player.RunUntil(() => !offered.DragEnabled, 600));
+            }
+        }
+
+        AssertWon(LevelId.Picnic);
+        Assert.Equal(new[] { MushroomID.Eatable, MushroomID.Eatable, MushroomID.Eatable }, basket.GetComponentsInChildren<MushroomController>().Select(m => m.MushroomID));
+        Assert.Equal("0", counter.text);
+        Assert.Equal(new[] { "start_L_5", "Time_to_finish_mini_game_sbor_gribov=1", "Time_to_finish_L_6=1" }, GameEvents());
+    }
+
+    [Fact]
+    public void Fishing_FishHookedByTapsOnTheWaterLandInTheBasketToTheWin()
+    {
+        Play(LevelId.GameFish, root =>
+        {
+            var character = Add<FishingCharacterController>(root, -8, 5);
+            var hookTip = Add<Transform>(root, 0, 4);
+            var hook = Add<FishingHookController>(hookTip, 0, 0, "fishingCharacter", character, "rope", Add<Transform>(root, 0, 6));
+            ((BoxCollider)Scenes.Get(hook, "hookCollider")).isTrigger = true;
+            var basket = Add<FishingBasket>(root, -10, 5, "_char", character);
+            Scenes.Set(basket, "pivots", Points(basket.transform, 0, 0, 1, 0));
+            Scenes.Set(character, "hook", hook);
+            Scenes.Set(character, "hookTR", hookTip);
+            Scenes.Set(character, "basket", basket);
+            Add<FishingWaterController>(root, 0, -3.5f).GetComponent<BoxCollider>().size = new Vector3(24f, 5f, 1f);
+            List<T> Swimmers<T>() where T : BaseObjectInWater => Enumerable.Range(0, 2).Select(i => Player.Prefab(null, sample => Add<T>(sample.transform)).GetComponentInChildren<T>()).ToList();
+            Controller<FishingController>(root, "countFishToCatch", 2, "character", character, "hook", hook, "fishes", Swimmers<FishController>(), "sticks", Swimmers<StickController>(),
+                "fishLeftBottonSpawnPoint", Add<Transform>(root, -10, -5), "fishRightTopSpawnPoint", Add<Transform>(root, 10, -2), "fishSpeedMin", 1f, "fishSpeedMax", 1f);
+        });
+        var game = BaseGameController<FishingController>.Instance;
+
+        // The child taps the water a little ahead of a fish that swims by (1 unit a second).
+        for (var tries = 0; tries < 20 && game.State == BaseGameState.Started; tries++)
+        {
+            FishController fish = null;
+            Assert.True(Player.RunUntil(() => (fish = UnityEngine.Object.FindObjectsOfType<FishController>().FirstOrDefault(f => f.Collider.enabled && Mathf.Abs(f.transform.position.x) < 6f)) != null, 1200));
+            Player.Tap(fish.transform.position + new Vector3(fish.transform.localScale.x > 0 ? -0.7f : 0.7f, 0f));
+            var hk = UnityEngine.Object.FindObjectOfType<FishingHookController>();
+            Player.RunUntil(() => game.State != BaseGameState.Started, 240);
+        }
+
+        AssertWon(LevelId.Picnic);
+        Assert.Equal(2, ((FishingBasket)Scenes.Get(Scenes.Get(game, "character"), "basket")).GetComponentsInChildren<FishController>().Length);
+        Assert.Equal(new[] { "start_L_5", "Time_to_finish_mini_game_rybalka=1", "Time_to_finish_L_6=1" }, GameEvents());
+    }
+
+    [Fact]
+    public void Apple_TheCharacterTurnedToTheTreeOfEachFruitCatchesFifteenToTheWin()
+    {
+        // Apple, Batterfly and Caterpillar leave the level to return as the Brushwood game set it.
+        PopupWin.LevelToReturn = LevelId.Picnic;
+        AppleCharacter character = null;
+        Play(LevelId.GameApple, root =>
+        {
+            // Two trees 2.2 left and right of the character, whose basket (a trigger 3.5 above its
+            // pivot) turns to the left tree at scale +1 and to the right one at -1.
+            var trees = new[] { AppleThreePosition.left, AppleThreePosition.right }.Select(side => Add<AppleThree>(root, side == AppleThreePosition.left ? -2.2f : 2.2f, 0, "threePosition", side)).ToList();
+            trees.ForEach(tree => Scenes.Set(tree, "fruitWps", Points(tree.transform, 0, 3)));
+            character = Add<AppleCharacter>(root, 0, 0);
+            Scenes.Set(character, "fruitWps", Enumerable.Range(0, 15).Select(i => Add<Transform>(character.transform, 0, 1)).ToList());
+            var basket = Add<BoxCollider>(character.transform, -2.2f, -6);
+            basket.isTrigger = true;
+            basket.center = new Vector3(0f, 3.5f, 0f);
+            GameObject Fruit(AppleThreePosition side) => Player.Prefab(null, sample => Add<AppleThreeFruit>(sample.transform, 0, 0, "threePosition", side)).GetComponentInChildren<AppleThreeFruit>().gameObject;
+            var spawner = Add<AppleSpawner>(root, 0, 0, "threes", trees, "conePrefab", Fruit(AppleThreePosition.left), "acornPrefab", Fruit(AppleThreePosition.right));
+            Controller<AppleGameController>(root, "character", character, "spawner", spawner);
+        });
+        var game = BaseGameController<AppleGameController>.Instance;
+
+        // The child taps the tree where the next fruit grows, and the fruit falls into the basket.
+        for (var fruits = 0; fruits < 20 && game.State == BaseGameState.Started; fruits++)
+        {
+            Collider fruit = null;
+            Assert.True(Player.RunUntil(() => (fruit = UnityEngine.Object.FindObjectsOfType<AppleThreeFruit>().Select(f => (Collider)Scenes.Get(f, "collider"))
+                .Where(c => c.enabled && c.GetComponentInParent<AppleThree>() != null).OrderBy(c => c.transform.position.y).FirstOrDefault()) != null, 600));
+            Player.Tap(fruit.GetComponentInParent<AppleThree>().transform.position);
+            Assert.True(Player.RunUntil(() => !fruit.enabled, 600));
+            Player.RunSeconds(0.4f);
+        }
+
+        AssertWon(LevelId.Picnic);
+        Assert.Equal(15, character.GetComponentsInChildren<AppleThreeFruit>().Length);
+        Assert.Equal("0", ((TMPro.TextMeshPro)Scenes.Get(game, "counterVisualizer")).text);
+        Assert.Equal(new[] { "start_L_5", "Time_to_finish_mini_game_lovlya_v_korzinu=1", "Time_to_finish_L_6=1" }, GameEvents());
+    }
+}
