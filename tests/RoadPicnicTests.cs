@@ -421,7 +421,7 @@ public class RoadPicnicTests : IDisposable
 
     /// <summary>GameRoad: the controller, its road (two tap obstacles, or the dirt first with the father to push the
     /// car out), the cat quest, Shurup (open) and Sazhik (ads), the car.</summary>
-    private static void BuildRoad(bool dirt = false)
+    internal static void BuildRoad(bool dirt = false)
     {
         // Without dirt: it was cleared on an earlier drive.
         PlayerPrefs.SetInt("Gameplay.SpawnDirtObstacle", dirt ? 1 : 0);
