@@ -1,8 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Linq;
+using Advertisment;
 using Analytics;
+using Common.ContentService;
+using Games.Berries;
+using InAppPurchasing;
 using Localization;
+using SoundsFramework;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -23,6 +29,34 @@ public class ServicesTests : IDisposable
         }
     }
 
+    /// <summary>GlobalInstaller's lines that a mini-game scene injects from.</summary>
+    private class GameInstaller : MonoInstaller
+    {
+        public GameObject PopupCamera;
+        public GameObject LoadScreen;
+        public GameObject ConnectionToStoreScreen;
+
+        public override void InstallBindings()
+        {
+            Installer<CommonSubmoduleInstaller>.Install(Container);
+            Installer<AdvertismentInstaller<AdvertismentController, AppodealAdBehavior>>.Install(Container);
+            Container.Bind<IAdsService>().To<AdsService>().AsSingle();
+            Container.Bind<PopupManager>().FromComponentInNewPrefab(PopupCamera).AsSingle();
+            Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Container);
+            Container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
+            Container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
+            Installer<InternetConnectionInstaller<InternetConnection>>.Install(Container);
+            InAppPurchasingInstaller.Install(Container, ConnectionToStoreScreen);
+            Installer<ContentServiceInstaller>.Install(Container);
+            Container.Bind<LevelChanger>().AsSingle();
+            Container.Bind<LoadscreenManager>().FromComponentInNewPrefab(LoadScreen).AsSingle();
+            Container.Bind<IAskForConsent>().To<AskForConsent>().AsSingle();
+            Container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
+            Container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
+            Container.BindInterfacesAndSelfTo<BackButtonController>().AsSingle();
+        }
+    }
+
     public ServicesTests()
     {
         Player.Reset();
@@ -32,7 +66,9 @@ public class ServicesTests : IDisposable
 
     public void Dispose()
     {
+        var exceptions = Player.Exceptions.ToArray();
         Player.Reset();
+        Assert.Empty(exceptions);
     }
 
     private static DiContainer StartProject()
@@ -43,26 +79,54 @@ public class ServicesTests : IDisposable
 
     private static ReportedEvent LastEvent => AppMetrica.ReportedEvents[AppMetrica.ReportedEvents.Count - 1];
 
-    [Fact]
-    public void GameStartAndFinish_ReachAppMetricaAsGameEvents()
+    /// <summary>The Berries scene with its controller, character and music, and no berry left to pick.</summary>
+    private static void StartGameProject()
     {
-        var clock = StartProject().Resolve<AppTimeCounterService>();
+        Scenes.Start();
+        var project = Resources.Load<GameObject>("ProjectContext");
+        var common = project.GetComponent<TestInstaller>();
+        var installer = project.AddComponent<GameInstaller>();
+        installer.PopupCamera = common.PopupCamera;
+        installer.LoadScreen = common.LoadScreen;
+        installer.ConnectionToStoreScreen = Player.Prefab(null, root =>
+            Scenes.Set(root.AddComponent<InAppController>(), "_connectionToStoreScreen", Scenes.Child(root.transform, "ConnectionToStore")));
+        project.GetComponent<ProjectContext>().Installers = new List<MonoInstaller> { installer };
+        Scenes.Scene(LevelId.GameBerries, () =>
+        {
+            var character = new GameObject("Character").AddComponent<BerriesCharacter>();
+            foreach (var sprite in new[] { "_faceBase", "_faceHappy", "_faceWrong", "_armsBase", "_armsHappy" })
+            {
+                Scenes.Set(character, sprite, Scenes.Child(character.transform, sprite).AddComponent<tk2dSprite>());
+            }
+            var game = new GameObject("Game").AddComponent<BerriesGameController>();
+            Scenes.Set(game, "_bushes", new List<BerriesBush>());
+            Scenes.Set(game, "bushesPivots", new List<Transform>());
+            Scenes.Set(game, "_bgMusicController", new GameObject("Music").AddComponent<BGMusicController>());
+        });
+    }
+
+    [Fact]
+    public void BerriesStartAndWin_ReachAppMetricaAsGameEvents()
+    {
+        StartGameProject();
+        var level = 5 + Games.Picnic.PicnicController.WinLevelsCount;
+
+        Scenes.Load(LevelId.GameBerries);
+        Player.RunFrames(95, 1f);
+        BerriesGameController.Instance.CheckEndGame();
+
+        // Berries counts its win before the base class names the finish, so that name is one level on.
+        var games = AppMetrica.ReportedEvents.Where(reported => reported.Message == "GAME").Select(reported => reported.Parameters.Single()).ToList();
+        Assert.Equal(new[] { "start_L_" + level, "Time_to_finish_mini_game_sbor_yagod", "Time_to_finish_L_" + (level + 1) }, games.Select(pair => pair.Key));
+        Assert.Equal(new object[] { string.Empty, "2", "2" }, games.Select(pair => pair.Value));
+    }
+
+    [Fact]
+    public void ProjectStart_KeepsTheScreenOn()
+    {
+        StartProject();
+
         Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
-
-        // As the games build them: start_L_{5 + wins}, then Time_to_finish_L_{5 + wins} with the whole
-        // minutes of the session clock matched against PeriodDatas1.
-        var startGameTime = clock.CurrentSessionTimer;
-        AnalyticsController.LogEventToAppMetrica("GAME", new List<string> { "start_L_5" });
-        Player.RunSeconds(95f);
-        var sessionTimeMin = Mathf.Ceil((clock.CurrentSessionTimer - startGameTime) / 60f);
-        var period = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
-        AnalyticsController.LogEventToAppMetrica("GAME", new List<string> { "Time_to_finish_L_5", period });
-
-        Assert.Equal(2, AppMetrica.ReportedEvents.Count);
-        Assert.Equal("GAME", AppMetrica.ReportedEvents[0].Message);
-        Assert.Equal(string.Empty, AppMetrica.ReportedEvents[0].Parameters["start_L_5"]);
-        Assert.Equal("GAME", LastEvent.Message);
-        Assert.Equal("2", LastEvent.Parameters["Time_to_finish_L_5"]);
     }
 
     [Fact]
@@ -135,7 +199,7 @@ public class ServicesTests : IDisposable
         var clock = StartProject().Resolve<AppTimeCounterService>();
         Time.timeScale = 0f;
 
-        Player.RunSeconds(30f);
+        Player.RunFrames(30, 1f);
         Player.Pause(true);
         Player.Pause(false);
 
@@ -150,14 +214,14 @@ public class ServicesTests : IDisposable
         var clock = StartProject().Resolve<AppTimeCounterService>();
         var interrupts = new List<float>();
         clock.OnSessionInterrupt += interrupts.Add;
-        Player.RunSeconds(90f);
+        Player.RunFrames(90, 1f);
 
         Player.Pause(true);
         // The clock measures the time away on the wall clock: move its suspend time 121 s back.
         var suspendTime = typeof(AppTimeCounterService).GetField("_appSuspendTime", BindingFlags.NonPublic | BindingFlags.Instance);
         suspendTime.SetValue(clock, DateTime.UtcNow.AddSeconds(-121));
         Player.Pause(false);
-        Player.RunSeconds(1f);
+        Player.RunFrames(1, 1f);
 
         Assert.Equal(1.5f, Assert.Single(interrupts), 3);
         Assert.Equal(1f, clock.CurrentSessionTimer, 2);
@@ -171,7 +235,7 @@ public class ServicesTests : IDisposable
         StartProject();
         var timer = new GameObject("Timers").AddComponent<TimerCounterPreviousSession>();
 
-        Player.RunSeconds(30f);
+        Player.RunFrames(30, 1f);
         Player.Pause(true);
 
         Assert.Equal("time_session", LastEvent.Message);
@@ -185,7 +249,7 @@ public class ServicesTests : IDisposable
         PlayerPrefs.SetFloat("Common.TimeBeforeFirstInApp", 100f);
         var timer = new GameObject("Timers").AddComponent<TimerCounterToFirstInapp>();
 
-        Player.RunSeconds(30f);
+        Player.RunFrames(30, 1f);
         Player.Pause(true);
 
         Assert.Equal(130f, timer.TimeInSecondsBeforeInApp, 1);
