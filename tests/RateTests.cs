@@ -1,0 +1,300 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Advertisment;
+using Analytics;
+using Common.ContentService;
+using Feedback;
+using InAppPurchasing;
+using Localization;
+using SoundsFramework;
+using TMPro;
+using UnityEngine;
+using Xunit;
+using Zenject;
+
+public class RateTests : IDisposable
+{
+    private const string VotingUrl = "market://details?id=com.torravo.catspicnic";
+    private static readonly Vector2 InputPoint = new Vector2(0, -100);
+    private static readonly Vector2 SendPoint = new Vector2(0, -200);
+    private static readonly Vector2 ClosePoint = new Vector2(300, 200);
+    private static readonly Vector2 RateButtonPoint = new Vector2(-300, -300);
+    private static readonly Vector2 FeedbackButtonPoint = new Vector2(300, -300);
+
+    // GlobalInstaller's lines that the rate popup and the rate and feedback buttons stand on.
+    private class RateInstaller : MonoInstaller
+    {
+        public GameObject ConnectionToStoreScreenPrefab;
+
+        public override void InstallBindings()
+        {
+            Installer<CommonSubmoduleInstaller>.Install(Container);
+            Container.BindInterfacesAndSelfTo<RateController>().AsSingle();
+            Installer<AdvertismentInstaller<AdvertismentController, AppodealAdBehavior>>.Install(Container);
+            Installer<FeedbackInstaller<FeedbackController, LocalFeedbackRequestChecker>>.Install(Container);
+            Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Container);
+            Container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
+            Container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
+            Installer<InternetConnectionInstaller<InternetConnection>>.Install(Container);
+            InAppPurchasingInstaller.Install(Container, ConnectionToStoreScreenPrefab);
+            Installer<ContentServiceInstaller>.Install(Container);
+            Container.Bind<IAskForConsent>().To<AskForConsent>().AsSingle();
+            Container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
+            Container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
+        }
+    }
+
+    // The inspector's click wiring of a tk2dUIItem: a click calls the named method of the target.
+    private class ClickMessage : MonoBehaviour
+    {
+        public MonoBehaviour Target;
+        public string Method;
+
+        private void OnEnable() => GetComponent<tk2dUIItem>().OnClick += Send;
+        private void OnDisable() => GetComponent<tk2dUIItem>().OnClick -= Send;
+        private void Send() => Target.GetType().GetMethod(Method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Target, null);
+    }
+
+    private PopupVoting _popup;
+
+    private static DiContainer Container => Scenes.Container;
+
+    public RateTests()
+    {
+        Scenes.Start();
+        NativeDialogs.Shown.Clear();
+        AppMetrica.ReportedEvents.Clear();
+        GameObject screenPrefab = Player.Prefab(null, root =>
+        {
+            var screen = Scenes.Child(root.transform, "ConnectionToStore");
+            screen.SetActive(false);
+            Scenes.Set(root.AddComponent<InAppController>(), "_connectionToStoreScreen", screen);
+        });
+        // The project context of Scenes (popups, levels) gets the rate installer beside its own.
+        Resources.Load<GameObject>("ProjectContext").AddComponent<RateInstaller>().ConnectionToStoreScreenPrefab = screenPrefab;
+        Scenes.Popup<PopupVoting>(PopupId.Rate, BuildPopup);
+        Scenes.Scene(LevelId.MainMenu, () =>
+        {
+            Scenes.Button<RateButton>(RateButtonPoint);
+            Scenes.Button<FeedbackButon>(FeedbackButtonPoint);
+        });
+    }
+
+    public void Dispose()
+    {
+        var exceptions = Player.Exceptions.ToArray();
+        Player.Reset();
+        NativeDialogs.Shown.Clear();
+        ContentServiceInstaller.BuildType = BuildType.Freemium;
+        Assert.Empty(exceptions);
+    }
+
+    private static Vector2 StarPoint(int stars) => new Vector2(-300 + stars * 100, 0);
+
+    // The popup's prefab: title, five stars with their filled sprites, the text box, the two send
+    // buttons and a close button.
+    private static void BuildPopup(PopupVoting popup, Transform window)
+    {
+        Scenes.Set(popup, "title", Scenes.Child(window, "Title").transform);
+        var stars = new List<tk2dUIItem>();
+        var filledStars = new List<GameObject>();
+        for (int i = 1; i <= 5; i++)
+        {
+            var star = Scenes.Child(window, "Star" + i);
+            star.transform.position = StarPoint(i);
+            star.AddComponent<BoxCollider>();
+            stars.Add(star.AddComponent<tk2dUIItem>());
+            filledStars.Add(Scenes.Child(window, "FilledStar" + i));
+        }
+        Scenes.Set(popup, "stars", stars);
+        Scenes.Set(popup, "filledStars", filledStars);
+
+        var input = Scenes.Button<TextMeshProInput>(InputPoint, window);
+        Scenes.Set(input, "_inputField", input.gameObject.AddComponent<TextMeshPro>());
+        Scenes.Set(popup, "input", input);
+        Scenes.Set(popup, "sendButtonDisabled", Scenes.Child(window, "SendButtonDisabled").transform);
+        var sendButton = Scenes.Button<ClickMessage>(SendPoint, window);
+        sendButton.Target = popup;
+        sendButton.Method = "SendButtonPressed";
+        Scenes.Set(popup, "sendButton", sendButton.transform);
+        Scenes.Button<PopupCloseButton>(ClosePoint, window);
+    }
+
+    // The project context starts here, with the build type of the moment, then the menu loads.
+    private static void StartGame()
+    {
+        Scenes.Load(LevelId.MainMenu);
+    }
+
+    private void ShowPopup()
+    {
+        Scenes.PopupManager.ShowPopup(PopupId.Rate);
+        Player.RunSeconds(0.5f);
+        _popup = UnityEngine.Object.FindObjectOfType<PopupVoting>();
+    }
+
+    private GameObject PopupPart(string field) => ((Component)Scenes.Get(_popup, field)).gameObject;
+
+    [Fact]
+    public void Checker_AsksForTheRatePopupAtCompletedCycles2And4_OnceEach()
+    {
+        StartGame();
+        var checker = Container.Resolve<IFeedbackRequestChecker>();
+        Assert.Same(checker, Container.Resolve<LocalFeedbackRequestChecker>());
+        var asked = new List<int>();
+        for (int cycle = 0; cycle <= 6; cycle++)
+        {
+            GameController.CompletedGameCycles.Value = cycle;
+            if (checker.CheckFeedbackRequest())
+            {
+                asked.Add(cycle);
+            }
+        }
+        Assert.Equal(new[] { 2, 4 }, asked);
+
+        // The popup shown at cycle 2 marks that cycle only.
+        GameController.CompletedGameCycles.Value = 2;
+        ShowPopup();
+        Assert.False(checker.CheckFeedbackRequest());
+        GameController.CompletedGameCycles.Value = 4;
+        Assert.True(checker.CheckFeedbackRequest());
+    }
+
+    [Fact]
+    public void FourStars_OpenTheStorePage_CloseThePopup_AndTurnVotingOff()
+    {
+        StartGame();
+        GameController.CompletedGameCycles.Value = 2;
+        ShowPopup();
+
+        Player.Tap(StarPoint(4));
+        Player.RunSeconds(1f);
+
+        Assert.Equal(new[] { VotingUrl }, Player.OpenedUrls);
+        Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
+        Assert.Empty(NativeDialogs.Shown);
+        Assert.False(Container.Resolve<RateController>().IsVotingAvailibale.Value);
+        Assert.False(Container.Resolve<IFeedbackRequestChecker>().CheckFeedbackRequest());
+        Assert.Equal(new[] { "show", "rated" }, AppMetrica.ReportedEvents.Select(report => report.Parameters.Keys.Single()));
+        Assert.Equal("4", AppMetrica.ReportedEvents[1].Parameters["rated"]);
+    }
+
+    [Fact]
+    public void ThreeStars_ShowTheTextBox_AndSendMailsTheTypedTextToSupport()
+    {
+        StartGame();
+        ShowPopup();
+
+        Player.Tap(StarPoint(3));
+        Player.RunSeconds(1.5f);
+        Assert.Equal(new[] { false, false, true, false, false }, ((List<GameObject>)Scenes.Get(_popup, "filledStars")).Select(star => star.activeSelf));
+        Assert.True(PopupPart("sendButtonDisabled").activeSelf);
+        Assert.False(PopupPart("sendButton").activeSelf);
+        Assert.Equal(Vector3.one, PopupPart("input").transform.localScale);
+        Assert.Equal(Vector3.zero, ((List<tk2dUIItem>)Scenes.Get(_popup, "stars"))[4].transform.localScale);
+
+        Player.Tap(InputPoint);
+        Player.TypeText("Too few cats & dogs");
+        Player.RunFrames(2);
+        Assert.Equal("Too few cats & dogs", PopupPart("input").GetComponent<TextMeshPro>().text);
+        Assert.False(PopupPart("sendButtonDisabled").activeSelf);
+        Assert.True(PopupPart("sendButton").activeSelf);
+
+        Player.Tap(SendPoint);
+        Player.RunSeconds(1f);
+
+        string mail = Player.OpenedUrls.Single();
+        Assert.StartsWith("mailto:support@studio.example?subject=Cats%20Picnic%201.0%3A%20rate%20feedback&body=Too%20few%20cats%20%26%20dogs%0A%0AVersion%3A%201.0", mail);
+        Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
+        Assert.Empty(NativeDialogs.Shown);
+        Assert.False(Container.Resolve<RateController>().IsVotingAvailibale.Value);
+        Assert.True(Container.Resolve<FeedbackController>().FeedbackRequestSuccess);
+    }
+
+    [Fact]
+    public void ClosingWithoutAVote_AsksFirst_NoAndDismissKeepThePopup_YesClosesIt()
+    {
+        StartGame();
+        ShowPopup();
+
+        foreach (var answer in new[] { MNDialogResult.NO, MNDialogResult.CLOSED })
+        {
+            Player.Tap(ClosePoint);
+            Player.RunSeconds(1f);
+            NativeDialog dialog = NativeDialogs.Open;
+            Assert.Equal("Attention", dialog.Title);
+            Assert.Equal("Close without rating the game?", dialog.Message);
+            Assert.Equal(new[] { "Yes", "No" }, dialog.Buttons);
+            Assert.False(Scenes.PopupManager.PopupCamera.InputEnabled);
+
+            NativeDialogs.Press(answer);
+
+            Assert.True(Scenes.PopupManager.PopupCamera.InputEnabled);
+            Assert.True(Scenes.PopupManager.IsAnyPopupsOpened);
+        }
+
+        Player.Tap(ClosePoint);
+        Player.RunFrames(1);
+        NativeDialogs.Press(MNDialogResult.YES);
+        Player.RunSeconds(1f);
+
+        Assert.Equal(3, NativeDialogs.Shown.Count);
+        Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
+        Assert.Empty(Player.OpenedUrls);
+        Assert.True(Container.Resolve<RateController>().IsVotingAvailibale.Value);
+    }
+
+    [Fact]
+    public void Offline_TheRateAndFeedbackButtonsAndAHighVote_ShowTheLostInternetMessageInstead()
+    {
+        Player.InternetReachability = NetworkReachability.NotReachable;
+        StartGame();
+
+        Player.Tap(RateButtonPoint);
+        Player.RunFrames(1);
+        NativeDialogs.Press(MNDialogResult.YES);
+        Player.Tap(FeedbackButtonPoint);
+        Player.RunFrames(1);
+        NativeDialogs.Press(MNDialogResult.YES);
+        ShowPopup();
+        Player.Tap(StarPoint(5));
+        Player.RunSeconds(1f);
+
+        Assert.Equal(3, NativeDialogs.Shown.Count);
+        Assert.All(NativeDialogs.Shown, dialog => Assert.Equal("No internet connection: connect and try again.", dialog.Message));
+        Assert.NotNull(NativeDialogs.Open);
+        Assert.True(Scenes.PopupManager.IsAnyPopupsOpened);
+        Assert.Empty(Player.OpenedUrls);
+        Assert.True(Container.Resolve<RateController>().IsVotingAvailibale.Value);
+        Assert.False(Container.Resolve<FeedbackController>().FeedbackRequestSuccess);
+    }
+
+    [Fact]
+    public void Online_TheRateButtonOpensTheStorePage_AndTheFeedbackButtonAMailToSupport()
+    {
+        StartGame();
+        Player.Tap(RateButtonPoint);
+        Player.RunFrames(1);
+        Player.Tap(FeedbackButtonPoint);
+        Player.RunFrames(1);
+
+        Assert.Equal(VotingUrl, Player.OpenedUrls[0]);
+        Assert.StartsWith("mailto:support@weltano.example?subject=Cats%20Picnic%201.0&body=%0A%0AVersion%3A%201.0", Player.OpenedUrls[1]);
+    }
+
+    [Fact]
+    public void InAPremiumBuild_AHighVoteOpensTheStorePage_AndThePopupStays()
+    {
+        ContentServiceInstaller.BuildType = BuildType.Premium;
+        StartGame();
+        ShowPopup();
+
+        Player.Tap(StarPoint(5));
+        Player.RunSeconds(1f);
+
+        Assert.Equal(new[] { VotingUrl }, Player.OpenedUrls);
+        Assert.True(Scenes.PopupManager.IsAnyPopupsOpened);
+    }
+}
