@@ -9,7 +9,11 @@ using Analytics;
 using Common.ContentService;
 using Games;
 using Games.Apple;
+using Games.Basement;
+using Games.Batterfly;
 using Games.Berries;
+using Games.Brushwood;
+using Games.Caterpillar;
 using Games.Fishing;
 using Games.Mushroom;
 using Games.Picnic;
@@ -179,25 +183,21 @@ public class GamesTests : IDisposable
 
     // ---- what the game records ----
 
-    /// <summary>The GAME events as "name" or "name=minutes".</summary>
-    private static string[] GameEvents()
+    /// <summary>The win as BaseGameController states it: level changes locked, 2 s later the win popup
+    /// and the lock lifted half a second after; the GAME events of the game's start and end (in them
+    /// {0} is the whole minutes, rounded up, from the start on the session clock).</summary>
+    private void AssertWon(Component game, LevelId levelToReturn, params string[] gameEvents)
     {
-        return AppMetrica.ReportedEvents.Where(e => e.Message == "GAME")
-            .Select(e => e.Parameters.Single())
-            .Select(p => p.Value as string == string.Empty ? p.Key : $"{p.Key}={p.Value}")
-            .ToArray();
-    }
-
-    /// <summary>The win as BaseGameController states it: level changes locked, then 2 s later the win
-    /// popup, and the lock lifted half a second after.</summary>
-    private void AssertWon(LevelId levelToReturn)
-    {
+        var minutes = Mathf.Ceil((Scenes.Container.Resolve<AppTimeCounterService>().CurrentSessionTimer - (float)Scenes.Get(game, "_startGameTime")) / 60f);
+        Assert.Equal(BaseGameState.Ended, Scenes.Get(game, "State"));
         Assert.Equal(1, PlayerPrefs.GetInt("isNOTchangeLevel"));
         Assert.DoesNotContain(PopupId.MiniGameWin, _shown);
         Player.RunSeconds(2.6f);
         Assert.Equal(new[] { PopupId.MiniGameWin }, _shown);
         Assert.Equal(levelToReturn, PopupWin.LevelToReturn);
         Assert.Equal(0, PlayerPrefs.GetInt("isNOTchangeLevel"));
+        Assert.Equal(gameEvents.Select(e => string.Format(e, minutes)), AppMetrica.ReportedEvents.Where(e => e.Message == "GAME")
+            .Select(e => e.Parameters.Single()).Select(p => p.Value as string == string.Empty ? p.Key : $"{p.Key}={p.Value}"));
     }
 
     // ---- the games ----
@@ -235,12 +235,11 @@ public class GamesTests : IDisposable
             Assert.Same(basket.transform, red.transform.parent.parent);
         }
 
-        AssertWon(LevelId.Picnic);
+        AssertWon(BaseGameController<BerriesGameController>.Instance, LevelId.Picnic, "start_L_5", "Time_to_finish_mini_game_sbor_yagod={0}", "Time_to_finish_L_6={0}");
         Assert.False(blue.DragEnabled);
         Assert.Equal(1, GameController.CompletedBerriesGameCycles.Value);
         Assert.Equal(BerriesID.Blue, GameController.BerryToCollect);
         Assert.Equal(1, PicnicController.WinLevelsCount);
-        Assert.Equal(new[] { "start_L_5", "Time_to_finish_mini_game_sbor_yagod=1", "Time_to_finish_L_6=1" }, GameEvents());
     }
 
     [Fact]
@@ -273,10 +272,9 @@ public class GamesTests : IDisposable
             }
         }
 
-        AssertWon(LevelId.Picnic);
+        AssertWon(game, LevelId.Picnic, "start_L_5", "Time_to_finish_mini_game_sbor_gribov={0}", "Time_to_finish_L_6={0}");
         Assert.Equal(new[] { MushroomID.Eatable, MushroomID.Eatable, MushroomID.Eatable }, basket.GetComponentsInChildren<MushroomController>().Select(m => m.MushroomID));
         Assert.Equal("0", counter.text);
-        Assert.Equal(new[] { "start_L_5", "Time_to_finish_mini_game_sbor_gribov=1", "Time_to_finish_L_6=1" }, GameEvents());
     }
 
     [Fact]
@@ -310,9 +308,8 @@ public class GamesTests : IDisposable
             Player.RunUntil(() => game.State != BaseGameState.Started, 240);
         }
 
-        AssertWon(LevelId.Picnic);
+        AssertWon(game, LevelId.Picnic, "start_L_5", "Time_to_finish_mini_game_rybalka={0}", "Time_to_finish_L_6={0}");
         Assert.Equal(2, ((FishingBasket)Scenes.Get(Scenes.Get(game, "character"), "basket")).GetComponentsInChildren<FishController>().Length);
-        Assert.Equal(new[] { "start_L_5", "Time_to_finish_mini_game_rybalka=1", "Time_to_finish_L_6=1" }, GameEvents());
     }
 
     [Fact]
@@ -349,9 +346,190 @@ public class GamesTests : IDisposable
             Player.RunSeconds(0.4f);
         }
 
-        AssertWon(LevelId.Picnic);
+        AssertWon(game, LevelId.Picnic, "start_L_5", "Time_to_finish_mini_game_lovlya_v_korzinu={0}", "Time_to_finish_L_6={0}");
         Assert.Equal(15, character.GetComponentsInChildren<AppleThreeFruit>().Length);
         Assert.Equal("0", ((TMPro.TextMeshPro)Scenes.Get(game, "counterVisualizer")).text);
-        Assert.Equal(new[] { "start_L_5", "Time_to_finish_mini_game_lovlya_v_korzinu=1", "Time_to_finish_L_6=1" }, GameEvents());
+    }
+
+    [Fact]
+    public void Batterfly_TenButterfliesTappedInFlightGoToTheJarToTheWin()
+    {
+        PopupWin.LevelToReturn = LevelId.Picnic;
+        BatterflyBank bank = null;
+        Play(LevelId.GameBatterfly, root =>
+        {
+            bank = Add<BatterflyBank>(root, 8, -5);
+            Scenes.Set(bank, "batterflyWps", Points(bank.transform, new float[20]));
+            Scenes.Set(bank, "smallBankWps", Points(bank.transform, new float[20]));
+            var butterflies = Enumerable.Range(0, 3).Select(i => Add<BatterflyBatterfly>(root)).ToList();
+            Controller<BatterflyGameController>(root, "character", Add<BatterflyChar>(root, -8, -5), "catcher", Add<BatterflyCatcher>(root, 0, 0, "bank", bank), "butterflies", butterflies);
+        });
+        var game = BaseGameController<BatterflyGameController>.Instance;
+
+        // The child taps a butterfly that flies in view, then waits for the net and the jar.
+        for (var tries = 0; tries < 30 && game.State == BaseGameState.Started; tries++)
+        {
+            BatterflyBatterfly butterfly = null;
+            Assert.True(Player.RunUntil(() => (butterfly = UnityEngine.Object.FindObjectsOfType<BatterflyBatterfly>().FirstOrDefault(b => b.IsShown && Mathf.Abs(b.transform.position.x) < 8f && Mathf.Abs(b.transform.position.y) < 5f)) != null, 1200));
+            Player.Tap(butterfly.transform.position);
+            Assert.False(game.IsInputEnabled);
+            Assert.True(Player.RunUntil(() => game.IsInputEnabled, 900));
+        }
+
+        AssertWon(game, LevelId.Picnic, "start_L_5", "Time_to_finish_mini_game_lovlya_babochek={0}", "Time_to_finish_L_6={0}");
+        // Each catch leaves its butterfly twice in the jar: flying inside and small.
+        Assert.Equal(20, bank.GetComponentsInChildren<BatterflyBatterfly>(true).Length);
+    }
+
+    [Fact]
+    public void Caterpillar_TenTapsOnCocoonsAndCaterpillarsReleaseButterfliesToTheWin()
+    {
+        PopupWin.LevelToReturn = LevelId.Picnic;
+        Play(LevelId.GameCaterpillar, root =>
+        {
+            var flowers = Enumerable.Range(0, 2).Select(i => Add<CaterpillarFlower>(root, 6 * i - 3, 2)).ToList();
+            var caterpillar = Add<CaterpillarCaterpillar>(root, 0, 0, "wps", Points(root, 0, -4, 0, -5), "objs", Points(root, 0, 0, 0, 0).Select(t => t.gameObject).ToList());
+            Controller<CaterpillarGameController>(root, "character", Add<BatterflyChar>(root, -8, -5), "flowers", flowers, "caterpillar", caterpillar, "cocoon", Add<CaterpillarCocoon>(root),
+                "butterflies", Enumerable.Range(0, 4).Select(i => Add<CaterpillarBatterfly>(root)).ToList());
+        });
+        var game = BaseGameController<CaterpillarGameController>.Instance;
+        var counter = (TMPro.TextMeshPro)Scenes.Get(game, "counterVisualizer");
+
+        // The child taps the cocoon on a flower or the caterpillar crawling by, whichever is there.
+        for (var taps = 0; taps < 10; taps++)
+        {
+            Assert.Equal((10 - taps).ToString(), counter.text);
+            CaterpillarClickableObject shown = null;
+            Assert.True(Player.RunUntil(() => (shown = UnityEngine.Object.FindObjectsOfType<CaterpillarClickableObject>().FirstOrDefault(c => c.GetComponent<Collider>().enabled && Mathf.Abs(c.transform.position.x) < 9f)) != null, 1200));
+            Player.Tap(shown.transform.position);
+            Assert.False(shown.GetComponent<Collider>().enabled);
+        }
+
+        AssertWon(game, LevelId.Picnic, "start_L_5", "Time_to_finish_mini_game_gusenici={0}", "Time_to_finish_L_6={0}");
+        Assert.Equal("0", counter.text);
+    }
+
+    [Fact]
+    public void Basement_TheRequestedProductsDraggedToTheBucketInTurnWinBackToTheRoad()
+    {
+        // The starter products as the first start leaves them in prefs; milk is still locked. Three of
+        // them are asked for, one at a time.
+        var starters = new[] { ProductId.tomato, ProductId.cucumber, ProductId.raisin, ProductId.orange, ProductId.appleGreen, ProductId.appleRed, ProductId.cabbage };
+        ProductConfig.Config.FindAll(config => starters.Contains(config.Product)).ForEach(config => config.IsUnlocked = true);
+        ProductConfig.Config.ForEach(config => config.IsJustUnlocked = false);
+        BasementBucket bucket = null;
+        List<GameProduct> products = null;
+        Play(LevelId.GameBasement, root =>
+        {
+            bucket = Add<BasementBucket>(root, 0, -5);
+            bucket.gameObject.layer = 8;
+            var wishes = starters.Select(id => Player.Prefab(null, sample => Add<GameProduct>(sample.transform, 0, 0, "_productID", id)).GetComponentInChildren<GameProduct>()).ToList();
+            products = starters.Append(ProductId.milk).Select((id, i) => Add<GameProduct>(root, 2.5f * i - 9, 2, "_productID", id, "_basket", bucket)).ToList();
+            Controller<BasementController>(root, "winProductCount", 3, "productWishPrefabs", wishes, "productsInScene", products, "basketProductPivots", Points(bucket.transform, -1, 0, 0, 0, 1, 0),
+                "_char", Add<BasementCharacter>(root, 8, -3));
+        });
+        var game = BaseGameController<BasementController>.Instance;
+        Assert.False(products.Last().gameObject.activeSelf);
+        Assert.True(Player.RunUntil(() => game.RequestedProduct != ProductId.none, 300));
+        // A product other than the one in the wish bubble goes back to its place.
+        var other = products.First(product => product.gameObject.activeSelf && product.ProductID != game.RequestedProduct);
+        Drag(other.transform.position, bucket.transform.position);
+        Player.RunSeconds(0.5f);
+        Assert.True(Vector3.Distance(other.OriginPos, other.transform.localPosition) < 0.01f);
+
+        var requests = new List<ProductId>();
+        for (var placed = 0; placed < 3; placed++)
+        {
+            Assert.True(Player.RunUntil(() => game.RequestedProduct != ProductId.none, 300));
+            requests.Add(game.RequestedProduct);
+            Drag(products.Find(product => product.ProductID == game.RequestedProduct).transform.position, bucket.transform.position);
+            Assert.Equal(ProductId.none, game.RequestedProduct);
+        }
+
+        Assert.True(Player.RunUntil(() => game.State == BaseGameState.Ended, 120));
+        AssertWon(game, LevelId.GameRoad, "start_L_1", "Time_to_finish_L_1={0}");
+        Assert.Equal(requests, GameController.ProductsFromBasement);
+        Assert.Equal(3, requests.Intersect(starters).Count());
+        Assert.True(GameController.BasementGameComplete);
+    }
+
+    [Fact]
+    public void Brushwood_EveryStickDraggedToTheChosenCharactersHandWinsBackToThePicnic()
+    {
+        // The character chosen on the road.
+        GameController.SelectedCharacter = CharacterID.Shurup;
+        BrushwoodCharacterHand hand = null;
+        Play(LevelId.GameBrushwood, root =>
+        {
+            var shurup = Add<PicnicCharacterShurup>(root, 6, -3, "character", CharacterID.Shurup);
+            hand = Add<BrushwoodCharacterHand>(shurup.transform);
+            hand.GetComponent<BoxCollider>().size = new Vector3(3f, 3f, 1f);
+            var stick = Player.Prefab(null, sample => Add<BrushwoodController>(sample.transform, 0, 0, "_hands", new List<BrushwoodCharacterHand> { hand })).GetComponentInChildren<BrushwoodController>();
+            Controller<BrushwoodGameController>(root, "characters", new List<PicnicAbstractCharacter> { shurup, Add<PicnicCharacterShurup>(root, 0, 0, "character", CharacterID.Gonya) },
+                "brushwoodSamples", new List<BrushwoodController> { stick }, "brushwoodPivots", Points(root, -9, 3, -6, 3, -3, 3, 0, 3), "brushwoodCountMin", 3, "brushwoodCountMax", 4);
+        });
+        var game = BaseGameController<BrushwoodGameController>.Instance;
+        var sticks = UnityEngine.Object.FindObjectsOfType<BrushwoodController>();
+        Assert.Equal(3, sticks.Length);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<PicnicAbstractCharacter>());
+
+        foreach (var stick in sticks)
+        {
+            Drag(stick.transform.position, hand.transform.position);
+            Assert.False(stick.DragEnabled);
+        }
+
+        Assert.True(Player.RunUntil(() => game.State == BaseGameState.Ended, 120));
+        AssertWon(game, LevelId.Picnic, "start_L_5", "Time_to_finish_L_5={0}");
+        Assert.Equal(3, ((Transform)Scenes.Get(hand, "brushwoodPivot")).childCount);
+        Assert.True(GameController.BrushwoodGameComplete);
+    }
+
+    [Fact]
+    public void Tent_TwoShapesDrawnNodeByNodeThenThreeStrikesByEachCatOnTheirPilesWin()
+    {
+        List<NodeGraph> quests = null;
+        Play(LevelId.GameTent, root =>
+        {
+            var tent = Add<TentGameController>(root, 0, 0, "_cats", new List<Animator> { Add<Animator>(root), Add<Animator>(root) });
+            var drive = Add<DrivePilesController>(root, 0, 0, "_tentGame", tent);
+            Scenes.Set(drive, "_kompotCombatPosition", Add<ButtonDrive>(root, -4, -3, "_isKompot", true, "_driveController", drive).transform);
+            Scenes.Set(drive, "_korjCombatPosition", Add<ButtonDrive>(root, 4, -3, "_isKompot", false, "_driveController", drive).transform);
+            // Two shapes of three nodes (the first one pulsing), then the pile stage.
+            quests = Enumerable.Range(0, 3).Select(i => Add<NodeGraph>(root, 0, 0, "_tentGame", tent)).ToList();
+            quests.ForEach(quest => quest.Nodes = Enumerable.Range(0, 3).Select(i => Add<NodePoint>(quest.transform, 3 * i - 3, 2, "_graph", quest, "State", i == 0 ? NodeState.Usable : NodeState.InActive)).ToList());
+            Scenes.Set(tent, "_quests", quests);
+            Scenes.Set(tent, "_driveController", drive);
+            Scenes.Set(tent, "_bgMusicController", Add<BGMusicController>(root));
+        });
+        var game = BaseGameController<TentGameController>.Instance;
+        var progress = (TMPro.TextMeshPro)Scenes.Get(game, "_tmpProgress");
+
+        // A tap on a node that does not pulse is refused.
+        Player.Tap(quests[0].Nodes[1].transform.position);
+        Assert.Equal(NodeState.InActive, quests[0].Nodes[1].State);
+        foreach (var node in quests.Take(2).SelectMany(quest => quest.Nodes))
+        {
+            Assert.True(Player.RunUntil(() => node.State == NodeState.Usable && node.gameObject.activeInHierarchy, 120));
+            Player.Tap(node.transform.position);
+            Assert.Equal(NodeState.Fill, node.State);
+        }
+        Assert.Equal("0", progress.text);
+
+        // The cats walk to their piles; the child taps each cat's place whenever it shows.
+        for (var strikes = 0; strikes < 6; strikes++)
+        {
+            ButtonDrive place = null;
+            Assert.True(Player.RunUntil(() => (place = UnityEngine.Object.FindObjectOfType<ButtonDrive>()) != null, 600));
+            Player.Tap(place.transform.position);
+            Assert.False(place.gameObject.activeSelf);
+        }
+        Assert.True(Player.RunUntil(() => game.State == BaseGameState.Ended, 300));
+
+        // The win is recorded twice (by the piles and by the tent's end), so the end event counts both.
+        AssertWon(game, LevelId.Picnic, "start_L_5", "Time_to_finish_L_7={0}");
+        Assert.Equal("0", progress.text);
+        Assert.Equal(2, PicnicController.WinLevelsCount);
+        Assert.False(new SerializedPrefsBool("Gameplay.SpawnTentGame", true).Value);
     }
 }
