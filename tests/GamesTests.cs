@@ -5,7 +5,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Advertisment;
 using Analytics;
+using AppodealAds.Unity.Api;
 using Common.ContentService;
 using Games;
 using Games.Apple;
@@ -37,21 +39,15 @@ public class GamesTests : IDisposable
             Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Container);
             Container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
             Container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
-            // The internet check (InternetConnection) has not landed: a connection that is there.
-            Container.Bind<IInternetConnection>().To<Online>().AsSingle();
+            Installer<InternetConnectionInstaller<InternetConnection>>.Install(Container);
+            Installer<AdvertismentInstaller<AdvertismentController, AppodealAdBehavior>>.Install(Container);
+            Container.Bind<IAskForConsent>().To<AskForConsent>().AsSingle();
             InAppPurchasingInstaller.Install(Container, ConnectionToStoreScreen);
             Installer<ContentServiceInstaller>.Install(Container);
             Container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
             Container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
             Container.Instantiate<CharacterConfigHolder>();
         }
-    }
-
-    private class Online : IInternetConnection
-    {
-        public bool IsInternetExists => true;
-        public void CheckConnection(Action onSuccess, Action onFail, LostInternetMessage messageType = LostInternetMessage.none) => onSuccess();
-        public void ShowLostInternetMessage(LostInternetMessage messageType, Action onClose = null) { }
     }
 
     private readonly List<PopupId> _shown = new List<PopupId>();
@@ -72,6 +68,7 @@ public class GamesTests : IDisposable
     {
         var exceptions = Player.Exceptions.ToArray();
         Player.Reset();
+        Appodeal.Reset();
         PicnicController.ResetProgress();
         Assert.Empty(exceptions);
     }
