@@ -1,7 +1,6 @@
 using Advertisment;
 using Analytics;
 using Common.ContentService;
-using DefaultNamespace;
 using InAppPurchasing;
 using Localization;
 using Logo.DefaultScreens;

@@ -33,6 +33,11 @@ namespace DG.Tweening
             return Tweener.Vector(null, () => new Vector3(getter(), 0f, 0f), value => setter(value.x), new Vector3(endValue, 0f, 0f), duration);
         }
 
+        public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
+        {
+            return Tweener.Vector(null, () => new Vector3(getter(), 0f, 0f), value => setter((int)Math.Round(value.x)), new Vector3(endValue, 0f, 0f), duration);
+        }
+
         public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
         {
             return Tweener.Vector(null, () => getter(), value => setter(value), endValue, duration);

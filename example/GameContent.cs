@@ -1,0 +1,149 @@
+// The engine's part of the start: the content that Unity's scenes and prefabs would hold (project context with
+// GlobalInstaller and its three prefabs, the Logo and MainMenu scenes), built in code with blank placeholder art.
+// The game's classes, data and logic all come from src/.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using InAppPurchasing;
+using Logo.DefaultScreens;
+using UnityEngine;
+using Zenject;
+
+public static class GameContent
+{
+    /// <summary>A fresh engine with the project context, Logo and MainMenu registered.</summary>
+    public static void Build(bool debugBuild = false)
+    {
+        Player.Reset(false);
+        Player.IsDebugBuild = debugBuild;
+        var popupCamera = Player.Prefab(null, root =>
+        {
+            var dummy = Fill(new GameObject("PopupDummy").AddComponent<PopupDummy>(), root.transform);
+            Set(dummy, "_collider", dummy.gameObject.AddComponent<BoxCollider>());
+            Fill(root.AddComponent<PopupManager>(), root.transform, "_popupDummy", dummy);
+        });
+        var loadScreen = Player.Prefab(null, root =>
+        {
+            var screen = Child(root.transform, "Screen");
+            screen.SetActive(false);
+            Fill(screen.AddComponent<LoadScreenRandomImage>(), screen.transform, "variants", new List<string> { "loadscreen_1", "loadscreen_2" });
+            Set(root.AddComponent<LoadscreenManager>(), "_screen", screen);
+        });
+        var connectionToStore = Player.Prefab(null, root => Fill(root.AddComponent<InAppController>(), root.transform));
+        Player.Prefab("ProjectContext", root => Fill(root.AddComponent<GlobalInstaller>(), root.transform,
+            "_popupCameraPrefab", popupCamera, "_loadScreenPrefab", loadScreen, "_connectionToStoreScreenPrefab", connectionToStore));
+        Scene(LevelId.Logo, () =>
+        {
+            var logo = Fill(new GameObject("Logo").AddComponent<LogoController>(), null, "_screens", new List<GameObject> { new GameObject("LogoScreen") });
+            Set(new GameObject("LogoLoadMainMenu").AddComponent<LogoLoadMainMenu>(), "_logoController", logo);
+        });
+        Scene(LevelId.MainMenu, () =>
+        {
+            var characters = new List<PicnicAbstractCharacter> { Fill(new GameObject("Mama").AddComponent<PicnicCharacterMama>()) };
+            Fill(new GameObject("MainMenuController").AddComponent<MainMenuController>(), null, "_chars", characters);
+            Fill(Button<LevelChangerButton>(new Vector2(0, -300)), null, "_levelId", LevelId.GameRoad);
+            Fill(Button<PopupOpenButton>(new Vector2(800, 400)), null, "_popupId", PopupId.Settings);
+            Fill(Button<FullVersionButtonSound>(new Vector2(-800, 400)), null, "_popupId", PopupId.OpenForInapp);
+        });
+    }
+
+    /// <summary>A scene: its SceneContext with CommonInstaller (the back button prefab), then the content.</summary>
+    public static void Scene(LevelId level, Action build)
+    {
+        var backButton = Player.Prefab(null, root => root.AddComponent<BackButtonController>());
+        Player.RegisterScene(level.ToString(), () =>
+        {
+            Set(new GameObject("SceneContext").AddComponent<SceneContext>().gameObject.AddComponent<CommonInstaller>(), "backButtonControllerPrefab", backButton);
+            build();
+        });
+    }
+
+    /// <summary>A button at a point (a tap there clicks it): collider, tk2dUIItem, then the button component.</summary>
+    public static T Button<T>(Vector2 point, Transform parent = null) where T : Component
+    {
+        var button = Child(parent, typeof(T).Name);
+        button.transform.position = point;
+        button.AddComponent<BoxCollider>();
+        button.AddComponent<tk2dUIItem>();
+        return button.AddComponent<T>();
+    }
+
+    public static GameObject Child(Transform parent, string name)
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent, false);
+        return child;
+    }
+
+    /// <summary>
+    /// Sets the named fields as the inspector would, then gives every other empty serialized field that holds a
+    /// component, a GameObject or a Transform a blank placeholder child (missing art), under parent or the component.
+    /// </summary>
+    public static T Fill<T>(T component, Transform parent = null, params object[] namesAndValues) where T : Component
+    {
+        for (int i = 0; i < namesAndValues.Length; i += 2)
+        {
+            Set(component, (string)namesAndValues[i], namesAndValues[i + 1]);
+        }
+        foreach (var field in Fields(component.GetType()))
+        {
+            if (field.GetValue(component) != null || !typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) || !Serialized(field))
+            {
+                continue;
+            }
+            var child = Child(parent ?? component.transform, field.Name);
+            if (field.FieldType == typeof(GameObject))
+            {
+                field.SetValue(component, child);
+            }
+            else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+            {
+                field.SetValue(component, field.FieldType == typeof(Transform) ? child.transform : child.AddComponent(field.FieldType));
+            }
+        }
+        return component;
+    }
+
+    /// <summary>Sets a serialized field, private ones of base classes too.</summary>
+    public static void Set(object target, string name, object value)
+    {
+        foreach (var field in Fields(target.GetType()))
+        {
+            if (field.Name == name)
+            {
+                field.SetValue(target, value);
+                return;
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    public static object Get(object target, string name)
+    {
+        foreach (var field in Fields(target.GetType()))
+        {
+            if (field.Name == name)
+            {
+                return field.GetValue(target);
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    private static bool Serialized(FieldInfo field)
+    {
+        return field.IsPublic || field.IsDefined(typeof(SerializeField), true);
+    }
+
+    private static IEnumerable<FieldInfo> Fields(Type type)
+    {
+        for (; type != null && type != typeof(MonoBehaviour); type = type.BaseType)
+        {
+            foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                yield return field;
+            }
+        }
+    }
+}
