@@ -301,7 +301,6 @@ public class GamesTests : IDisposable
             FishController fish = null;
             Assert.True(Player.RunUntil(() => (fish = UnityEngine.Object.FindObjectsOfType<FishController>().FirstOrDefault(f => f.Collider.enabled && Mathf.Abs(f.transform.position.x) < 6f)) != null, 1200));
             Player.Tap(fish.transform.position + new Vector3(fish.transform.localScale.x > 0 ? -0.7f : 0.7f, 0f));
-            var hk = UnityEngine.Object.FindObjectOfType<FishingHookController>();
             Player.RunUntil(() => game.State != BaseGameState.Started, 240);
         }
 
@@ -462,6 +461,7 @@ public class GamesTests : IDisposable
             hand = Add<BrushwoodCharacterHand>(shurup.transform);
             hand.GetComponent<BoxCollider>().size = new Vector3(3f, 3f, 1f);
             var stick = Player.Prefab(null, sample => Add<BrushwoodController>(sample.transform, 0, 0, "_hands", new List<BrushwoodCharacterHand> { hand })).GetComponentInChildren<BrushwoodController>();
+            // Another guest, not chosen: switched off.
             Controller<BrushwoodGameController>(root, "characters", new List<PicnicAbstractCharacter> { shurup, Add<PicnicCharacterShurup>(root, 0, 0, "character", CharacterID.Gonya) },
                 "brushwoodSamples", new List<BrushwoodController> { stick }, "brushwoodPivots", Points(root, -9, 3, -6, 3, -3, 3, 0, 3), "brushwoodCountMin", 3, "brushwoodCountMax", 4);
         });
