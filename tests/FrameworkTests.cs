@@ -1,11 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
+using Analytics;
+using Common.ContentService;
 using Games;
+using Games.Basement;
+using Games.Berries;
 using Games.Brushwood;
 using Games.Fishing;
+using SoundsFramework;
+using TMPro;
 using UnityEngine;
 using Xunit;
+using Zenject;
 
 public class FrameworkTests : IDisposable
 {
@@ -19,19 +27,16 @@ public class FrameworkTests : IDisposable
         Player.Reset();
     }
 
-    private static void SetField(object target, string name, object value)
+    // The project services that the games inject, besides those of Scenes.
+    private static void StartProject()
     {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-
-        throw new MissingFieldException(target.GetType().Name, name);
+        Scenes.Start();
+        DiContainer container = Scenes.Container;
+        Installer<CommonSubmoduleInstaller>.Install(container);
+        container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
+        container.Bind<SoundManager>().FromNewComponentOnNewGameObject().AsSingle();
+        container.Bind<IContentService>().To<PaidContentService>().AsSingle();
+        AnalyticsController.Init(new AppMetricaService());
     }
 
     private static void MainCamera()
@@ -40,16 +45,6 @@ public class FrameworkTests : IDisposable
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3(0f, 0f, -10f);
         camera.AddComponent<Camera>();
-    }
-
-    // An object that takes the pointer as a scene holds it: a box collider and a tk2dUIItem.
-    private static GameObject Touchable(string name, Vector3 position)
-    {
-        var gameObject = new GameObject(name);
-        gameObject.transform.position = position;
-        gameObject.AddComponent<BoxCollider>();
-        gameObject.AddComponent<tk2dUIItem>();
-        return gameObject;
     }
 
     private static void Drag(Vector2 from, Vector2 to)
@@ -67,7 +62,7 @@ public class FrameworkTests : IDisposable
     [Fact]
     public void ATapOnAButtonRunsItsAction()
     {
-        Touchable("End", Vector3.zero).AddComponent<EndButton>();
+        Scenes.Button<EndButton>(Vector2.zero);
 
         Player.Tap(Vector2.zero);
 
@@ -78,7 +73,7 @@ public class FrameworkTests : IDisposable
     [Fact]
     public void ADisabledButtonTakesNoTap()
     {
-        var button = Touchable("End", Vector3.zero).AddComponent<EndButton>();
+        var button = Scenes.Button<EndButton>(Vector2.zero);
         button.enabled = false;
 
         Player.Tap(Vector2.zero);
@@ -86,35 +81,292 @@ public class FrameworkTests : IDisposable
         Assert.Equal(0, PlayerPrefs.GetInt("IsEnd"));
     }
 
-    [Fact]
-    public void ADropOnAnAcceptingTargetLeavesTheItemThere()
+    // The basement game as its scene holds it: the controller asks for the products one at a time
+    // (winProductCount 2: tomato and cucumber, the unlocked ones, in a random order); each product
+    // lies on the floor and is dragged to the bucket on layer 8.
+    private sealed class Basement
+    {
+        public BasementController Controller;
+        public GameProduct Tomato;
+        public GameProduct Cucumber;
+        public List<Transform> BasketPivots;
+        public TextMeshPro Counter;
+        public Transform TomatoGhost;
+        public Transform CucumberGhost;
+
+        public GameProduct Requested => Controller.RequestedProduct == ProductId.tomato ? Tomato : Cucumber;
+        public GameProduct Other => Controller.RequestedProduct == ProductId.tomato ? Cucumber : Tomato;
+        public Transform RequestedGhost => Controller.RequestedProduct == ProductId.tomato ? TomatoGhost : CucumberGhost;
+        public Transform OtherGhost => Controller.RequestedProduct == ProductId.tomato ? CucumberGhost : TomatoGhost;
+    }
+
+    private static readonly Vector3 TomatoPosition = new Vector3(-4f, -2f, 0f);
+    private static readonly Vector3 CucumberPosition = new Vector3(-2f, -2f, 0f);
+    private static readonly Vector3 BucketPosition = new Vector3(4f, -2f, 0f);
+
+    private static Basement StartBasement()
+    {
+        // The product list unlocks its starter products in prefs when first read: read it before
+        // the prefs are cleared, so that only the two unlocked below are asked for.
+        List<ProductConfig> products = ProductConfig.Config;
+        StartProject();
+        foreach (ProductId product in new[] { ProductId.tomato, ProductId.cucumber })
+        {
+            ProductConfig config = products.Find(entry => entry.Product == product);
+            config.IsUnlocked = true;
+            config.IsJustUnlocked = false;
+        }
+
+        var basement = new Basement();
+        Scenes.Scene(LevelId.GameBasement, () => BuildBasement(basement));
+        Scenes.Load(LevelId.GameBasement);
+        // The request bubble grows for 1.5 s before the request is set.
+        Player.RunSeconds(2f);
+        return basement;
+    }
+
+    private static void BuildBasement(Basement basement)
     {
         MainCamera();
-        var hand = new GameObject("Hand");
-        hand.transform.position = new Vector3(5f, 0f, 0f);
-        hand.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
-        hand.AddComponent<BrushwoodCharacterHand>();
-        var stick = Touchable("Stick", Vector3.zero).AddComponent<GameDragAndClickItem<int, BrushwoodCharacterHand>>();
+        tk2dCamera camera = Camera.main.gameObject.AddComponent<tk2dCamera>();
+        new GameObject("HelpController").AddComponent<HelpController>();
 
-        Drag(Vector2.zero, new Vector2(5f, 0f));
+        var sounds = new GameObject("ActionSounds").AddComponent<ActionSoundController>();
+        Scenes.Set(sounds, "_rightSounds", new List<string> { "v_d_berries_rightTap2" });
+        Scenes.Set(sounds, "_wrongSounds", new List<string> { "gameCommon_wrongAction" });
+
+        var character = new GameObject("Character").AddComponent<BasementCharacter>();
+        Scenes.Set(character, "_armHappy", character.gameObject.AddComponent<tk2dSprite>());
+        Scenes.Set(character, "_faceHappy", new GameObject("FaceHappy").AddComponent<tk2dSprite>());
+        Scenes.Set(character, "_faceBase", new GameObject("FaceBase").AddComponent<tk2dSprite>());
+
+        var bucket = new GameObject("Bucket");
+        bucket.layer = 8;
+        bucket.transform.position = BucketPosition;
+        bucket.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
+        var basementBucket = bucket.AddComponent<BasementBucket>();
+        Scenes.Set(basementBucket, "particles", bucket.AddComponent<ParticleSystem>());
+
+        basement.TomatoGhost = Ghost("TomatoGhost");
+        basement.CucumberGhost = Ghost("CucumberGhost");
+        basement.Tomato = Product(ProductId.tomato, TomatoPosition, basementBucket, basement.TomatoGhost);
+        basement.Cucumber = Product(ProductId.cucumber, CucumberPosition, basementBucket, basement.CucumberGhost);
+        var wishes = new List<GameProduct>
+        {
+            Player.Prefab(null, root => Product(root, ProductId.tomato, basementBucket, null)).GetComponent<GameProduct>(),
+            Player.Prefab(null, root => Product(root, ProductId.cucumber, basementBucket, null)).GetComponent<GameProduct>()
+        };
+
+        basement.BasketPivots = new List<Transform> { Point("BasketPivot0", BucketPosition), Point("BasketPivot1", BucketPosition + Vector3.up * 0.5f) };
+        basement.Counter = new GameObject("Counter").AddComponent<TextMeshPro>();
+        var controller = new GameObject("BasementController").AddComponent<BasementController>();
+        Scenes.Set(controller, "winProductCount", 2);
+        Scenes.Set(controller, "counterProgressBar", new GameObject("Progress").AddComponent<tk2dUIProgressBar>());
+        Scenes.Set(controller, "counterVisualizer", basement.Counter);
+        Scenes.Set(controller, "mainCamera", camera);
+        Scenes.Set(controller, "productWishPrefabs", wishes);
+        Scenes.Set(controller, "productsInScene", new List<GameProduct> { basement.Tomato, basement.Cucumber });
+        Scenes.Set(controller, "basketUpPathPivotLeft", Point("BasketLeft", BucketPosition + new Vector3(-1f, 2f, 0f)));
+        Scenes.Set(controller, "basketUpPathPivotRight", Point("BasketRight", BucketPosition + new Vector3(1f, 2f, 0f)));
+        Scenes.Set(controller, "basketProductPivots", basement.BasketPivots);
+        Scenes.Set(controller, "character", character.transform);
+        Scenes.Set(controller, "bubbleParent", Point("BubbleParent", new Vector3(0f, 3f, 0f)));
+        Scenes.Set(controller, "bubble", Point("Bubble", new Vector3(0f, 3f, 0f)));
+        Scenes.Set(controller, "basket", Point("Basket", BucketPosition));
+        Scenes.Set(controller, "productBubbleSetupPoint", Point("BubbleSetupPoint", new Vector3(0f, 3f, 0f)));
+        Scenes.Set(controller, "_char", character);
+        basement.Controller = controller;
+    }
+
+    private static Transform Ghost(string name)
+    {
+        var ghost = new GameObject(name);
+        ghost.SetActive(false);
+        return ghost.transform;
+    }
+
+    private static Transform Point(string name, Vector3 position)
+    {
+        var point = new GameObject(name).transform;
+        point.position = position;
+        return point;
+    }
+
+    private static GameProduct Product(ProductId productId, Vector3 position, BasementBucket bucket, Transform helpGhost)
+    {
+        var product = new GameObject(productId.ToString());
+        product.transform.position = position;
+        return Product(product, productId, bucket, helpGhost);
+    }
+
+    private static GameProduct Product(GameObject product, ProductId productId, BasementBucket bucket, Transform helpGhost)
+    {
+        product.AddComponent<BoxCollider>();
+        product.AddComponent<tk2dUIItem>();
+        var gameProduct = product.AddComponent<GameProduct>();
+        Scenes.Set(gameProduct, "_productID", productId);
+        Scenes.Set(gameProduct, "_basket", bucket);
+        Scenes.Set(gameProduct, "helpGhost", helpGhost);
+        Scenes.Set(gameProduct, "helpGhostTarget", bucket.transform);
+        return gameProduct;
+    }
+
+    // The berries game as its scene holds it: a bush sample (two red berries and a blue one) that
+    // the controller pools through the container and sets on its pivot, and the basket on layer 8.
+    private static BerriesBush StartBerries()
+    {
+        StartProject();
+        // The first berries cycle asks for red.
+        GameController.CompletedBerriesGameCycles.Value = 0;
+
+        Transform bushPivot = null;
+        Scenes.Scene(LevelId.GameBerries, () =>
+        {
+            MainCamera();
+            bushPivot = Point("BushPivot", new Vector3(-3f, 0f, 0f));
+            var sounds = new GameObject("ActionSounds").AddComponent<ActionSoundController>();
+            Scenes.Set(sounds, "_rightSounds", new List<string> { "v_d_berries_rightTap2" });
+            var character = new GameObject("Character").AddComponent<BerriesCharacter>();
+            foreach (string sprite in new[] { "_faceBase", "_faceHappy", "_faceWrong", "_armsBase", "_armsHappy" })
+            {
+                Scenes.Set(character, sprite, new GameObject(sprite).AddComponent<tk2dSprite>());
+            }
+
+            var basketObject = new GameObject("Basket");
+            basketObject.layer = 8;
+            basketObject.transform.position = BucketPosition;
+            basketObject.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
+            var basket = basketObject.AddComponent<BerryBasket>();
+            Scenes.Set(basket, "particles", basketObject.AddComponent<ParticleSystem>());
+            Scenes.Set(basket, "leftPathPoint", Point("Left", BucketPosition + new Vector3(-1f, 2f, 0f)));
+            Scenes.Set(basket, "rightPathPoint", Point("Right", BucketPosition + new Vector3(1f, 2f, 0f)));
+            Scenes.Set(basket, "pivots", new List<Transform> { Point("BasketPivot", BucketPosition) });
+            foreach (string label in new[] { "redLabel", "blueLabel", "raspberryLabel" })
+            {
+                Scenes.Set(basket, label, Point(label, BucketPosition));
+            }
+
+            var bush = new GameObject("Bush");
+            bush.SetActive(false);
+            var berries = new List<BerryController>
+            {
+                Berry(bush.transform, BerriesID.Red, new Vector3(-1f, 0f, 0f), basket),
+                Berry(bush.transform, BerriesID.Blue, Vector3.zero, basket),
+                Berry(bush.transform, BerriesID.Red, new Vector3(1f, 0f, 0f), basket)
+            };
+            Scenes.Set(bush.AddComponent<BerriesBush>(), "berries", berries);
+
+            var controller = new GameObject("BerriesGameController").AddComponent<BerriesGameController>();
+            Scenes.Set(controller, "basket", basket);
+            Scenes.Set(controller, "_bushes", new List<BerriesBush> { bush.GetComponent<BerriesBush>() });
+            Scenes.Set(controller, "bushesPivots", new List<Transform> { bushPivot });
+        });
+        Scenes.Load(LevelId.GameBerries);
+        return bushPivot.GetComponentInChildren<BerriesBush>();
+    }
+
+    private static BerryController Berry(Transform bush, BerriesID berryId, Vector3 localPosition, BerryBasket basket)
+    {
+        var berry = new GameObject(berryId.ToString());
+        berry.transform.SetParent(bush, false);
+        berry.transform.localPosition = localPosition;
+        berry.AddComponent<BoxCollider>();
+        berry.AddComponent<tk2dUIItem>();
+        var berryController = berry.AddComponent<BerryController>();
+        Scenes.Set(berryController, "_berry", berryId);
+        Scenes.Set(berryController, "_basket", basket);
+        Scenes.Set(berryController, "_helpObject", new GameObject("Ghost").transform);
+        Scenes.Set(berryController, "_helpGhostTarget", basket.transform);
+        return berryController;
+    }
+
+    [Fact]
+    public void ADropOnTheBasketPutsTheAskedBerryInIt()
+    {
+        BerriesBush bush = StartBerries();
+        BerryController red = bush.Berries.Find(berry => berry.BerryID == BerriesID.Red);
+
+        Drag(red.transform.position, BucketPosition);
+        Assert.False(red.DragInProgress);
         Player.RunSeconds(1f);
 
-        Assert.Equal(new Vector3(5f, 0f, 0f), stick.transform.position);
-        Assert.False(stick.DragInProgress);
+        Transform basketPivot = red.transform.parent;
+        Assert.Equal("BasketPivot", basketPivot.name);
+        Assert.Equal(basketPivot.position, red.transform.position);
+        Assert.Equal(2, bush.Berries.Count);
+        Assert.False(red.DragEnabled);
+        Assert.False(red.Collider.enabled);
         Assert.Empty(Player.Exceptions);
     }
 
     [Fact]
-    public void ADropThatMissesGoesBackToTheOrigin()
+    public void ADropGoesToTheTargetFoundUnderTheItem()
     {
+        // An item with no target of its own: only the collider search can place it.
         MainCamera();
-        var stick = Touchable("Stick", Vector3.zero).AddComponent<GameDragAndClickItem<int, BrushwoodCharacterHand>>();
+        var hand = new GameObject("Hand");
+        hand.transform.position = BucketPosition;
+        hand.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
+        hand.AddComponent<BrushwoodCharacterHand>();
+        var stick = Scenes.Button<GameDragAndClickItem<int, BrushwoodCharacterHand>>(Vector2.zero);
 
-        Drag(Vector2.zero, new Vector2(0f, 5f));
-        Assert.Equal(5f, stick.transform.position.y, 3);
+        Drag(Vector2.zero, BucketPosition);
         Player.RunSeconds(1f);
 
-        Assert.Equal(Vector3.zero, stick.transform.position);
+        Assert.Equal(BucketPosition, stick.transform.position);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void ADropThatMissesTakesTheProductBackToItsPlace()
+    {
+        Basement basement = StartBasement();
+        GameProduct other = basement.Other;
+        Vector3 origin = other.transform.position;
+
+        Drag(origin, new Vector2(0f, -4f));
+        Assert.True(other.transform.position.y < origin.y - 1f);
+        Player.RunSeconds(1f);
+
+        Assert.Equal(origin, other.transform.position);
+        Assert.Equal("2", basement.Counter.text);
+        Assert.True(other.DragEnabled);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void ATapChecksTheProductAgainstItsOwnBucket()
+    {
+        Basement basement = StartBasement();
+        GameProduct other = basement.Other;
+        GameProduct requested = basement.Requested;
+
+        Player.Tap(other.transform.position);
+        Player.RunSeconds(1f);
+        Assert.Equal("2", basement.Counter.text);
+
+        Player.Tap(requested.transform.position);
+        Player.RunSeconds(2f);
+        Assert.Equal("1", basement.Counter.text);
+        Assert.Equal(basement.BasketPivots[0].position, requested.transform.position);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void AfterThreeIdleSecondsHelpShowsTheRequestedProductAndATouchHidesIt()
+    {
+        Basement basement = StartBasement();
+        Player.RunSeconds(1f);
+        Assert.False(basement.RequestedGhost.gameObject.activeSelf);
+
+        Player.RunSeconds(2f);
+        // Only the requested product offers help: its ghost moves toward the bucket.
+        Assert.True(basement.RequestedGhost.gameObject.activeSelf);
+        Assert.False(basement.OtherGhost.gameObject.activeSelf);
+
+        Player.Press(new Vector2(0f, 5f));
+        Player.RunFrames(1);
+        Assert.False(basement.RequestedGhost.gameObject.activeSelf);
         Assert.Empty(Player.Exceptions);
     }
 
@@ -123,7 +375,7 @@ public class FrameworkTests : IDisposable
     {
         var parent = new GameObject("Water").transform;
         var sample = new GameObject("Fish");
-        SetField(sample.AddComponent<FishController>(), "collider", sample.AddComponent<BoxCollider>());
+        Scenes.Set(sample.AddComponent<FishController>(), "collider", sample.AddComponent<BoxCollider>());
         var pool = new GenericPool<BaseObjectInWater>(null, sample, 1, parent);
 
         BaseObjectInWater fish = pool.GetObjectFromPool();
@@ -152,6 +404,16 @@ public class FrameworkTests : IDisposable
         var timer = new GameObject("Timer").AddComponent<TimerCounterToFirstInapp>();
 
         Assert.InRange(timer.TimeInSecondsBeforeInApp, 1.9f, 2.1f);
+    }
+
+    [Fact]
+    public void TheAspectRatioIsTheListedOneNearestToTheScreenInEitherOrientation()
+    {
+        Player.ScreenSize = new Vector2Int(2436, 1125);
+        Assert.Equal(DeviceAspectRatio.ratio_217x100, DeviceInfo.DeviceAspectRatio);
+
+        Player.ScreenSize = new Vector2Int(1536, 2048);
+        Assert.Equal(DeviceAspectRatio.ratio_4x3, DeviceInfo.DeviceAspectRatio);
     }
 
     [Fact]
