@@ -25,7 +25,7 @@ public class FeedbackController
     }
 
     /// <summary>
-    /// The subject of a mail from the rate popup, e.g. "Cats Picnic 1.0: rate feedback".
+    /// The subject of a mail from the rate popup, e.g. "Picnic 1.0: rate feedback".
     /// </summary>
     public string GetRateFeedbackSubject()
     {
@@ -33,7 +33,7 @@ public class FeedbackController
     }
 
     /// <summary>
-    /// The subject of a mail from the feedback button, e.g. "Cats Picnic 1.0".
+    /// The subject of a mail from the feedback button, e.g. "Picnic 1.0".
     /// </summary>
     public string GetFeedbackSubject()
     {

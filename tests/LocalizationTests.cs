@@ -84,10 +84,10 @@ public class LocalizationTests : IDisposable
     }
 
     [Theory]
-    [InlineData(SystemLanguage.Russian, "ru", "Пикник котят")]
-    [InlineData(SystemLanguage.Ukrainian, "ru", "Пикник котят")]
-    [InlineData(SystemLanguage.ChineseSimplified, "zh-CN", "小猫野餐")]
-    [InlineData(SystemLanguage.German, "en", "Cats Picnic")]
+    [InlineData(SystemLanguage.Russian, "ru", "Пикник")]
+    [InlineData(SystemLanguage.Ukrainian, "ru", "Пикник")]
+    [InlineData(SystemLanguage.ChineseSimplified, "zh-CN", "野餐")]
+    [InlineData(SystemLanguage.German, "en", "Picnic")]
     public void AFirstStartPicksTheDeviceLanguageOrElseEnglish(SystemLanguage deviceLanguage, string languageCode, string appName)
     {
         Player.SystemLanguage = deviceLanguage;

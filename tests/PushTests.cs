@@ -12,7 +12,7 @@ using Zenject;
 
 public class PushTests : IDisposable
 {
-    private const string AppName = "Cats Picnic";
+    private const string AppName = "Picnic";
     private const string CooldownText = "All the cats are rested and ready to play!";
     private static readonly string[] ReminderTexts = { "The cats are waiting for you at the picnic!", "Come back and play with the cats!" };
 

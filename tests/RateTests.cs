@@ -16,7 +16,7 @@ using Zenject;
 
 public class RateTests : IDisposable
 {
-    private const string VotingUrl = "market://details?id=com.torravo.catspicnic";
+    private const string VotingUrl = ServicesIds.VotingURL;
     private static readonly Vector2 InputPoint = new Vector2(0, -100);
     private static readonly Vector2 SendPoint = new Vector2(0, -200);
     private static readonly Vector2 ClosePoint = new Vector2(300, 200);
@@ -206,7 +206,7 @@ public class RateTests : IDisposable
         Player.RunSeconds(1f);
 
         string mail = Player.OpenedUrls.Single();
-        Assert.StartsWith("mailto:support@studio.example?subject=Cats%20Picnic%201.0%3A%20rate%20feedback&body=Too%20few%20cats%20%26%20dogs%0A%0AVersion%3A%201.0", mail);
+        Assert.StartsWith("mailto:support@studio.example?subject=Picnic%201.0%3A%20rate%20feedback&body=Too%20few%20cats%20%26%20dogs%0A%0AVersion%3A%201.0", mail);
         Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
         Assert.Empty(NativeDialogs.Shown);
         Assert.False(Container.Resolve<RateController>().IsVotingAvailibale.Value);
@@ -281,7 +281,7 @@ public class RateTests : IDisposable
         Player.RunFrames(1);
 
         Assert.Equal(VotingUrl, Player.OpenedUrls[0]);
-        Assert.StartsWith("mailto:support@weltano.example?subject=Cats%20Picnic%201.0&body=%0A%0AVersion%3A%201.0", Player.OpenedUrls[1]);
+        Assert.StartsWith("mailto:support@weltano.example?subject=Picnic%201.0&body=%0A%0AVersion%3A%201.0", Player.OpenedUrls[1]);
     }
 
     [Fact]
