@@ -22,6 +22,8 @@ namespace TMPro
             set { _text = value; }
         }
 
+        public bool isRightToLeftText { get; set; }
+
         public Color color
         {
             get { return _color; }
