@@ -3,88 +3,29 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Advertisment;
-using Analytics;
 using AppodealAds.Unity.Api;
 using Common.ContentService;
-using Feedback;
 using Games.Road;
 using InAppPurchasing;
-using Localization;
-using ParentalControl;
-using PushNotifications;
-using SoundsFramework;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
-using Zenject;
 
 public class AdsTests : IDisposable
 {
     private static readonly Vector2 ButtonPoint = new Vector2(100, 100);
+    private static readonly Vector2 PlayButtonPoint = new Vector2(0, -300);
+    private static readonly Vector2 SettingsButtonPoint = new Vector2(800, 400);
 
-    /// <summary>
-    /// GlobalInstaller's bindings in its order, with its three prefabs (GlobalInstaller itself joins the
-    /// build with CheatPanel, issue 14).
-    /// </summary>
-    private class GlobalBindings : MonoInstaller
-    {
-        public GameObject ConnectionToStoreScreen;
-        public GameObject PopupCamera;
-        public GameObject LoadScreen;
-
-        public override void InstallBindings()
-        {
-            Installer<CommonSubmoduleInstaller>.Install(Container);
-            Installer<LocalPushNotificationInstaller<CatsPushController, LocalPushRequestChecker>>.Install(Container);
-            Installer<GlobalPushNotificationInstaller>.Install(Container);
-            Container.BindInterfacesAndSelfTo<RateController>().AsSingle();
-            Installer<AdvertismentInstaller<AdvertismentController, AppodealAdBehavior>>.Install(Container);
-            Container.Bind<IAdsService>().To<AdsService>().AsSingle();
-            Installer<ParentalControlInstaller<WithoutParentalControl>>.Install(Container);
-            Installer<FeedbackInstaller<FeedbackController, LocalFeedbackRequestChecker>>.Install(Container);
-            Container.Bind<PopupManager>().FromComponentInNewPrefab(PopupCamera).AsSingle();
-            Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Container);
-            Container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
-            Container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
-            Installer<InternetConnectionInstaller<InternetConnection>>.Install(Container);
-            InAppPurchasingInstaller.Install(Container, ConnectionToStoreScreen);
-            Installer<ContentServiceInstaller>.Install(Container);
-            Container.Bind<LevelChanger>().AsSingle();
-            Container.Bind<LoadscreenManager>().FromComponentInNewPrefab(LoadScreen).AsSingle();
-            Container.Bind<IAskForConsent>().To<AskForConsent>().AsSingle();
-            Container.BindInterfacesAndSelfTo<ScreenNeverSleep>().AsSingle().NonLazy();
-            Container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
-            Container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
-            Container.Instantiate<CharacterConfigHolder>();
-            Container.BindInterfacesAndSelfTo<BackButtonController>().AsSingle();
-        }
-    }
-
+    /// <summary>The start's content (GlobalInstaller with its prefabs, the MainMenu scene), and a game with its exit button.</summary>
     public AdsTests()
     {
+        Player.Reset();
         Appodeal.Reset();
         StoreStandIn.Reset();
         ContentServiceInstaller.BuildType = BuildType.Freemium;
-        Scenes.Start();
-        var project = Resources.Load<GameObject>("ProjectContext");
-        var scenesInstaller = project.GetComponent<TestInstaller>();
-        var installer = project.AddComponent<GlobalBindings>();
-        installer.PopupCamera = scenesInstaller.PopupCamera;
-        installer.LoadScreen = scenesInstaller.LoadScreen;
-        installer.ConnectionToStoreScreen = Player.Prefab(null, root =>
-        {
-            var screen = Scenes.Child(root.transform, "ConnectionToStore");
-            screen.SetActive(false);
-            Scenes.Set(root.AddComponent<InAppController>(), "_connectionToStoreScreen", screen);
-        });
-        project.GetComponent<ProjectContext>().Installers = new List<MonoInstaller> { installer };
-        Scenes.Scene(LevelId.MainMenu, () =>
-        {
-            var menu = new GameObject("MainMenu").AddComponent<MainMenuController>();
-            Scenes.Set(menu, "car", Scenes.Child(menu.transform, "Car").transform);
-            Scenes.Set(Scenes.Button<MiniGameExitButton>(ButtonPoint), "_levelId", LevelId.GameRoad);
-        });
-        Scenes.Scene(LevelId.GameBerries);
+        GameContent.Build();
+        Scenes.Scene(LevelId.GameBerries, () => Scenes.Set(Scenes.Button<MiniGameExitButton>(ButtonPoint), "_levelId", LevelId.MainMenu));
     }
 
     public void Dispose()
@@ -117,10 +58,15 @@ public class AdsTests : IDisposable
         Scenes.Load(LevelId.MainMenu);
     }
 
-    private static void TapTheExitButtonToTheRoad()
+    /// <summary>From a game, its exit button to the menu, then the menu's play button to the Road.</summary>
+    private static void ExitAGameThenPlayTheRoad()
     {
         RoadPicnicTests.BuildRoad();
+        Scenes.Load(LevelId.GameBerries);
         Player.Tap(ButtonPoint);
+        Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "MainMenu", 120));
+        Player.RunFrames(2);
+        Player.Tap(PlayButtonPoint);
         Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "GameRoad", 120));
         Player.RunFrames(2);
     }
@@ -164,9 +110,9 @@ public class AdsTests : IDisposable
         foreach (var escWithRate in new[] { 0, 1, 0 })
         {
             PlayerPrefs.SetInt("EscFromSettingsWithRate", escWithRate);
-            Scenes.PopupManager.ShowPopup(PopupId.Settings);
+            Player.Tap(SettingsButtonPoint);
             Player.RunSeconds(0.5f);
-            Scenes.PopupManager.ClosePopup();
+            Player.PressKey(KeyCode.Escape);
             Player.RunSeconds(0.5f);
         }
 
@@ -177,24 +123,21 @@ public class AdsTests : IDisposable
     [Fact]
     public void MiniGameExitButtonArmsAnInterstitialThatTheNextGamesStartShowsOnce()
     {
-        Scenes.Load(LevelId.MainMenu);
+        ExitAGameThenPlayTheRoad();
 
-        TapTheExitButtonToTheRoad();
-        Assert.Equal(new[] { Appodeal.BANNER_BOTTOM, Appodeal.INTERSTITIAL }, ShownTypes);
+        // The menu's own on the return, then the armed one at the Road's start.
+        Assert.Equal(new[] { Appodeal.INTERSTITIAL, Appodeal.BANNER_BOTTOM, Appodeal.INTERSTITIAL }, ShownTypes);
         Assert.False(Resolve<IAdsService>().IsNeedAdsOnLoad);
-
         Scenes.Load(LevelId.GameRoad);
-        Assert.Equal(2, Appodeal.ShownAds.Count);
+        Assert.Equal(3, Appodeal.ShownAds.Count);
     }
 
     [Fact]
     public void APremiumBuildShowsNoAdsAndLeavesTheArmedOneSet()
     {
         ContentServiceInstaller.BuildType = BuildType.Premium;
-        Scenes.Load(LevelId.MainMenu);
-        BackToTheMenuFromAGame();
 
-        TapTheExitButtonToTheRoad();
+        ExitAGameThenPlayTheRoad();
 
         Assert.Empty(Appodeal.ShownAds);
         Assert.True(Resolve<IAdsService>().IsNeedAdsOnLoad);
