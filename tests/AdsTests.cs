@@ -219,14 +219,13 @@ public class AdsTests : IDisposable
     [InlineData(false)]
     public void TheConsentScreenAnswerReachesTheCallbacksAndTheSdk(bool agree)
     {
-        var pages = new Dictionary<string, GameObject>();
         Scenes.Popup<AppodealConsentPopupManagerCrutch>(PopupId.AppodealAskForConsent, (popup, window) =>
         {
             foreach (var page in new[] { "_startPageObjs", "_agreePageObjs", "_disagreePageObjs" })
             {
-                pages[page] = Scenes.Child(window, page);
-                pages[page].SetActive(page == "_startPageObjs");
-                Scenes.Set(popup, page, new List<GameObject> { pages[page] });
+                var pageObject = Scenes.Child(window, page);
+                pageObject.SetActive(page == "_startPageObjs");
+                Scenes.Set(popup, page, new List<GameObject> { pageObject });
             }
         });
         var askForConsent = Resolve<IAskForConsent>();
