@@ -70,11 +70,6 @@ namespace AppodealAds.Unity.Api
 
         public static void updateConsent(bool hasConsent) => HasConsent = hasConsent;
 
-        public static void cache(int adTypes)
-        {
-            Load(Kinds(adTypes) & _initializedKinds);
-        }
-
         public static bool isLoaded(int adTypes)
         {
             return (_loadedKinds & Kinds(adTypes)) != 0;
