@@ -16,23 +16,7 @@ public static class GameContent
     public static void Build(bool debugBuild = false)
     {
         Player.Reset(false);
-        Player.IsDebugBuild = debugBuild;
-        var popupCamera = Player.Prefab(null, root =>
-        {
-            var dummy = Fill(new GameObject("PopupDummy").AddComponent<PopupDummy>(), root.transform);
-            Set(dummy, "_collider", dummy.gameObject.AddComponent<BoxCollider>());
-            Fill(root.AddComponent<PopupManager>(), root.transform, "_popupDummy", dummy);
-        });
-        var loadScreen = Player.Prefab(null, root =>
-        {
-            var screen = Child(root.transform, "Screen");
-            screen.SetActive(false);
-            Fill(screen.AddComponent<LoadScreenRandomImage>(), screen.transform, "variants", new List<string> { "loadscreen_1", "loadscreen_2" });
-            Set(root.AddComponent<LoadscreenManager>(), "_screen", screen);
-        });
-        var connectionToStore = Player.Prefab(null, root => Fill(root.AddComponent<InAppController>(), root.transform));
-        Player.Prefab("ProjectContext", root => Fill(root.AddComponent<GlobalInstaller>(), root.transform,
-            "_popupCameraPrefab", popupCamera, "_loadScreenPrefab", loadScreen, "_connectionToStoreScreenPrefab", connectionToStore));
+        Project(debugBuild);
         Scene(LevelId.Logo, () =>
         {
             var logo = Fill(new GameObject("Logo").AddComponent<LogoController>(), null, "_screens", new List<GameObject> { new GameObject("LogoScreen") });
@@ -48,14 +32,38 @@ public static class GameContent
         });
     }
 
+    /// <summary>The project context prefab: GlobalInstaller with its three prefabs (popup camera, load screen, connection to store).</summary>
+    public static void Project(bool debugBuild = false)
+    {
+        Player.IsDebugBuild = debugBuild;
+        var popupCamera = Player.Prefab(null, root =>
+        {
+            var dummy = Child(root.transform, "PopupDummy");
+            var dim = dummy.AddComponent<tk2dSprite>();
+            dim.color = new Color(0f, 0f, 0f, 0f);
+            var popupDummy = Fill(dummy.AddComponent<PopupDummy>(), null, "_dummySprite", dim, "_collider", dummy.AddComponent<BoxCollider>());
+            Fill(root.AddComponent<PopupManager>(), root.transform, "_popupDummy", popupDummy);
+        });
+        var loadScreen = Player.Prefab(null, root =>
+        {
+            var screen = Child(root.transform, "Screen");
+            screen.SetActive(false);
+            Fill(screen.AddComponent<LoadScreenRandomImage>(), screen.transform, "variants", new List<string> { "loadscreen_1", "loadscreen_2" });
+            Set(root.AddComponent<LoadscreenManager>(), "_screen", screen);
+        });
+        var connectionToStore = Player.Prefab(null, root => Fill(root.AddComponent<InAppController>(), root.transform));
+        Player.Prefab("ProjectContext", root => Fill(root.AddComponent<GlobalInstaller>(), root.transform,
+            "_popupCameraPrefab", popupCamera, "_loadScreenPrefab", loadScreen, "_connectionToStoreScreenPrefab", connectionToStore));
+    }
+
     /// <summary>A scene: its SceneContext with CommonInstaller (the back button prefab), then the content.</summary>
-    public static void Scene(LevelId level, Action build)
+    public static void Scene(LevelId level, Action build = null)
     {
         var backButton = Player.Prefab(null, root => root.AddComponent<BackButtonController>());
         Player.RegisterScene(level.ToString(), () =>
         {
             Set(new GameObject("SceneContext").AddComponent<SceneContext>().gameObject.AddComponent<CommonInstaller>(), "backButtonControllerPrefab", backButton);
-            build();
+            build?.Invoke();
         });
     }
 

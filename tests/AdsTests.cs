@@ -3,98 +3,32 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Advertisment;
-using Analytics;
 using AppodealAds.Unity.Api;
 using Common.ContentService;
-using Feedback;
-using Games.Road;
 using InAppPurchasing;
-using Localization;
-using ParentalControl;
-using PushNotifications;
-using SoundsFramework;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
-using Zenject;
 
 public class AdsTests : IDisposable
 {
     private static readonly Vector2 ButtonPoint = new Vector2(100, 100);
 
-    /// <summary>
-    /// GlobalInstaller's bindings in its order, with its three prefabs (GlobalInstaller itself joins the
-    /// build with CheatPanel, issue 14).
-    /// </summary>
-    private class GlobalBindings : MonoInstaller
-    {
-        public GameObject ConnectionToStoreScreen;
-        public GameObject PopupCamera;
-        public GameObject LoadScreen;
-
-        public override void InstallBindings()
-        {
-            Installer<CommonSubmoduleInstaller>.Install(Container);
-            Installer<LocalPushNotificationInstaller<CatsPushController, LocalPushRequestChecker>>.Install(Container);
-            Installer<GlobalPushNotificationInstaller>.Install(Container);
-            Container.BindInterfacesAndSelfTo<RateController>().AsSingle();
-            Installer<AdvertismentInstaller<AdvertismentController, AppodealAdBehavior>>.Install(Container);
-            Container.Bind<IAdsService>().To<AdsService>().AsSingle();
-            Installer<ParentalControlInstaller<WithoutParentalControl>>.Install(Container);
-            Installer<FeedbackInstaller<FeedbackController, LocalFeedbackRequestChecker>>.Install(Container);
-            Container.Bind<PopupManager>().FromComponentInNewPrefab(PopupCamera).AsSingle();
-            Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Container);
-            Container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
-            Container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
-            Installer<InternetConnectionInstaller<InternetConnection>>.Install(Container);
-            InAppPurchasingInstaller.Install(Container, ConnectionToStoreScreen);
-            Installer<ContentServiceInstaller>.Install(Container);
-            Container.Bind<LevelChanger>().AsSingle();
-            Container.Bind<LoadscreenManager>().FromComponentInNewPrefab(LoadScreen).AsSingle();
-            Container.Bind<IAskForConsent>().To<AskForConsent>().AsSingle();
-            Container.BindInterfacesAndSelfTo<ScreenNeverSleep>().AsSingle().NonLazy();
-            Container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
-            Container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
-            Container.Instantiate<CharacterConfigHolder>();
-            Container.BindInterfacesAndSelfTo<BackButtonController>().AsSingle();
-        }
-    }
-
     public AdsTests()
     {
-        Appodeal.Reset();
-        StoreStandIn.Reset();
-        ContentServiceInstaller.BuildType = BuildType.Freemium;
         Scenes.Start();
-        var project = Resources.Load<GameObject>("ProjectContext");
-        var scenesInstaller = project.GetComponent<TestInstaller>();
-        var installer = project.AddComponent<GlobalBindings>();
-        installer.PopupCamera = scenesInstaller.PopupCamera;
-        installer.LoadScreen = scenesInstaller.LoadScreen;
-        installer.ConnectionToStoreScreen = Player.Prefab(null, root =>
-        {
-            var screen = Scenes.Child(root.transform, "ConnectionToStore");
-            screen.SetActive(false);
-            Scenes.Set(root.AddComponent<InAppController>(), "_connectionToStoreScreen", screen);
-        });
-        project.GetComponent<ProjectContext>().Installers = new List<MonoInstaller> { installer };
-        Scenes.Scene(LevelId.MainMenu, () =>
+        GameContent.Scene(LevelId.MainMenu, () =>
         {
             var menu = new GameObject("MainMenu").AddComponent<MainMenuController>();
-            Scenes.Set(menu, "car", Scenes.Child(menu.transform, "Car").transform);
-            Scenes.Set(Scenes.Button<MiniGameExitButton>(ButtonPoint), "_levelId", LevelId.GameRoad);
+            GameContent.Set(menu, "car", GameContent.Child(menu.transform, "Car").transform);
+            GameContent.Set(GameContent.Button<MiniGameExitButton>(ButtonPoint), "_levelId", LevelId.GameRoad);
         });
-        Scenes.Scene(LevelId.GameBerries);
+        GameContent.Scene(LevelId.GameBerries);
     }
 
     public void Dispose()
     {
-        var exceptions = Player.Exceptions.ToArray();
-        Player.Reset();
-        Appodeal.Reset();
-        StoreStandIn.Reset();
-        ContentServiceInstaller.BuildType = BuildType.Freemium;
-        Assert.Empty(exceptions);
+        Assert.Empty(Scenes.Stop());
     }
 
     private static T Resolve<T>() => Scenes.Container.Resolve<T>();
@@ -156,8 +90,8 @@ public class AdsTests : IDisposable
     {
         Scenes.Popup<PopupSettings>(PopupId.Settings, (popup, window) =>
         {
-            Scenes.Set(popup, "authors4x3", Scenes.Child(window, "Authors4x3").transform);
-            Scenes.Set(popup, "authors16x9", Scenes.Child(window, "Authors16x9").transform);
+            GameContent.Set(popup, "authors4x3", GameContent.Child(window, "Authors4x3").transform);
+            GameContent.Set(popup, "authors16x9", GameContent.Child(window, "Authors16x9").transform);
         });
         Scenes.Load(LevelId.MainMenu);
 
@@ -218,8 +152,8 @@ public class AdsTests : IDisposable
         RoadPicnicTests.BuildRoad();
         Scenes.Popup<PopupFullVersionWithAds>(PopupId.OpenForAds, (popup, window) =>
         {
-            Scenes.Set(popup, "adsPulseButton", Scenes.Child(window, "AdsButton").transform);
-            Scenes.Set(popup, "disabledButton", Scenes.Child(window, "Disabled").transform);
+            GameContent.Set(popup, "adsPulseButton", GameContent.Child(window, "AdsButton").transform);
+            GameContent.Set(popup, "disabledButton", GameContent.Child(window, "Disabled").transform);
         });
         Scenes.Load(LevelId.GameRoad);
         // As RoadCharacter does when the ads character is dropped on the car.
@@ -250,8 +184,8 @@ public class AdsTests : IDisposable
     [Fact]
     public void EveryThirdTapOfALevelButtonWithInterstitialShowsOne()
     {
-        Scenes.Scene(LevelId.MainMenu, () => Scenes.Set(Scenes.Button<LevelChangerButtonWithInterstitial>(ButtonPoint), "_levelId", LevelId.GameBerries));
-        Scenes.Scene(LevelId.GameBerries, () => Scenes.Set(Scenes.Button<LevelChangerButtonWithInterstitial>(ButtonPoint), "_levelId", LevelId.MainMenu));
+        GameContent.Scene(LevelId.MainMenu, () => GameContent.Set(GameContent.Button<LevelChangerButtonWithInterstitial>(ButtonPoint), "_levelId", LevelId.GameBerries));
+        GameContent.Scene(LevelId.GameBerries, () => GameContent.Set(GameContent.Button<LevelChangerButtonWithInterstitial>(ButtonPoint), "_levelId", LevelId.MainMenu));
         Scenes.Load(LevelId.MainMenu);
         var shownAfterTap = new List<int>();
 
@@ -281,9 +215,9 @@ public class AdsTests : IDisposable
         {
             foreach (var page in new[] { "_startPageObjs", "_agreePageObjs", "_disagreePageObjs" })
             {
-                pages[page] = Scenes.Child(window, page);
+                pages[page] = GameContent.Child(window, page);
                 pages[page].SetActive(page == "_startPageObjs");
-                Scenes.Set(popup, page, new List<GameObject> { pages[page] });
+                GameContent.Set(popup, page, new List<GameObject> { pages[page] });
             }
         });
         var askForConsent = Resolve<IAskForConsent>();

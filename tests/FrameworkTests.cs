@@ -62,7 +62,7 @@ public class FrameworkTests : IDisposable
     [Fact]
     public void ATapOnAButtonRunsItsAction()
     {
-        Scenes.Button<EndButton>(Vector2.zero);
+        GameContent.Button<EndButton>(Vector2.zero);
 
         Player.Tap(Vector2.zero);
 
@@ -73,7 +73,7 @@ public class FrameworkTests : IDisposable
     [Fact]
     public void ADisabledButtonTakesNoTap()
     {
-        var button = Scenes.Button<EndButton>(Vector2.zero);
+        var button = GameContent.Button<EndButton>(Vector2.zero);
         button.enabled = false;
 
         Player.Tap(Vector2.zero);
@@ -118,7 +118,7 @@ public class FrameworkTests : IDisposable
         }
 
         var basement = new Basement();
-        Scenes.Scene(LevelId.GameBasement, () => BuildBasement(basement));
+        GameContent.Scene(LevelId.GameBasement, () => BuildBasement(basement));
         Scenes.Load(LevelId.GameBasement);
         // The request bubble grows for 1.5 s before the request is set.
         Player.RunSeconds(2f);
@@ -132,20 +132,20 @@ public class FrameworkTests : IDisposable
         new GameObject("HelpController").AddComponent<HelpController>();
 
         var sounds = new GameObject("ActionSounds").AddComponent<ActionSoundController>();
-        Scenes.Set(sounds, "_rightSounds", new List<string> { "v_d_berries_rightTap2" });
-        Scenes.Set(sounds, "_wrongSounds", new List<string> { "gameCommon_wrongAction" });
+        GameContent.Set(sounds, "_rightSounds", new List<string> { "v_d_berries_rightTap2" });
+        GameContent.Set(sounds, "_wrongSounds", new List<string> { "gameCommon_wrongAction" });
 
         var character = new GameObject("Character").AddComponent<BasementCharacter>();
-        Scenes.Set(character, "_armHappy", character.gameObject.AddComponent<tk2dSprite>());
-        Scenes.Set(character, "_faceHappy", new GameObject("FaceHappy").AddComponent<tk2dSprite>());
-        Scenes.Set(character, "_faceBase", new GameObject("FaceBase").AddComponent<tk2dSprite>());
+        GameContent.Set(character, "_armHappy", character.gameObject.AddComponent<tk2dSprite>());
+        GameContent.Set(character, "_faceHappy", new GameObject("FaceHappy").AddComponent<tk2dSprite>());
+        GameContent.Set(character, "_faceBase", new GameObject("FaceBase").AddComponent<tk2dSprite>());
 
         var bucket = new GameObject("Bucket");
         bucket.layer = 8;
         bucket.transform.position = BucketPosition;
         bucket.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
         var basementBucket = bucket.AddComponent<BasementBucket>();
-        Scenes.Set(basementBucket, "particles", bucket.AddComponent<ParticleSystem>());
+        GameContent.Set(basementBucket, "particles", bucket.AddComponent<ParticleSystem>());
 
         basement.TomatoGhost = Ghost("TomatoGhost");
         basement.CucumberGhost = Ghost("CucumberGhost");
@@ -160,21 +160,21 @@ public class FrameworkTests : IDisposable
         basement.BasketPivots = new List<Transform> { Point("BasketPivot0", BucketPosition), Point("BasketPivot1", BucketPosition + Vector3.up * 0.5f) };
         basement.Counter = new GameObject("Counter").AddComponent<TextMeshPro>();
         var controller = new GameObject("BasementController").AddComponent<BasementController>();
-        Scenes.Set(controller, "winProductCount", 2);
-        Scenes.Set(controller, "counterProgressBar", new GameObject("Progress").AddComponent<tk2dUIProgressBar>());
-        Scenes.Set(controller, "counterVisualizer", basement.Counter);
-        Scenes.Set(controller, "mainCamera", camera);
-        Scenes.Set(controller, "productWishPrefabs", wishes);
-        Scenes.Set(controller, "productsInScene", new List<GameProduct> { basement.Tomato, basement.Cucumber });
-        Scenes.Set(controller, "basketUpPathPivotLeft", Point("BasketLeft", BucketPosition + new Vector3(-1f, 2f, 0f)));
-        Scenes.Set(controller, "basketUpPathPivotRight", Point("BasketRight", BucketPosition + new Vector3(1f, 2f, 0f)));
-        Scenes.Set(controller, "basketProductPivots", basement.BasketPivots);
-        Scenes.Set(controller, "character", character.transform);
-        Scenes.Set(controller, "bubbleParent", Point("BubbleParent", new Vector3(0f, 3f, 0f)));
-        Scenes.Set(controller, "bubble", Point("Bubble", new Vector3(0f, 3f, 0f)));
-        Scenes.Set(controller, "basket", Point("Basket", BucketPosition));
-        Scenes.Set(controller, "productBubbleSetupPoint", Point("BubbleSetupPoint", new Vector3(0f, 3f, 0f)));
-        Scenes.Set(controller, "_char", character);
+        GameContent.Set(controller, "winProductCount", 2);
+        GameContent.Set(controller, "counterProgressBar", new GameObject("Progress").AddComponent<tk2dUIProgressBar>());
+        GameContent.Set(controller, "counterVisualizer", basement.Counter);
+        GameContent.Set(controller, "mainCamera", camera);
+        GameContent.Set(controller, "productWishPrefabs", wishes);
+        GameContent.Set(controller, "productsInScene", new List<GameProduct> { basement.Tomato, basement.Cucumber });
+        GameContent.Set(controller, "basketUpPathPivotLeft", Point("BasketLeft", BucketPosition + new Vector3(-1f, 2f, 0f)));
+        GameContent.Set(controller, "basketUpPathPivotRight", Point("BasketRight", BucketPosition + new Vector3(1f, 2f, 0f)));
+        GameContent.Set(controller, "basketProductPivots", basement.BasketPivots);
+        GameContent.Set(controller, "character", character.transform);
+        GameContent.Set(controller, "bubbleParent", Point("BubbleParent", new Vector3(0f, 3f, 0f)));
+        GameContent.Set(controller, "bubble", Point("Bubble", new Vector3(0f, 3f, 0f)));
+        GameContent.Set(controller, "basket", Point("Basket", BucketPosition));
+        GameContent.Set(controller, "productBubbleSetupPoint", Point("BubbleSetupPoint", new Vector3(0f, 3f, 0f)));
+        GameContent.Set(controller, "_char", character);
         basement.Controller = controller;
     }
 
@@ -204,10 +204,10 @@ public class FrameworkTests : IDisposable
         product.AddComponent<BoxCollider>();
         product.AddComponent<tk2dUIItem>();
         var gameProduct = product.AddComponent<GameProduct>();
-        Scenes.Set(gameProduct, "_productID", productId);
-        Scenes.Set(gameProduct, "_basket", bucket);
-        Scenes.Set(gameProduct, "helpGhost", helpGhost);
-        Scenes.Set(gameProduct, "helpGhostTarget", bucket.transform);
+        GameContent.Set(gameProduct, "_productID", productId);
+        GameContent.Set(gameProduct, "_basket", bucket);
+        GameContent.Set(gameProduct, "helpGhost", helpGhost);
+        GameContent.Set(gameProduct, "helpGhostTarget", bucket.transform);
         return gameProduct;
     }
 
@@ -220,16 +220,16 @@ public class FrameworkTests : IDisposable
         GameController.CompletedBerriesGameCycles.Value = 0;
 
         Transform bushPivot = null;
-        Scenes.Scene(LevelId.GameBerries, () =>
+        GameContent.Scene(LevelId.GameBerries, () =>
         {
             MainCamera();
             bushPivot = Point("BushPivot", new Vector3(-3f, 0f, 0f));
             var sounds = new GameObject("ActionSounds").AddComponent<ActionSoundController>();
-            Scenes.Set(sounds, "_rightSounds", new List<string> { "v_d_berries_rightTap2" });
+            GameContent.Set(sounds, "_rightSounds", new List<string> { "v_d_berries_rightTap2" });
             var character = new GameObject("Character").AddComponent<BerriesCharacter>();
             foreach (string sprite in new[] { "_faceBase", "_faceHappy", "_faceWrong", "_armsBase", "_armsHappy" })
             {
-                Scenes.Set(character, sprite, new GameObject(sprite).AddComponent<tk2dSprite>());
+                GameContent.Set(character, sprite, new GameObject(sprite).AddComponent<tk2dSprite>());
             }
 
             var basketObject = new GameObject("Basket");
@@ -237,13 +237,13 @@ public class FrameworkTests : IDisposable
             basketObject.transform.position = BucketPosition;
             basketObject.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
             var basket = basketObject.AddComponent<BerryBasket>();
-            Scenes.Set(basket, "particles", basketObject.AddComponent<ParticleSystem>());
-            Scenes.Set(basket, "leftPathPoint", Point("Left", BucketPosition + new Vector3(-1f, 2f, 0f)));
-            Scenes.Set(basket, "rightPathPoint", Point("Right", BucketPosition + new Vector3(1f, 2f, 0f)));
-            Scenes.Set(basket, "pivots", new List<Transform> { Point("BasketPivot", BucketPosition) });
+            GameContent.Set(basket, "particles", basketObject.AddComponent<ParticleSystem>());
+            GameContent.Set(basket, "leftPathPoint", Point("Left", BucketPosition + new Vector3(-1f, 2f, 0f)));
+            GameContent.Set(basket, "rightPathPoint", Point("Right", BucketPosition + new Vector3(1f, 2f, 0f)));
+            GameContent.Set(basket, "pivots", new List<Transform> { Point("BasketPivot", BucketPosition) });
             foreach (string label in new[] { "redLabel", "blueLabel", "raspberryLabel" })
             {
-                Scenes.Set(basket, label, Point(label, BucketPosition));
+                GameContent.Set(basket, label, Point(label, BucketPosition));
             }
 
             var bush = new GameObject("Bush");
@@ -254,12 +254,12 @@ public class FrameworkTests : IDisposable
                 Berry(bush.transform, BerriesID.Blue, Vector3.zero, basket),
                 Berry(bush.transform, BerriesID.Red, new Vector3(1f, 0f, 0f), basket)
             };
-            Scenes.Set(bush.AddComponent<BerriesBush>(), "berries", berries);
+            GameContent.Set(bush.AddComponent<BerriesBush>(), "berries", berries);
 
             var controller = new GameObject("BerriesGameController").AddComponent<BerriesGameController>();
-            Scenes.Set(controller, "basket", basket);
-            Scenes.Set(controller, "_bushes", new List<BerriesBush> { bush.GetComponent<BerriesBush>() });
-            Scenes.Set(controller, "bushesPivots", new List<Transform> { bushPivot });
+            GameContent.Set(controller, "basket", basket);
+            GameContent.Set(controller, "_bushes", new List<BerriesBush> { bush.GetComponent<BerriesBush>() });
+            GameContent.Set(controller, "bushesPivots", new List<Transform> { bushPivot });
         });
         Scenes.Load(LevelId.GameBerries);
         return bushPivot.GetComponentInChildren<BerriesBush>();
@@ -273,10 +273,10 @@ public class FrameworkTests : IDisposable
         berry.AddComponent<BoxCollider>();
         berry.AddComponent<tk2dUIItem>();
         var berryController = berry.AddComponent<BerryController>();
-        Scenes.Set(berryController, "_berry", berryId);
-        Scenes.Set(berryController, "_basket", basket);
-        Scenes.Set(berryController, "_helpObject", new GameObject("Ghost").transform);
-        Scenes.Set(berryController, "_helpGhostTarget", basket.transform);
+        GameContent.Set(berryController, "_berry", berryId);
+        GameContent.Set(berryController, "_basket", basket);
+        GameContent.Set(berryController, "_helpObject", new GameObject("Ghost").transform);
+        GameContent.Set(berryController, "_helpGhostTarget", basket.transform);
         return berryController;
     }
 
@@ -308,7 +308,7 @@ public class FrameworkTests : IDisposable
         hand.transform.position = BucketPosition;
         hand.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
         hand.AddComponent<BrushwoodCharacterHand>();
-        var stick = Scenes.Button<GameDragAndClickItem<int, BrushwoodCharacterHand>>(Vector2.zero);
+        var stick = GameContent.Button<GameDragAndClickItem<int, BrushwoodCharacterHand>>(Vector2.zero);
 
         Drag(Vector2.zero, BucketPosition);
         Player.RunSeconds(1f);
@@ -375,7 +375,7 @@ public class FrameworkTests : IDisposable
     {
         var parent = new GameObject("Water").transform;
         var sample = new GameObject("Fish");
-        Scenes.Set(sample.AddComponent<FishController>(), "collider", sample.AddComponent<BoxCollider>());
+        GameContent.Set(sample.AddComponent<FishController>(), "collider", sample.AddComponent<BoxCollider>());
         var pool = new GenericPool<BaseObjectInWater>(null, sample, 1, parent);
 
         BaseObjectInWater fish = pool.GetObjectFromPool();

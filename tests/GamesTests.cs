@@ -55,7 +55,7 @@ public class GamesTests : IDisposable
     public GamesTests()
     {
         Scenes.Start();
-        var store = Player.Prefab(null, root => Scenes.Set(root.AddComponent<InAppController>(), "_connectionToStoreScreen", Scenes.Child(root.transform, "Screen")));
+        var store = Player.Prefab(null, root => GameContent.Set(root.AddComponent<InAppController>(), "_connectionToStoreScreen", GameContent.Child(root.transform, "Screen")));
         Resources.Load<GameObject>("ProjectContext").AddComponent<GameServicesInstaller>().ConnectionToStoreScreen = store;
         Scenes.Popup<PopupWin>(PopupId.MiniGameWin);
         Player.ScreenSize = new Vector2Int(24, 16);
@@ -79,7 +79,7 @@ public class GamesTests : IDisposable
     /// game's content) and loads it.</summary>
     private void Play(LevelId level, Action<Transform> build)
     {
-        Scenes.Scene(level, () =>
+        GameContent.Scene(level, () =>
         {
             var camera = new GameObject("Main Camera") { tag = "MainCamera" };
             camera.transform.position = new Vector3(0f, 0f, -10f);
@@ -103,7 +103,7 @@ public class GamesTests : IDisposable
     /// particles, label, collider) is a blank placeholder.</summary>
     private static T Add<T>(Transform parent, float x = 0f, float y = 0f, params object[] fields) where T : Component
     {
-        var gameObject = Scenes.Child(parent, typeof(T).Name);
+        var gameObject = GameContent.Child(parent, typeof(T).Name);
         gameObject.transform.localPosition = new Vector3(x, y, 0f);
         if (Is(typeof(T), typeof(AbstractButton), typeof(AbstractDragAndClickItem<,>), typeof(AbstractDragAndDropTarget<>)))
         {
@@ -116,7 +116,7 @@ public class GamesTests : IDisposable
         var component = gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
         for (var i = 0; i < fields.Length; i += 2)
         {
-            Scenes.Set(component, (string)fields[i], fields[i + 1]);
+            GameContent.Set(component, (string)fields[i], fields[i + 1]);
         }
         for (var type = typeof(T); type.Assembly == typeof(BaseGameState).Assembly; type = type.BaseType)
         {
@@ -139,11 +139,11 @@ public class GamesTests : IDisposable
         }
         if (type == typeof(GameObject) || type == typeof(Transform))
         {
-            var child = Scenes.Child(owner.transform, name);
+            var child = GameContent.Child(owner.transform, name);
             return type == typeof(GameObject) ? child : child.transform;
         }
         return typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(BaseGameState).Assembly && !type.IsAbstract
-            ? Scenes.Child(owner.transform, name).AddComponent(type)
+            ? GameContent.Child(owner.transform, name).AddComponent(type)
             : null;
     }
 
@@ -185,8 +185,8 @@ public class GamesTests : IDisposable
     /// {0} is the whole minutes, rounded up, from the start on the session clock).</summary>
     private void AssertWon(Component game, LevelId levelToReturn, params string[] gameEvents)
     {
-        var minutes = Mathf.Ceil((Scenes.Container.Resolve<AppTimeCounterService>().CurrentSessionTimer - (float)Scenes.Get(game, "_startGameTime")) / 60f);
-        Assert.Equal(BaseGameState.Ended, Scenes.Get(game, "State"));
+        var minutes = Mathf.Ceil((Scenes.Container.Resolve<AppTimeCounterService>().CurrentSessionTimer - (float)GameContent.Get(game, "_startGameTime")) / 60f);
+        Assert.Equal(BaseGameState.Ended, GameContent.Get(game, "State"));
         Assert.Equal(1, PlayerPrefs.GetInt("isNOTchangeLevel"));
         Assert.DoesNotContain(PopupId.MiniGameWin, _shown);
         Player.RunSeconds(2.6f);
@@ -208,8 +208,8 @@ public class GamesTests : IDisposable
             basket = Add<BerryBasket>(root, 0, -5);
             basket.gameObject.layer = 8;
             basket.GetComponent<BoxCollider>().size = new Vector3(4f, 2f, 1f);
-            Scenes.Set(basket, "pivots", Points(basket.transform, -1, 0, 0, 0, 1, 0));
-            var bush = Player.Prefab(null, sample => Scenes.Set(sample.AddComponent<BerriesBush>(), "berries",
+            GameContent.Set(basket, "pivots", Points(basket.transform, -1, 0, 0, 0, 1, 0));
+            var bush = Player.Prefab(null, sample => GameContent.Set(sample.AddComponent<BerriesBush>(), "berries",
                 new[] { BerriesID.Red, BerriesID.Blue, BerriesID.Red }.Select((id, i) => Add<BerryController>(sample.transform, i - 1, 0, "_berry", id, "_basket", basket)).ToList()));
             Add<BerriesCharacter>(root, 6, -5);
             Controller<BerriesGameController>(root, "basket", basket, "_bushes", new List<BerriesBush> { bush.GetComponent<BerriesBush>() }, "bushesPivots", Points(root, -6, 4, 6, 4));
@@ -248,13 +248,13 @@ public class GamesTests : IDisposable
             basket = Add<MushroomBasket>(root, 0, -5, "character", Add<MushroomCharacter>(root, 6, -5));
             basket.gameObject.layer = 8;
             basket.GetComponent<BoxCollider>().size = new Vector3(4f, 2f, 1f);
-            Scenes.Set(basket, "mushroomPivots", Points(basket.transform, -1, 0, 1, 0));
+            GameContent.Set(basket, "mushroomPivots", Points(basket.transform, -1, 0, 1, 0));
             var samples = new[] { MushroomID.Eatable, MushroomID.Poison }.Select(id => Player.Prefab(null, sample => Add<MushroomController>(sample.transform, 0, 0, "_mushroom", id)).GetComponentInChildren<MushroomController>()).ToList();
             var bush = Player.Prefab(null, sample => Add<MushroomBush>(sample.transform)).GetComponentInChildren<MushroomBush>();
             Controller<MushroomGameController>(root, "mushroomCollectedToWin", 3, "basket", basket, "mushroomSamples", samples, "bushSamples", new List<MushroomBush> { bush }, "bushPivots", Points(root, -6, 3, 6, 3));
         });
         var game = BaseGameController<MushroomGameController>.Instance;
-        var counter = (TMPro.TextMeshPro)Scenes.Get(game, "counterVisualizer");
+        var counter = (TMPro.TextMeshPro)GameContent.Get(game, "counterVisualizer");
         Assert.Equal("3", counter.text);
 
         // The child drags every mushroom that a bush offers to the basket: only the eatable ones stay.
@@ -282,12 +282,12 @@ public class GamesTests : IDisposable
             var character = Add<FishingCharacterController>(root, -8, 5);
             var hookTip = Add<Transform>(root, 0, 4);
             var hook = Add<FishingHookController>(hookTip, 0, 0, "fishingCharacter", character, "rope", Add<Transform>(root, 0, 6));
-            ((BoxCollider)Scenes.Get(hook, "hookCollider")).isTrigger = true;
+            ((BoxCollider)GameContent.Get(hook, "hookCollider")).isTrigger = true;
             var basket = Add<FishingBasket>(root, -10, 5, "_char", character);
-            Scenes.Set(basket, "pivots", Points(basket.transform, 0, 0, 1, 0));
-            Scenes.Set(character, "hook", hook);
-            Scenes.Set(character, "hookTR", hookTip);
-            Scenes.Set(character, "basket", basket);
+            GameContent.Set(basket, "pivots", Points(basket.transform, 0, 0, 1, 0));
+            GameContent.Set(character, "hook", hook);
+            GameContent.Set(character, "hookTR", hookTip);
+            GameContent.Set(character, "basket", basket);
             Add<FishingWaterController>(root, 0, -3.5f).GetComponent<BoxCollider>().size = new Vector3(24f, 5f, 1f);
             List<T> Swimmers<T>() where T : BaseObjectInWater => Enumerable.Range(0, 2).Select(i => Player.Prefab(null, sample => Add<T>(sample.transform)).GetComponentInChildren<T>()).ToList();
             Controller<FishingController>(root, "countFishToCatch", 2, "character", character, "hook", hook, "fishes", Swimmers<FishController>(), "sticks", Swimmers<StickController>(),
@@ -305,7 +305,7 @@ public class GamesTests : IDisposable
         }
 
         AssertWon(game, LevelId.Picnic, "start_L_5", "Time_to_finish_mini_game_rybalka={0}", "Time_to_finish_L_6={0}");
-        Assert.Equal(2, ((FishingBasket)Scenes.Get(Scenes.Get(game, "character"), "basket")).GetComponentsInChildren<FishController>().Length);
+        Assert.Equal(2, ((FishingBasket)GameContent.Get(GameContent.Get(game, "character"), "basket")).GetComponentsInChildren<FishController>().Length);
     }
 
     [Fact]
@@ -319,9 +319,9 @@ public class GamesTests : IDisposable
             // Two trees 2.2 left and right of the character, whose basket (a trigger 3.5 above its
             // pivot) turns to the left tree at scale +1 and to the right one at -1.
             var trees = new[] { AppleThreePosition.left, AppleThreePosition.right }.Select(side => Add<AppleThree>(root, side == AppleThreePosition.left ? -2.2f : 2.2f, 0, "threePosition", side)).ToList();
-            trees.ForEach(tree => Scenes.Set(tree, "fruitWps", Points(tree.transform, 0, 3)));
+            trees.ForEach(tree => GameContent.Set(tree, "fruitWps", Points(tree.transform, 0, 3)));
             character = Add<AppleCharacter>(root, 0, 0);
-            Scenes.Set(character, "fruitWps", Enumerable.Range(0, 15).Select(i => Add<Transform>(character.transform, 0, 1)).ToList());
+            GameContent.Set(character, "fruitWps", Enumerable.Range(0, 15).Select(i => Add<Transform>(character.transform, 0, 1)).ToList());
             var basket = Add<BoxCollider>(character.transform, -2.2f, -6);
             basket.isTrigger = true;
             basket.center = new Vector3(0f, 3.5f, 0f);
@@ -335,7 +335,7 @@ public class GamesTests : IDisposable
         for (var fruits = 0; fruits < 20 && game.State == BaseGameState.Started; fruits++)
         {
             Collider fruit = null;
-            Assert.True(Player.RunUntil(() => (fruit = UnityEngine.Object.FindObjectsOfType<AppleThreeFruit>().Select(f => (Collider)Scenes.Get(f, "collider"))
+            Assert.True(Player.RunUntil(() => (fruit = UnityEngine.Object.FindObjectsOfType<AppleThreeFruit>().Select(f => (Collider)GameContent.Get(f, "collider"))
                 .Where(c => c.enabled && c.GetComponentInParent<AppleThree>() != null).OrderBy(c => c.transform.position.y).FirstOrDefault()) != null, 600));
             Player.Tap(fruit.GetComponentInParent<AppleThree>().transform.position);
             Assert.True(Player.RunUntil(() => !fruit.enabled, 600));
@@ -344,7 +344,7 @@ public class GamesTests : IDisposable
 
         AssertWon(game, LevelId.Picnic, "start_L_5", "Time_to_finish_mini_game_lovlya_v_korzinu={0}", "Time_to_finish_L_6={0}");
         Assert.Equal(15, character.GetComponentsInChildren<AppleThreeFruit>().Length);
-        Assert.Equal("0", ((TMPro.TextMeshPro)Scenes.Get(game, "counterVisualizer")).text);
+        Assert.Equal("0", ((TMPro.TextMeshPro)GameContent.Get(game, "counterVisualizer")).text);
     }
 
     [Fact]
@@ -355,8 +355,8 @@ public class GamesTests : IDisposable
         Play(LevelId.GameBatterfly, root =>
         {
             bank = Add<BatterflyBank>(root, 8, -5);
-            Scenes.Set(bank, "batterflyWps", Points(bank.transform, new float[20]));
-            Scenes.Set(bank, "smallBankWps", Points(bank.transform, new float[20]));
+            GameContent.Set(bank, "batterflyWps", Points(bank.transform, new float[20]));
+            GameContent.Set(bank, "smallBankWps", Points(bank.transform, new float[20]));
             var butterflies = Enumerable.Range(0, 3).Select(i => Add<BatterflyBatterfly>(root)).ToList();
             Controller<BatterflyGameController>(root, "character", Add<BatterflyChar>(root, -8, -5), "catcher", Add<BatterflyCatcher>(root, 0, 0, "bank", bank), "butterflies", butterflies);
         });
@@ -389,7 +389,7 @@ public class GamesTests : IDisposable
                 "butterflies", Enumerable.Range(0, 4).Select(i => Add<CaterpillarBatterfly>(root)).ToList());
         });
         var game = BaseGameController<CaterpillarGameController>.Instance;
-        var counter = (TMPro.TextMeshPro)Scenes.Get(game, "counterVisualizer");
+        var counter = (TMPro.TextMeshPro)GameContent.Get(game, "counterVisualizer");
 
         // The child taps the cocoon on a flower or the caterpillar crawling by, whichever is there.
         for (var taps = 0; taps < 10; taps++)
@@ -478,7 +478,7 @@ public class GamesTests : IDisposable
 
         Assert.True(Player.RunUntil(() => game.State == BaseGameState.Ended, 120));
         AssertWon(game, LevelId.Picnic, "start_L_5", "Time_to_finish_L_5={0}");
-        Assert.Equal(3, ((Transform)Scenes.Get(hand, "brushwoodPivot")).childCount);
+        Assert.Equal(3, ((Transform)GameContent.Get(hand, "brushwoodPivot")).childCount);
         Assert.True(GameController.BrushwoodGameComplete);
     }
 
@@ -490,17 +490,17 @@ public class GamesTests : IDisposable
         {
             var tent = Add<TentGameController>(root, 0, 0, "_cats", new List<Animator> { Add<Animator>(root), Add<Animator>(root) });
             var drive = Add<DrivePilesController>(root, 0, 0, "_tentGame", tent);
-            Scenes.Set(drive, "_kompotCombatPosition", Add<ButtonDrive>(root, -4, -3, "_isKompot", true, "_driveController", drive).transform);
-            Scenes.Set(drive, "_korjCombatPosition", Add<ButtonDrive>(root, 4, -3, "_isKompot", false, "_driveController", drive).transform);
+            GameContent.Set(drive, "_kompotCombatPosition", Add<ButtonDrive>(root, -4, -3, "_isKompot", true, "_driveController", drive).transform);
+            GameContent.Set(drive, "_korjCombatPosition", Add<ButtonDrive>(root, 4, -3, "_isKompot", false, "_driveController", drive).transform);
             // Two shapes of three nodes (the first one pulsing), then the pile stage.
             quests = Enumerable.Range(0, 3).Select(i => Add<NodeGraph>(root, 0, 0, "_tentGame", tent)).ToList();
             quests.ForEach(quest => quest.Nodes = Enumerable.Range(0, 3).Select(i => Add<NodePoint>(quest.transform, 3 * i - 3, 2, "_graph", quest, "State", i == 0 ? NodeState.Usable : NodeState.InActive)).ToList());
-            Scenes.Set(tent, "_quests", quests);
-            Scenes.Set(tent, "_driveController", drive);
-            Scenes.Set(tent, "_bgMusicController", Add<BGMusicController>(root));
+            GameContent.Set(tent, "_quests", quests);
+            GameContent.Set(tent, "_driveController", drive);
+            GameContent.Set(tent, "_bgMusicController", Add<BGMusicController>(root));
         });
         var game = BaseGameController<TentGameController>.Instance;
-        var progress = (TMPro.TextMeshPro)Scenes.Get(game, "_tmpProgress");
+        var progress = (TMPro.TextMeshPro)GameContent.Get(game, "_tmpProgress");
 
         // A tap on a node that does not pulse is refused.
         Player.Tap(quests[0].Nodes[1].transform.position);

@@ -10,7 +10,7 @@ public class LevelChangerTests : IDisposable
     {
         Scenes.Start();
         Scenes.Popup<PopupConfirmExit>(PopupId.ConfirmExit);
-        Scenes.Scene(LevelId.GameBerries);
+        GameContent.Scene(LevelId.GameBerries);
     }
 
     public void Dispose()
@@ -22,7 +22,7 @@ public class LevelChangerTests : IDisposable
 
     private static void MainMenuWith<T>(LevelId levelId) where T : LevelChangerButton
     {
-        Scenes.Scene(LevelId.MainMenu, () => Scenes.Set(Scenes.Button<T>(ButtonPoint), "_levelId", levelId));
+        GameContent.Scene(LevelId.MainMenu, () => GameContent.Set(GameContent.Button<T>(ButtonPoint), "_levelId", levelId));
         Scenes.Load(LevelId.MainMenu);
     }
 
@@ -34,8 +34,8 @@ public class LevelChangerTests : IDisposable
         Player.Tap(ButtonPoint);
 
         var image = UnityEngine.Object.FindObjectOfType<LoadScreenRandomImage>();
-        var sprite = image.GetComponent<tk2dSprite>().CurrentSprite.name;
-        Assert.Contains(sprite, new[] { "loadscreen_1", "loadscreen_2", "loadscreen_3" });
+        var sprite = ((tk2dSprite)GameContent.Get(image, "sprite")).CurrentSprite.name;
+        Assert.Contains(sprite, new[] { "loadscreen_1", "loadscreen_2" });
         Assert.Equal("MainMenu", Scenes.ActiveScene);
         Assert.True(Player.RunUntil(() => !image.gameObject.activeSelf, 60));
         Assert.Equal("GameBerries", Scenes.ActiveScene);
@@ -55,10 +55,10 @@ public class LevelChangerTests : IDisposable
     public void ReloadButtonLoadsTheCurrentSceneAgain()
     {
         var builds = 0;
-        Scenes.Scene(LevelId.GameBerries, () =>
+        GameContent.Scene(LevelId.GameBerries, () =>
         {
             builds++;
-            Scenes.Button<LevelChangerReloadSceneButton>(ButtonPoint);
+            GameContent.Button<LevelChangerReloadSceneButton>(ButtonPoint);
         });
         Scenes.Load(LevelId.GameBerries);
 
@@ -106,7 +106,7 @@ public class LevelChangerTests : IDisposable
     [Fact]
     public void LogoSceneHasNoBackButton()
     {
-        Scenes.Scene(LevelId.Logo);
+        GameContent.Scene(LevelId.Logo);
         Scenes.Load(LevelId.Logo);
 
         Player.PressKey(KeyCode.Escape);
@@ -119,10 +119,10 @@ public class LevelChangerTests : IDisposable
     [Fact]
     public void LevelChangerBackButtonActsOnTheBackKeyOnlyAndNotOverAPopup()
     {
-        Scenes.Scene(LevelId.Logo, () =>
+        GameContent.Scene(LevelId.Logo, () =>
         {
             new GameObject("AndroidBackButton").AddComponent<AndroidBackButton>();
-            Scenes.Set(Scenes.Button<LevelChangerBackButton>(ButtonPoint), "_levelId", LevelId.GameBerries);
+            GameContent.Set(GameContent.Button<LevelChangerBackButton>(ButtonPoint), "_levelId", LevelId.GameBerries);
         });
         Scenes.Load(LevelId.Logo);
         Scenes.PopupManager.ShowPopup(PopupId.ConfirmExit);

@@ -23,8 +23,8 @@ public class ParentalControlTests : IDisposable
         // The gate popup: its question label and a row of buttons, the first at x 0.
         Scenes.Popup<PopupParentalControl>(PopupId.ParentControl, (popup, window) =>
         {
-            Scenes.Set(popup, "_questionLabel", Scenes.Child(window, "Question").AddComponent<TextMeshPro>());
-            Scenes.Set(popup, "_buttons", Names.Select((name, index) => Button(window, index)).ToList());
+            GameContent.Set(popup, "_questionLabel", GameContent.Child(window, "Question").AddComponent<TextMeshPro>());
+            GameContent.Set(popup, "_buttons", Names.Select((name, index) => Button(window, index)).ToList());
         });
         PopupParentalControl.SetAction(() => _passed++, () => _failed++);
     }
@@ -45,7 +45,7 @@ public class ParentalControlTests : IDisposable
     // A bare tk2d button at its point: the popup itself listens to its clicks.
     private static tk2dUIItem Button(Transform window, int index)
     {
-        GameObject button = Scenes.Child(window, "Button" + index);
+        GameObject button = GameContent.Child(window, "Button" + index);
         button.transform.position = ButtonPoint(index);
         button.AddComponent<BoxCollider>();
         return button.AddComponent<tk2dUIItem>();

@@ -13,11 +13,11 @@ public class PopupTests : IDisposable
     public PopupTests()
     {
         Scenes.Start();
-        Scenes.Popup<PopupWin>(PopupId.MiniGameWin, (popup, window) => Scenes.Button<PopupCloseButton>(CloseButtonPoint, window));
+        Scenes.Popup<PopupWin>(PopupId.MiniGameWin, (popup, window) => GameContent.Button<PopupCloseButton>(CloseButtonPoint, window));
         Scenes.Popup<PopupConfirmExit>(PopupId.ConfirmExit);
-        Scenes.Scene(LevelId.MainMenu);
-        Scenes.Scene(LevelId.GameBerries);
-        Scenes.Scene(LevelId.Picnic);
+        GameContent.Scene(LevelId.MainMenu);
+        GameContent.Scene(LevelId.GameBerries);
+        GameContent.Scene(LevelId.Picnic);
         Scenes.Load(LevelId.MainMenu);
         Scenes.PopupManager.OnPopupShow += _shown.Add;
         Scenes.PopupManager.OnPopupClose += _closed.Add;
@@ -58,12 +58,12 @@ public class PopupTests : IDisposable
     public void SettingsButtonOpensSettingsFullscreenUndimmedWithTheAuthorsBlockOfTheScreenRatio()
     {
         var settingsButtonPoint = new Vector2(-300, 200);
-        Scenes.Scene(LevelId.MainMenu, () => Scenes.Set(Scenes.Button<PopupOpenButton>(settingsButtonPoint), "_popupId", PopupId.Settings));
+        GameContent.Scene(LevelId.MainMenu, () => GameContent.Set(GameContent.Button<PopupOpenButton>(settingsButtonPoint), "_popupId", PopupId.Settings));
         Scenes.Load(LevelId.MainMenu);
         Scenes.Popup<PopupSettings>(PopupId.Settings, (popup, window) =>
         {
-            Scenes.Set(popup, "authors4x3", Scenes.Child(popup.transform, "Authors4x3").transform);
-            Scenes.Set(popup, "authors16x9", Scenes.Child(popup.transform, "Authors16x9").transform);
+            GameContent.Set(popup, "authors4x3", GameContent.Child(popup.transform, "Authors4x3").transform);
+            GameContent.Set(popup, "authors16x9", GameContent.Child(popup.transform, "Authors16x9").transform);
         });
 
         Player.Tap(settingsButtonPoint);
@@ -142,8 +142,8 @@ public class PopupTests : IDisposable
         Player.Reset(false);
         Scenes.Start();
         Scenes.Popup<PopupConfirmExit>(PopupId.ConfirmExit);
-        Scenes.Scene(LevelId.MainMenu);
-        Scenes.Scene(LevelId.GameBerries);
+        GameContent.Scene(LevelId.MainMenu);
+        GameContent.Scene(LevelId.GameBerries);
         Scenes.Load(LevelId.GameBerries);
         Scenes.PopupManager.ShowPopup(PopupId.ConfirmExit);
         Player.RunSeconds(0.5f);

@@ -59,10 +59,10 @@ public class PushTests : IDisposable
     {
         Scenes.Popup<PopupPushRequest>(PopupId.PushRequest, (popup, window) =>
         {
-            var yesButton = Scenes.Button<PopupPushRequestYesButton>(YesPoint, window);
-            Scenes.Set(yesButton.gameObject.AddComponent<PopupReportPush>(), "_state", true);
-            var noButton = Scenes.Button<PopupCloseButton>(NoPoint, window);
-            Scenes.Set(noButton.gameObject.AddComponent<PopupReportPush>(), "_state", false);
+            var yesButton = GameContent.Button<PopupPushRequestYesButton>(YesPoint, window);
+            GameContent.Set(yesButton.gameObject.AddComponent<PopupReportPush>(), "_state", true);
+            var noButton = GameContent.Button<PopupCloseButton>(NoPoint, window);
+            GameContent.Set(noButton.gameObject.AddComponent<PopupReportPush>(), "_state", false);
         });
         Scenes.PopupManager.ShowPopup(PopupId.PushRequest);
         Player.RunSeconds(0.5f);

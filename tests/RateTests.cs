@@ -68,17 +68,17 @@ public class RateTests : IDisposable
         AppMetrica.ReportedEvents.Clear();
         GameObject screenPrefab = Player.Prefab(null, root =>
         {
-            var screen = Scenes.Child(root.transform, "ConnectionToStore");
+            var screen = GameContent.Child(root.transform, "ConnectionToStore");
             screen.SetActive(false);
-            Scenes.Set(root.AddComponent<InAppController>(), "_connectionToStoreScreen", screen);
+            GameContent.Set(root.AddComponent<InAppController>(), "_connectionToStoreScreen", screen);
         });
         // The project context of Scenes (popups, levels) gets the rate installer beside its own.
         Resources.Load<GameObject>("ProjectContext").AddComponent<RateInstaller>().ConnectionToStoreScreenPrefab = screenPrefab;
         Scenes.Popup<PopupVoting>(PopupId.Rate, BuildPopup);
-        Scenes.Scene(LevelId.MainMenu, () =>
+        GameContent.Scene(LevelId.MainMenu, () =>
         {
-            Scenes.Button<RateButton>(RateButtonPoint);
-            Scenes.Button<FeedbackButon>(FeedbackButtonPoint);
+            GameContent.Button<RateButton>(RateButtonPoint);
+            GameContent.Button<FeedbackButon>(FeedbackButtonPoint);
         });
     }
 
@@ -97,29 +97,29 @@ public class RateTests : IDisposable
     // buttons and a close button.
     private static void BuildPopup(PopupVoting popup, Transform window)
     {
-        Scenes.Set(popup, "title", Scenes.Child(window, "Title").transform);
+        GameContent.Set(popup, "title", GameContent.Child(window, "Title").transform);
         var stars = new List<tk2dUIItem>();
         var filledStars = new List<GameObject>();
         for (int i = 1; i <= 5; i++)
         {
-            var star = Scenes.Child(window, "Star" + i);
+            var star = GameContent.Child(window, "Star" + i);
             star.transform.position = StarPoint(i);
             star.AddComponent<BoxCollider>();
             stars.Add(star.AddComponent<tk2dUIItem>());
-            filledStars.Add(Scenes.Child(window, "FilledStar" + i));
+            filledStars.Add(GameContent.Child(window, "FilledStar" + i));
         }
-        Scenes.Set(popup, "stars", stars);
-        Scenes.Set(popup, "filledStars", filledStars);
+        GameContent.Set(popup, "stars", stars);
+        GameContent.Set(popup, "filledStars", filledStars);
 
-        var input = Scenes.Button<TextMeshProInput>(InputPoint, window);
-        Scenes.Set(input, "_inputField", input.gameObject.AddComponent<TextMeshPro>());
-        Scenes.Set(popup, "input", input);
-        Scenes.Set(popup, "sendButtonDisabled", Scenes.Child(window, "SendButtonDisabled").transform);
-        var sendButton = Scenes.Button<ClickMessage>(SendPoint, window);
+        var input = GameContent.Button<TextMeshProInput>(InputPoint, window);
+        GameContent.Set(input, "_inputField", input.gameObject.AddComponent<TextMeshPro>());
+        GameContent.Set(popup, "input", input);
+        GameContent.Set(popup, "sendButtonDisabled", GameContent.Child(window, "SendButtonDisabled").transform);
+        var sendButton = GameContent.Button<ClickMessage>(SendPoint, window);
         sendButton.Target = popup;
         sendButton.Method = "SendButtonPressed";
-        Scenes.Set(popup, "sendButton", sendButton.transform);
-        Scenes.Button<PopupCloseButton>(ClosePoint, window);
+        GameContent.Set(popup, "sendButton", sendButton.transform);
+        GameContent.Button<PopupCloseButton>(ClosePoint, window);
     }
 
     // The project context starts here, with the build type of the moment, then the menu loads.
@@ -135,7 +135,7 @@ public class RateTests : IDisposable
         _popup = UnityEngine.Object.FindObjectOfType<PopupVoting>();
     }
 
-    private GameObject PopupPart(string field) => ((Component)Scenes.Get(_popup, field)).gameObject;
+    private GameObject PopupPart(string field) => ((Component)GameContent.Get(_popup, field)).gameObject;
 
     [Fact]
     public void Checker_AsksForTheRatePopupAtCompletedCycles2And4_OnceEach()
@@ -189,11 +189,11 @@ public class RateTests : IDisposable
 
         Player.Tap(StarPoint(3));
         Player.RunSeconds(1.5f);
-        Assert.Equal(new[] { false, false, true, false, false }, ((List<GameObject>)Scenes.Get(_popup, "filledStars")).Select(star => star.activeSelf));
+        Assert.Equal(new[] { false, false, true, false, false }, ((List<GameObject>)GameContent.Get(_popup, "filledStars")).Select(star => star.activeSelf));
         Assert.True(PopupPart("sendButtonDisabled").activeSelf);
         Assert.False(PopupPart("sendButton").activeSelf);
         Assert.Equal(Vector3.one, PopupPart("input").transform.localScale);
-        Assert.Equal(Vector3.zero, ((List<tk2dUIItem>)Scenes.Get(_popup, "stars"))[4].transform.localScale);
+        Assert.Equal(Vector3.zero, ((List<tk2dUIItem>)GameContent.Get(_popup, "stars"))[4].transform.localScale);
 
         Player.Tap(InputPoint);
         Player.TypeText("Too few cats & dogs");

@@ -83,7 +83,7 @@ public class RoadPicnicTests : IDisposable
     [Fact]
     public void TheCarDrivenPastEveryObstacleEndsTheRoadWithTheWinPopupThatReturnsToThePicnic()
     {
-        Scenes.Scene(LevelId.Picnic);
+        GameContent.Scene(LevelId.Picnic);
         Scenes.Popup<PopupWin>(PopupId.MiniGameWin);
         var game = StartRoad(false);
         Drag(ShurupPoint, CarPoint);
@@ -102,7 +102,7 @@ public class RoadPicnicTests : IDisposable
         Player.Tap(obstacles[1].transform.position);
 
         Assert.True(Player.RunUntil(() => Scenes.PopupManager.IsAnyPopupsOpened));
-        Assert.Equal(game.RoadGenerator.FinishPoint.x + 5f, ((Transform)Scenes.Get(game, "cameraTR")).position.x, 3);
+        Assert.Equal(game.RoadGenerator.FinishPoint.x + 5f, ((Transform)GameContent.Get(game, "cameraTR")).position.x, 3);
         Assert.Equal(BaseGameState.Ended, game.State);
         Assert.Equal(new[] { PopupId.MiniGameWin }, _shown);
         Assert.Contains(AppMetrica.ReportedEvents, e => e.Parameters != null && e.Parameters.ContainsKey("finish_2_GameRoad"));
@@ -118,14 +118,14 @@ public class RoadPicnicTests : IDisposable
     public void ATreeOffersItsHelpOnlyOnceTheCarHasReachedIt()
     {
         RoadObstacleTree tree = null;
-        Scenes.Scene(LevelId.GameRoad, () =>
+        GameContent.Scene(LevelId.GameRoad, () =>
         {
             new GameObject("Help").AddComponent<HelpController>();
-            tree = Scenes.Button<RoadObstacleTree>(Vector2.zero);
+            tree = GameContent.Button<RoadObstacleTree>(Vector2.zero);
             Rig(tree, "_boxCollider", tree.GetComponent<BoxCollider>());
         });
         Scenes.Load(LevelId.GameRoad);
-        var hint = (Transform)Scenes.Get(tree, "_helpItem");
+        var hint = (Transform)GameContent.Get(tree, "_helpItem");
         Player.RunSeconds(4f);
         Assert.Equal(0f, hint.localPosition.y);
 
@@ -150,11 +150,11 @@ public class RoadPicnicTests : IDisposable
             Player.Tap(FatherPoint);
             Player.RunSeconds(2.1f);
         }
-        Assert.Equal("1", ((TMPro.TextMeshPro)Scenes.Get(father, "_pimpCounterVisualizer")).text);
+        Assert.Equal("1", ((TMPro.TextMeshPro)GameContent.Get(father, "_pimpCounterVisualizer")).text);
         Assert.False(dirt.Fixed);
         Player.Tap(FatherPoint);
         Assert.True(Player.RunUntil(() => dirt.Fixed));
-        Assert.Equal(1f, ((tk2dUIProgressBar)Scenes.Get(father, "_progressBar")).Value);
+        Assert.Equal(1f, ((tk2dUIProgressBar)GameContent.Get(father, "_progressBar")).Value);
         Assert.Equal(0, PlayerPrefs.GetInt("Gameplay.SpawnDirtObstacle", 1));
         Assert.True(Player.RunUntil(() => CarAt(game, game.RoadGenerator.GeneratedObstacles[1])));
     }
@@ -163,9 +163,9 @@ public class RoadPicnicTests : IDisposable
     public void TheFatherPumpsTheTireFiveTimesWithTapsDuringAPumpMergedIntoOneThenTheTireIsFixed()
     {
         RoadPapaAnimationController father = null;
-        Scenes.Scene(LevelId.GameRoad, () => father = Rig(Scenes.Button<RoadPapaAnimationController>(FatherPoint)));
+        GameContent.Scene(LevelId.GameRoad, () => father = Rig(GameContent.Button<RoadPapaAnimationController>(FatherPoint)));
         Scenes.Load(LevelId.GameRoad);
-        var counter = (TMPro.TextMeshPro)Scenes.Get(father, "_pimpCounterVisualizer");
+        var counter = (TMPro.TextMeshPro)GameContent.Get(father, "_pimpCounterVisualizer");
         var fixes = 0;
         father.OnTireFix += () => fixes++;
         father.MoveFatherOutOfCar();
@@ -202,7 +202,7 @@ public class RoadPicnicTests : IDisposable
         Player.RunSeconds(1f);
         Assert.Equal(new[] { PopupId.OpenForAds }, _shown);
         Assert.Equal(CharacterID.None, GameController.SelectedCharacter);
-        Assert.Equal(SazhikPoint, (Vector2)((List<RoadCharacter>)Scenes.Get(game, "characters"))[1].transform.position);
+        Assert.Equal(SazhikPoint, (Vector2)((List<RoadCharacter>)GameContent.Get(game, "characters"))[1].transform.position);
 
         // The popup's watch button (its inspector message) shows the rewarded video; the stand-in rewards and closes it.
         Message(UnityEngine.Object.FindObjectOfType<PopupFullVersionWithAds>(), "ShowRewardedVideoAds");
@@ -229,7 +229,7 @@ public class RoadPicnicTests : IDisposable
         Scenes.Popup<PopupUnlockProduct>(PopupId.UnlockProduct, (popup, window) =>
         {
             Rig(popup, "products", new List<GameProduct> { banana });
-            Rig(Scenes.Button<PopupUnlockProductCloseButton>(ClosePoint, window), "_popupUnlockProduct", popup);
+            Rig(GameContent.Button<PopupUnlockProductCloseButton>(ClosePoint, window), "_popupUnlockProduct", popup);
         });
         Scenes.Popup<PopupScreenWindow>(PopupId.Rate);
         BuildRoad();
@@ -259,11 +259,11 @@ public class RoadPicnicTests : IDisposable
     {
         GameController.ProductsFromBasement.Add(ProductId.tomato);
         BuildPicnic();
-        Scenes.Scene(LevelId.GameRoad);
+        GameContent.Scene(LevelId.GameRoad);
         Scenes.Popup<PopupWin>(PopupId.MiniGameWin);
         Scenes.Load(LevelId.Picnic);
         var game = PicnicController.Instance;
-        var guest = ((List<PicnicAbstractCharacter>)Scenes.Get(game, "guests")).Single();
+        var guest = ((List<PicnicAbstractCharacter>)GameContent.Get(game, "guests")).Single();
         // No character chosen on the road: Sazhik comes, and wishes for the basement's tomato.
         Assert.Equal(CharacterID.Sazhik, GameController.SelectedCharacter);
         Assert.Equal(ProductId.tomato, guest.ProductWish);
@@ -274,13 +274,13 @@ public class RoadPicnicTests : IDisposable
         Drag(TableClothPoint, GuestPoint);
         Assert.False(guest.BoxCollider.enabled);
         Player.RunSeconds(4.5f);
-        Assert.True(((Transform)Scenes.Get(game, "brushwoodLevelButton")).localScale.x >= 1f);
+        Assert.True(((Transform)GameContent.Get(game, "brushwoodLevelButton")).localScale.x >= 1f);
 
         // Back from the brushwood game the round's game (cycle 0: berries) waits on its button.
         GameController.BrushwoodGameComplete = true;
         Scenes.Load(LevelId.Picnic);
         Player.RunSeconds(1.5f);
-        var berriesButton = ((List<LevelChangerButton>)Scenes.Get(PicnicController.Instance, "_levelsButtons")).Single();
+        var berriesButton = ((List<LevelChangerButton>)GameContent.Get(PicnicController.Instance, "_levelsButtons")).Single();
         Assert.True(berriesButton.gameObject.activeSelf);
         Assert.True(berriesButton.transform.localScale.x >= 1f);
 
@@ -337,7 +337,7 @@ public class RoadPicnicTests : IDisposable
         var game = RoadGameController.Instance;
         Player.Tap(CatPoint);
         Player.RunSeconds(1f);
-        Assert.Empty(((RoadQuestLanding)Scenes.Get(game, "_roadQuest"))._catsInStreetStack);
+        Assert.Empty(((RoadQuestLanding)GameContent.Get(game, "_roadQuest"))._catsInStreetStack);
         Player.RunSeconds(4f);
         return game;
     }
@@ -350,7 +350,7 @@ public class RoadPicnicTests : IDisposable
 
     private static bool CarAt(RoadGameController game, RoadObstacleBase obstacle)
     {
-        return Math.Abs(((Transform)Scenes.Get(game, "cameraTR")).position.x - obstacle.ObstacleCameraPivot.position.x) < 0.001f;
+        return Math.Abs(((Transform)GameContent.Get(game, "cameraTR")).position.x - obstacle.ObstacleCameraPivot.position.x) < 0.001f;
     }
 
     private static void Drag(Vector2 from, Vector2 to)
@@ -367,7 +367,7 @@ public class RoadPicnicTests : IDisposable
 
     private static T At<T>(Transform parent, Vector2 point, bool collider = false) where T : Component
     {
-        var item = Scenes.Child(parent, typeof(T).Name);
+        var item = GameContent.Child(parent, typeof(T).Name);
         item.transform.position = point;
         if (collider)
         {
@@ -385,7 +385,7 @@ public class RoadPicnicTests : IDisposable
     {
         for (var i = 0; i < fields.Length; i += 2)
         {
-            Scenes.Set(component, (string)fields[i], fields[i + 1]);
+            GameContent.Set(component, (string)fields[i], fields[i + 1]);
         }
         for (var type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
         {
@@ -401,7 +401,7 @@ public class RoadPicnicTests : IDisposable
                 object content = null;
                 if (contentType.Assembly == typeof(Transform).Assembly)
                 {
-                    var child = Scenes.Child(component.transform, field.Name);
+                    var child = GameContent.Child(component.transform, field.Name);
                     content = contentType == typeof(GameObject) ? child : contentType == typeof(Transform) ? child.transform : (object)child.AddComponent(contentType);
                 }
                 if (list)
@@ -427,46 +427,46 @@ public class RoadPicnicTests : IDisposable
         PlayerPrefs.SetInt("Gameplay.SpawnDirtObstacle", dirt ? 1 : 0);
         var scenery = Enumerable.Range(0, 2).Select(i => Player.Prefab(null, null)).ToList();
         var obstacles = new List<RoadObstacleBase> { Obstacle<RoadObstacleMole>(), Obstacle<RoadObstacleTree>() };
-        Scenes.Scene(LevelId.GameRoad, () =>
+        GameContent.Scene(LevelId.GameRoad, () =>
         {
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             var root = new GameObject("Road").transform;
             var game = root.gameObject.AddComponent<RoadGameController>();
             if (dirt)
             {
-                var father = Scenes.Button<RoadPapaDirtAnimatorController>(FatherPoint, root);
-                var sample = Scenes.Child(root, "Dirt");
+                var father = GameContent.Button<RoadPapaDirtAnimatorController>(FatherPoint, root);
+                var sample = GameContent.Child(root, "Dirt");
                 sample.SetActive(false);
                 sample.AddComponent<tk2dUIItem>();
                 obstacles.Add(Rig(sample.AddComponent<RoadObstacleDirt>(), "_boxCollider", sample.AddComponent<BoxCollider>(), "_papaDirtAnimatorController", Rig(father)));
             }
-            var generator = Rig(Scenes.Child(root, "Generator").AddComponent<RoadGenerator>(),
+            var generator = Rig(GameContent.Child(root, "Generator").AddComponent<RoadGenerator>(),
                 "_obstacleSamples", obstacles, "frontHillSample", scenery, "treesSample", scenery, "backHillSample", scenery,
                 "fruitSample", scenery, "bushesSample", scenery, "roadSample", scenery, "roadLenght", 20f, "frontHillLenght", 10f,
                 "roadPartLenght", 10f, "obstacleGenerationLenght", 10f, "fruitLenghtMin", 5f, "fruitLenghtMax", 5f,
                 "bushesLenghtMin", 5f, "bushesLenghtMax", 5f);
-            ((Transform)Scenes.Get(generator, "obstacleStartGenerationPivot")).position = new Vector3(5f, 0f, 0f);
+            ((Transform)GameContent.Get(generator, "obstacleStartGenerationPivot")).position = new Vector3(5f, 0f, 0f);
 
             var car = At<RoadCar>(root, CarPoint, true);
             var characters = new List<RoadCharacter>
             {
-                Rig(Scenes.Button<RoadCharacter>(ShurupPoint, root), "character", CharacterID.Shurup, "_car", car),
-                Rig(Scenes.Button<RoadCharacter>(SazhikPoint, root), "character", CharacterID.Sazhik, "_car", car)
+                Rig(GameContent.Button<RoadCharacter>(ShurupPoint, root), "character", CharacterID.Shurup, "_car", car),
+                Rig(GameContent.Button<RoadCharacter>(SazhikPoint, root), "character", CharacterID.Sazhik, "_car", car)
             };
-            var inCar = characters.Select(character => Rig(Scenes.Child(root, "InCar").AddComponent<RoadCharacterInCar>(), "character", character.Character)).ToList();
+            var inCar = characters.Select(character => Rig(GameContent.Child(root, "InCar").AddComponent<RoadCharacterInCar>(), "character", character.Character)).ToList();
 
-            var quest = Scenes.Child(root, "Quest").AddComponent<RoadQuestLanding>();
-            var bucket = Scenes.Child(root, "Bucket").AddComponent<RoadCarBucket>();
-            var seat = Rig(Scenes.Button<RoadCatButton>(CarPoint + Vector2.up * 3f, bucket.transform), "RoadCatId", RoadCatsId.Kompot);
-            var cat = Rig(Scenes.Button<RoadCatButton>(CatPoint, root), "RoadCatId", RoadCatsId.Kompot, "_car", bucket);
+            var quest = GameContent.Child(root, "Quest").AddComponent<RoadQuestLanding>();
+            var bucket = GameContent.Child(root, "Bucket").AddComponent<RoadCarBucket>();
+            var seat = Rig(GameContent.Button<RoadCatButton>(CarPoint + Vector2.up * 3f, bucket.transform), "RoadCatId", RoadCatsId.Kompot);
+            var cat = Rig(GameContent.Button<RoadCatButton>(CatPoint, root), "RoadCatId", RoadCatsId.Kompot, "_car", bucket);
             Rig(bucket, "_dupeCatInCar", new List<RoadCatButton> { seat }, "_roadQuestLanding", quest);
             Rig(quest, "_catsInStreetStack", new List<RoadCatButton> { cat }, "_roadGame", game);
 
             Rig(game, "characters", characters, "charactersInCar", inCar, "roadGenerator", generator, "_roadQuest", quest,
-                "mama", Rig(Scenes.Child(root, "Mama").AddComponent<RoadMama>()),
-                "motherOfCatsInCar", Scenes.Child(root, "MamaInCar").AddComponent<RoadCharacterInCar>(),
-                "motherOfCatsNearDoor", Scenes.Child(root, "MamaAtDoor").AddComponent<RoadCharacterInCar>(),
-                "_bgMusicController", Scenes.Child(root, "Music").AddComponent<BGMusicController>());
+                "mama", Rig(GameContent.Child(root, "Mama").AddComponent<RoadMama>()),
+                "motherOfCatsInCar", GameContent.Child(root, "MamaInCar").AddComponent<RoadCharacterInCar>(),
+                "motherOfCatsNearDoor", GameContent.Child(root, "MamaAtDoor").AddComponent<RoadCharacterInCar>(),
+                "_bgMusicController", GameContent.Child(root, "Music").AddComponent<BGMusicController>());
         });
     }
 
@@ -488,21 +488,21 @@ public class RoadPicnicTests : IDisposable
             root.AddComponent<tk2dUIItem>();
             Rig(root.AddComponent<PicnicProduct>(), "_productID", ProductId.tomato);
         }).GetComponent<PicnicProduct>();
-        Scenes.Scene(LevelId.Picnic, () =>
+        GameContent.Scene(LevelId.Picnic, () =>
         {
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             var root = new GameObject("Picnic").transform;
             var game = root.gameObject.AddComponent<PicnicController>();
             var guest = At<PicnicCharacterSazhik>(root, GuestPoint, true);
             Rig(guest, "character", CharacterID.Sazhik, "boxCollider", guest.GetComponent<BoxCollider>(),
-                "_mouthPath", new List<Transform> { Scenes.Child(guest.transform, "Mouth").transform });
-            var basket = Scenes.Button<PicnicBasket>(BasketPoint, root);
+                "_mouthPath", new List<Transform> { GameContent.Child(guest.transform, "Mouth").transform });
+            var basket = GameContent.Button<PicnicBasket>(BasketPoint, root);
             Rig(basket, "boxCollider", basket.GetComponent<BoxCollider>());
-            var berriesButton = Rig(Scenes.Button<LevelChangerButton>(BerriesButtonPoint, root), "_levelId", LevelId.GameBerries);
+            var berriesButton = Rig(GameContent.Button<LevelChangerButton>(BerriesButtonPoint, root), "_levelId", LevelId.GameBerries);
 
-            var onPlaid = Rig(Scenes.Child(root, "BerriesOnPlaid").AddComponent<PicnicProductFriedOnPlaid>(), "levelID", LevelId.GameBerries);
-            var fried = Rig(Scenes.Button<PicnicProductFried>(FriedPoint, root), "nextStatement", onPlaid);
-            var raw = Rig(Scenes.Button<PicnicProductOnPlaid>(RawPoint, root), "_productID", LevelId.GameBerries, "nextState", fried);
+            var onPlaid = Rig(GameContent.Child(root, "BerriesOnPlaid").AddComponent<PicnicProductFriedOnPlaid>(), "levelID", LevelId.GameBerries);
+            var fried = Rig(GameContent.Button<PicnicProductFried>(FriedPoint, root), "nextStatement", onPlaid);
+            var raw = Rig(GameContent.Button<PicnicProductOnPlaid>(RawPoint, root), "_productID", LevelId.GameBerries, "nextState", fried);
             raw.gameObject.SetActive(false);
             Rig(At<PicnicFireplace>(root, FirePoint, true));
             Rig(At<PicnicPlaid>(root, PlaidPoint, true));
@@ -510,8 +510,8 @@ public class RoadPicnicTests : IDisposable
 
             Rig(game, "guests", new List<PicnicAbstractCharacter> { guest }, "allcharacters", new List<PicnicAbstractCharacter> { guest },
                 "productPrefabs", new List<PicnicProduct> { tomato }, "_levelsButtons", new List<LevelChangerButton> { berriesButton },
-                "basket", basket, "_bgMusicController", Scenes.Child(root, "Music").AddComponent<BGMusicController>());
-            ((List<Transform>)Scenes.Get(game, "onTableClothProductPivots"))[0].position = TableClothPoint;
+                "basket", basket, "_bgMusicController", GameContent.Child(root, "Music").AddComponent<BGMusicController>());
+            ((List<Transform>)GameContent.Get(game, "onTableClothProductPivots"))[0].position = TableClothPoint;
         });
     }
 

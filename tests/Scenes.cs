@@ -1,10 +1,11 @@
-// Test content, the engine's part: the project context with a test installer, its prefabs (popup camera, load screen),
-// popup prefabs at the paths PopupConfig names, buttons and scenes. The game's classes and data come from src/.
+// Test content beyond the game's own start (GameContent): popup prefabs at the paths PopupConfig names, level loads.
+// The project context is GameContent's: GlobalInstaller with its three prefabs. The game's classes and data come from src/.
 using System;
-using System.Collections.Generic;
-using System.Reflection;
-using Advertisment;
+using AppodealAds.Unity.Api;
+using Assets.SimpleAndroidNotifications;
+using Common.ContentService;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using Zenject;
 
@@ -15,48 +16,31 @@ public static class Scenes
     public static LevelChanger LevelChanger => Container.Resolve<LevelChanger>();
     public static string ActiveScene => SceneManager.GetActiveScene().name;
 
-    /// <summary>A fresh engine with the project context: PopupManager, LevelChanger, LoadscreenManager, an ads record.</summary>
-    public static void Start()
+    /// <summary>A fresh engine (prefs cleared unless kept) with the game's project context, the SDK records cleared.</summary>
+    public static void Start(bool clearPrefs = true)
     {
-        Player.Reset();
-        var popupCamera = Player.Prefab(null, root =>
-        {
-            var dummy = Child(root.transform, "PopupDummy").AddComponent<PopupDummy>();
-            var dim = dummy.gameObject.AddComponent<tk2dSprite>();
-            dim.color = new Color(0f, 0f, 0f, 0f);
-            Set(dummy, "_dummySprite", dim);
-            Set(dummy, "_collider", dummy.gameObject.AddComponent<BoxCollider>());
-            Set(root.AddComponent<PopupManager>(), "_popupDummy", dummy);
-        });
-        var loadScreen = Player.Prefab(null, root =>
-        {
-            var screen = Child(root.transform, "Screen");
-            screen.SetActive(false);
-            var image = screen.AddComponent<LoadScreenRandomImage>();
-            Set(image, "sprite", screen.AddComponent<tk2dSprite>());
-            Set(image, "variants", new List<string> { "loadscreen_1", "loadscreen_2", "loadscreen_3" });
-            Set(root.AddComponent<LoadscreenManager>(), "_screen", screen);
-        });
-        Player.Prefab("ProjectContext", root =>
-        {
-            root.AddComponent<ProjectContext>();
-            var installer = root.AddComponent<TestInstaller>();
-            installer.PopupCamera = popupCamera;
-            installer.LoadScreen = loadScreen;
-        });
+        Player.Reset(clearPrefs);
+        ClearRecords();
+        GameContent.Project();
     }
 
-    /// <summary>Registers a scene: its SceneContext with CommonInstaller (the back button prefab), then the content.</summary>
-    public static void Scene(LevelId level, Action build = null)
+    /// <summary>Destroys everything, clears the SDK records and switches, and gives back the errors logged before.</summary>
+    public static Exception[] Stop()
     {
-        var backButton = Player.Prefab(null, root => root.AddComponent<BackButtonController>());
-        Player.RegisterScene(level.ToString(), () =>
-        {
-            var context = new GameObject("SceneContext");
-            context.AddComponent<SceneContext>();
-            Set(context.AddComponent<CommonInstaller>(), "backButtonControllerPrefab", backButton);
-            build?.Invoke();
-        });
+        var exceptions = Player.Exceptions.ToArray();
+        Player.Reset();
+        ClearRecords();
+        ContentServiceInstaller.BuildType = BuildType.Freemium;
+        return exceptions;
+    }
+
+    private static void ClearRecords()
+    {
+        Appodeal.Reset();
+        StoreStandIn.Reset();
+        AppMetrica.ReportedEvents.Clear();
+        NotificationManager.Scheduled.Clear();
+        NativeDialogs.Shown.Clear();
     }
 
     /// <summary>Loads the level through LevelChanger, without load screen, and runs until it stands.</summary>
@@ -72,83 +56,12 @@ public static class Scenes
         Player.Prefab(new PopupDictionary().GetObject(popupId).PrefabPath, root =>
         {
             var popup = root.AddComponent<T>();
-            var window = Child(root.transform, "Window").transform;
+            var window = GameContent.Child(root.transform, "Window").transform;
             if (popup is PopupScreenWindow)
             {
-                Set(popup, "_window", window);
+                GameContent.Set(popup, "_window", window);
             }
             build?.Invoke(popup, window);
         });
     }
-
-    /// <summary>A button at a point (a tap there clicks it): collider, tk2dUIItem, then the button component.</summary>
-    public static T Button<T>(Vector2 point, Transform parent = null) where T : Component
-    {
-        var button = Child(parent, typeof(T).Name);
-        button.transform.position = point;
-        button.AddComponent<BoxCollider>();
-        button.AddComponent<tk2dUIItem>();
-        return button.AddComponent<T>();
-    }
-
-    public static GameObject Child(Transform parent, string name)
-    {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent, false);
-        return child;
-    }
-
-    /// <summary>Sets a serialized field, private ones of base classes too, as the inspector would.</summary>
-    public static void Set(object target, string field, object value)
-    {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-        {
-            var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
-
-    public static object Get(object target, string field)
-    {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-        {
-            var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                return info.GetValue(target);
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
-}
-
-/// <summary>The test project context: binds what the popup and level classes need, as GlobalInstaller does.</summary>
-public class TestInstaller : MonoInstaller
-{
-    public GameObject PopupCamera;
-    public GameObject LoadScreen;
-
-    public override void InstallBindings()
-    {
-        Container.Bind<PopupManager>().FromComponentInNewPrefab(PopupCamera).AsSingle();
-        Container.Bind<LevelChanger>().AsSingle();
-        Container.Bind<LoadscreenManager>().FromComponentInNewPrefab(LoadScreen).AsSingle();
-        Container.Bind<IAdsService>().To<AdsRecord>().AsSingle();
-        Container.BindInterfacesAndSelfTo<BackButtonController>().AsSingle();
-    }
-}
-
-/// <summary>Records what the game asks of the ads service (the ads issue brings the real one).</summary>
-public class AdsRecord : IAdsService
-{
-    public int Shown;
-    public bool IsNeedAdsOnLoad { get; set; }
-    public bool ShowInterstitialAd() => ++Shown > 0;
-    public bool ShowRewardAd() => ++Shown > 0;
-    public bool ShowInterstitialRewardAd() => ++Shown > 0;
 }

@@ -2,113 +2,49 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Linq;
-using Advertisment;
 using Analytics;
-using Common.ContentService;
 using Games.Berries;
-using InAppPurchasing;
-using Localization;
-using SoundsFramework;
 using UnityEngine;
 using Xunit;
 using Zenject;
 
 public class ServicesTests : IDisposable
 {
-    /// <summary>The common services' lines of GlobalInstaller, in its order.</summary>
-    private class ServicesInstaller : MonoInstaller
-    {
-        public override void InstallBindings()
-        {
-            Installer<CommonSubmoduleInstaller>.Install(Container);
-            Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Container);
-            Installer<InternetConnectionInstaller<InternetConnection>>.Install(Container);
-            Container.BindInterfacesAndSelfTo<ScreenNeverSleep>().AsSingle().NonLazy();
-            Container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
-            Container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
-        }
-    }
-
-    /// <summary>GlobalInstaller's lines that a mini-game scene injects from.</summary>
-    private class GameInstaller : MonoInstaller
-    {
-        public GameObject PopupCamera;
-        public GameObject LoadScreen;
-        public GameObject ConnectionToStoreScreen;
-
-        public override void InstallBindings()
-        {
-            Installer<CommonSubmoduleInstaller>.Install(Container);
-            Installer<AdvertismentInstaller<AdvertismentController, AppodealAdBehavior>>.Install(Container);
-            Container.Bind<IAdsService>().To<AdsService>().AsSingle();
-            Container.Bind<PopupManager>().FromComponentInNewPrefab(PopupCamera).AsSingle();
-            Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Container);
-            Container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
-            Container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
-            Installer<InternetConnectionInstaller<InternetConnection>>.Install(Container);
-            InAppPurchasingInstaller.Install(Container, ConnectionToStoreScreen);
-            Installer<ContentServiceInstaller>.Install(Container);
-            Container.Bind<LevelChanger>().AsSingle();
-            Container.Bind<LoadscreenManager>().FromComponentInNewPrefab(LoadScreen).AsSingle();
-            Container.Bind<IAskForConsent>().To<AskForConsent>().AsSingle();
-            Container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
-            Container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
-            Container.BindInterfacesAndSelfTo<BackButtonController>().AsSingle();
-        }
-    }
-
     public ServicesTests()
     {
-        Player.Reset();
-        AppMetrica.ReportedEvents.Clear();
-        NativeDialogs.Shown.Clear();
+        Scenes.Start();
     }
 
     public void Dispose()
     {
-        var exceptions = Player.Exceptions.ToArray();
-        Player.Reset();
-        Assert.Empty(exceptions);
+        Assert.Empty(Scenes.Stop());
     }
 
-    private static DiContainer StartProject()
-    {
-        Player.Prefab("ProjectContext", project => project.AddComponent<ServicesInstaller>());
-        return ProjectContext.Instance.Container;
-    }
+    private static DiContainer StartProject() => Scenes.Container;
 
     private static ReportedEvent LastEvent => AppMetrica.ReportedEvents[AppMetrica.ReportedEvents.Count - 1];
 
     /// <summary>The Berries scene with its controller, character and music, and no berry left to pick.</summary>
-    private static void StartGameProject()
+    private static void BerriesScene()
     {
-        Scenes.Start();
-        var project = Resources.Load<GameObject>("ProjectContext");
-        var common = project.GetComponent<TestInstaller>();
-        var installer = project.AddComponent<GameInstaller>();
-        installer.PopupCamera = common.PopupCamera;
-        installer.LoadScreen = common.LoadScreen;
-        installer.ConnectionToStoreScreen = Player.Prefab(null, root =>
-            Scenes.Set(root.AddComponent<InAppController>(), "_connectionToStoreScreen", Scenes.Child(root.transform, "ConnectionToStore")));
-        project.GetComponent<ProjectContext>().Installers = new List<MonoInstaller> { installer };
-        Scenes.Scene(LevelId.GameBerries, () =>
+        GameContent.Scene(LevelId.GameBerries, () =>
         {
             var character = new GameObject("Character").AddComponent<BerriesCharacter>();
             foreach (var sprite in new[] { "_faceBase", "_faceHappy", "_faceWrong", "_armsBase", "_armsHappy" })
             {
-                Scenes.Set(character, sprite, Scenes.Child(character.transform, sprite).AddComponent<tk2dSprite>());
+                GameContent.Set(character, sprite, GameContent.Child(character.transform, sprite).AddComponent<tk2dSprite>());
             }
             var game = new GameObject("Game").AddComponent<BerriesGameController>();
-            Scenes.Set(game, "_bushes", new List<BerriesBush>());
-            Scenes.Set(game, "bushesPivots", new List<Transform>());
-            Scenes.Set(game, "_bgMusicController", new GameObject("Music").AddComponent<BGMusicController>());
+            GameContent.Set(game, "_bushes", new List<BerriesBush>());
+            GameContent.Set(game, "bushesPivots", new List<Transform>());
+            GameContent.Set(game, "_bgMusicController", new GameObject("Music").AddComponent<BGMusicController>());
         });
     }
 
     [Fact]
     public void BerriesStartAndWin_ReachAppMetricaAsGameEvents()
     {
-        StartGameProject();
+        BerriesScene();
         var level = 5 + Games.Picnic.PicnicController.WinLevelsCount;
 
         Scenes.Load(LevelId.GameBerries);
