@@ -1,19 +1,14 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Text;
-using Analytics;
-using Common.ContentService;
 using Games;
 using Games.Basement;
 using Games.Berries;
 using Games.Brushwood;
 using Games.Fishing;
-using SoundsFramework;
 using TMPro;
 using UnityEngine;
 using Xunit;
-using Zenject;
 
 public class FrameworkTests : IDisposable
 {
@@ -24,19 +19,7 @@ public class FrameworkTests : IDisposable
 
     public void Dispose()
     {
-        Player.Reset();
-    }
-
-    // The project services that the games inject, besides those of Scenes.
-    private static void StartProject()
-    {
-        Scenes.Start();
-        DiContainer container = Scenes.Container;
-        Installer<CommonSubmoduleInstaller>.Install(container);
-        container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
-        container.Bind<SoundManager>().FromNewComponentOnNewGameObject().AsSingle();
-        container.Bind<IContentService>().To<PaidContentService>().AsSingle();
-        AnalyticsController.Init(new AppMetricaService());
+        Scenes.Stop();
     }
 
     private static void MainCamera()
@@ -109,7 +92,7 @@ public class FrameworkTests : IDisposable
         // The product list unlocks its starter products in prefs when first read: read it before
         // the prefs are cleared, so that only the two unlocked below are asked for.
         List<ProductConfig> products = ProductConfig.Config;
-        StartProject();
+        Scenes.Start();
         foreach (ProductId product in new[] { ProductId.tomato, ProductId.cucumber })
         {
             ProductConfig config = products.Find(entry => entry.Product == product);
@@ -215,7 +198,7 @@ public class FrameworkTests : IDisposable
     // the controller pools through the container and sets on its pivot, and the basket on layer 8.
     private static BerriesBush StartBerries()
     {
-        StartProject();
+        Scenes.Start();
         // The first berries cycle asks for red.
         GameController.CompletedBerriesGameCycles.Value = 0;
 

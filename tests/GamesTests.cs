@@ -5,10 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Advertisment;
-using Analytics;
-using AppodealAds.Unity.Api;
-using Common.ContentService;
 using Games;
 using Games.Apple;
 using Games.Basement;
@@ -19,56 +15,25 @@ using Games.Caterpillar;
 using Games.Fishing;
 using Games.Mushroom;
 using Games.Picnic;
-using InAppPurchasing;
-using Localization;
-using SoundsFramework;
 using UnityEngine;
 using Xunit;
-using Zenject;
 
 public class GamesTests : IDisposable
 {
-    /// <summary>GlobalInstaller's lines for the services that the games inject.</summary>
-    private class GameServicesInstaller : MonoInstaller
-    {
-        public GameObject ConnectionToStoreScreen;
-
-        public override void InstallBindings()
-        {
-            Installer<CommonSubmoduleInstaller>.Install(Container);
-            Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Container);
-            Container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
-            Container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
-            Installer<InternetConnectionInstaller<InternetConnection>>.Install(Container);
-            Installer<AdvertismentInstaller<AdvertismentController, AppodealAdBehavior>>.Install(Container);
-            Container.Bind<IAskForConsent>().To<AskForConsent>().AsSingle();
-            InAppPurchasingInstaller.Install(Container, ConnectionToStoreScreen);
-            Installer<ContentServiceInstaller>.Install(Container);
-            Container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
-            Container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
-            Container.Instantiate<CharacterConfigHolder>();
-        }
-    }
-
     private readonly List<PopupId> _shown = new List<PopupId>();
 
     public GamesTests()
     {
         Scenes.Start();
-        var store = Player.Prefab(null, root => GameContent.Set(root.AddComponent<InAppController>(), "_connectionToStoreScreen", GameContent.Child(root.transform, "Screen")));
-        Resources.Load<GameObject>("ProjectContext").AddComponent<GameServicesInstaller>().ConnectionToStoreScreen = store;
         Scenes.Popup<PopupWin>(PopupId.MiniGameWin);
         Player.ScreenSize = new Vector2Int(24, 16);
-        AppMetrica.ReportedEvents.Clear();
         PicnicController.ResetProgress();
         PopupWin.LevelToReturn = LevelId.Undefined;
     }
 
     public void Dispose()
     {
-        var exceptions = Player.Exceptions.ToArray();
-        Player.Reset();
-        Appodeal.Reset();
+        var exceptions = Scenes.Stop();
         PicnicController.ResetProgress();
         Assert.Empty(exceptions);
     }

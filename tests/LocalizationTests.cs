@@ -1,57 +1,23 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Localization;
 using TMPro;
 using UnityEngine;
 using Xunit;
-using Zenject;
 
 public class LocalizationTests : IDisposable
 {
-    // The localization binding of GlobalInstaller.
-    private class LocalizationTestInstaller : MonoInstaller
-    {
-        public override void InstallBindings()
-        {
-            Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Container);
-        }
-    }
-
     public LocalizationTests()
     {
-        Player.Reset();
+        Scenes.Start();
     }
 
     public void Dispose()
     {
-        Player.Reset();
+        Scenes.Stop();
     }
 
-    private static ILocalizationController StartProject()
-    {
-        Player.Prefab("ProjectContext", project =>
-        {
-            project.AddComponent<ProjectContext>();
-            project.AddComponent<LocalizationTestInstaller>();
-        });
-        return ProjectContext.Instance.Container.Resolve<ILocalizationController>();
-    }
-
-    private static void SetField(object target, string name, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
+    private static ILocalizationController StartProject() => Scenes.Container.Resolve<ILocalizationController>();
 
     // A label as a scene holds it: the component's fields are set before the object wakes.
     private static TextMeshPro Label(string key)
@@ -60,8 +26,8 @@ public class LocalizationTests : IDisposable
         gameObject.SetActive(false);
         var text = gameObject.AddComponent<TextMeshPro>();
         LocalizationLabel label = gameObject.AddComponent<LocalizationLabel>();
-        SetField(label, "_key", key);
-        SetField(label, "_labels", new List<TextMeshPro> { text });
+        GameContent.Set(label, "_key", key);
+        GameContent.Set(label, "_labels", new List<TextMeshPro> { text });
         gameObject.SetActive(true);
         return text;
     }
@@ -77,8 +43,8 @@ public class LocalizationTests : IDisposable
         var sprite = new GameObject("State").AddComponent<tk2dSprite>();
         sprite.transform.SetParent(gameObject.transform);
         LocalizationChangerButton button = gameObject.AddComponent<LocalizationChangerButton>();
-        SetField(button, "localizationCode", languageCode);
-        SetField(button, "_stateSprite", sprite);
+        GameContent.Set(button, "localizationCode", languageCode);
+        GameContent.Set(button, "_stateSprite", sprite);
         gameObject.SetActive(true);
         return sprite;
     }
@@ -119,7 +85,7 @@ public class LocalizationTests : IDisposable
         Assert.Equal(new Color32(0xc3, 0xc9, 0xbc, 0xff), (Color32)english.color);
         Assert.Equal(new Color32(0xc3, 0xc9, 0xbc, 0xff), (Color32)chinese.color);
 
-        Player.Reset(clearPrefs: false);
+        Scenes.Start(clearPrefs: false);
         localization = StartProject();
         Assert.Equal("Внимание", localization.GetText("Common.Allert.Attention"));
         new GameObject("Localization").AddComponent<LocalizationController>();

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Localization;
-using ParentalControl;
 using TMPro;
 using UnityEngine;
 using Xunit;
-using Zenject;
 
 public class ParentalControlTests : IDisposable
 {
@@ -19,7 +16,6 @@ public class ParentalControlTests : IDisposable
     public ParentalControlTests()
     {
         Scenes.Start();
-        Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Scenes.Container);
         // The gate popup: its question label and a row of buttons, the first at x 0.
         Scenes.Popup<PopupParentalControl>(PopupId.ParentControl, (popup, window) =>
         {
@@ -31,8 +27,7 @@ public class ParentalControlTests : IDisposable
 
     public void Dispose()
     {
-        var exceptions = Player.Exceptions.ToArray();
-        Player.Reset();
+        var exceptions = Scenes.Stop();
         PopupParentalControl.SetAction(null);
         Assert.Empty(exceptions);
     }
@@ -121,7 +116,6 @@ public class ParentalControlTests : IDisposable
     [Fact]
     public void WithoutParentalControl_RunsTheTransitionAtOnce_AsAPassedCheck()
     {
-        Installer<ParentalControlInstaller<WithoutParentalControl>>.Install(Scenes.Container);
         var parentalControl = Scenes.Container.Resolve<IParentalControl>();
         var results = new List<bool>();
         parentalControl.OnParentalControlResult += results.Add;

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.SimpleAndroidNotifications;
-using Analytics;
-using Localization;
 using PushNotifications;
-using SoundsFramework;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -22,37 +19,14 @@ public class PushTests : IDisposable
     public PushTests()
     {
         Scenes.Start();
-        NotificationManager.Scheduled.Clear();
-        AppMetrica.ReportedEvents.Clear();
-        // Two characters; neither has had a picnic, so neither is on cooldown.
-        CharacterConfig.Config = new List<CharacterConfig>
-        {
-            new CharacterConfig(CharacterID.Shurup, true, false, false),
-            new CharacterConfig(CharacterID.Sazhik, false, true, false)
-        };
     }
 
     public void Dispose()
     {
-        var exceptions = Player.Exceptions.ToArray();
-        Player.Reset();
-        NotificationManager.Scheduled.Clear();
-        Assert.Empty(exceptions);
+        Assert.Empty(Scenes.Stop());
     }
 
-    // GlobalInstaller's push, localization, sound and analytics lines, over the popup manager of Scenes.
-    private static DiContainer StartProject()
-    {
-        DiContainer container = Scenes.Container;
-        Installer<LocalPushNotificationInstaller<CatsPushController, LocalPushRequestChecker>>.Install(container);
-        Installer<GlobalPushNotificationInstaller>.Install(container);
-        Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(container);
-        container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
-        container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
-        container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
-        container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
-        return container;
-    }
+    private static DiContainer StartProject() => Scenes.Container;
 
     // The push request popup: a yes button and a no (close) button, each reporting its answer.
     private static void ShowPushRequest()

@@ -2,13 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Advertisment;
-using Analytics;
 using Common.ContentService;
 using Feedback;
-using InAppPurchasing;
-using Localization;
-using SoundsFramework;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -22,29 +17,6 @@ public class RateTests : IDisposable
     private static readonly Vector2 ClosePoint = new Vector2(300, 200);
     private static readonly Vector2 RateButtonPoint = new Vector2(-300, -300);
     private static readonly Vector2 FeedbackButtonPoint = new Vector2(300, -300);
-
-    // GlobalInstaller's lines that the rate popup and the rate and feedback buttons stand on.
-    private class RateInstaller : MonoInstaller
-    {
-        public GameObject ConnectionToStoreScreenPrefab;
-
-        public override void InstallBindings()
-        {
-            Installer<CommonSubmoduleInstaller>.Install(Container);
-            Container.BindInterfacesAndSelfTo<RateController>().AsSingle();
-            Installer<AdvertismentInstaller<AdvertismentController, AppodealAdBehavior>>.Install(Container);
-            Installer<FeedbackInstaller<FeedbackController, LocalFeedbackRequestChecker>>.Install(Container);
-            Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Container);
-            Container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
-            Container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
-            Installer<InternetConnectionInstaller<InternetConnection>>.Install(Container);
-            InAppPurchasingInstaller.Install(Container, ConnectionToStoreScreenPrefab);
-            Installer<ContentServiceInstaller>.Install(Container);
-            Container.Bind<IAskForConsent>().To<AskForConsent>().AsSingle();
-            Container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
-            Container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
-        }
-    }
 
     // The inspector's click wiring of a tk2dUIItem: a click calls the named method of the target.
     private class ClickMessage : MonoBehaviour
@@ -64,16 +36,6 @@ public class RateTests : IDisposable
     public RateTests()
     {
         Scenes.Start();
-        NativeDialogs.Shown.Clear();
-        AppMetrica.ReportedEvents.Clear();
-        GameObject screenPrefab = Player.Prefab(null, root =>
-        {
-            var screen = GameContent.Child(root.transform, "ConnectionToStore");
-            screen.SetActive(false);
-            GameContent.Set(root.AddComponent<InAppController>(), "_connectionToStoreScreen", screen);
-        });
-        // The project context of Scenes (popups, levels) gets the rate installer beside its own.
-        Resources.Load<GameObject>("ProjectContext").AddComponent<RateInstaller>().ConnectionToStoreScreenPrefab = screenPrefab;
         Scenes.Popup<PopupVoting>(PopupId.Rate, BuildPopup);
         GameContent.Scene(LevelId.MainMenu, () =>
         {
@@ -84,11 +46,7 @@ public class RateTests : IDisposable
 
     public void Dispose()
     {
-        var exceptions = Player.Exceptions.ToArray();
-        Player.Reset();
-        NativeDialogs.Shown.Clear();
-        ContentServiceInstaller.BuildType = BuildType.Freemium;
-        Assert.Empty(exceptions);
+        Assert.Empty(Scenes.Stop());
     }
 
     private static Vector2 StarPoint(int stars) => new Vector2(-300 + stars * 100, 0);

@@ -2,17 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Advertisment;
-using Analytics;
-using AppodealAds.Unity.Api;
-using Common.ContentService;
 using Games;
 using Games.Picnic;
 using Games.Road;
-using InAppPurchasing;
-using Localization;
-using PushNotifications;
-using SoundsFramework;
 using UnityEngine;
 using Xunit;
 using Zenject;
@@ -41,26 +33,6 @@ public class RoadPicnicTests : IDisposable
     public RoadPicnicTests()
     {
         Scenes.Start();
-        DiContainer container = Scenes.Container;
-        // GlobalInstaller's lines that the two games and their popups reach (ads through the Scenes record).
-        Installer<CommonSubmoduleInstaller>.Install(container);
-        Installer<LocalPushNotificationInstaller<CatsPushController, LocalPushRequestChecker>>.Install(container);
-        Installer<GlobalPushNotificationInstaller>.Install(container);
-        container.BindInterfacesAndSelfTo<RateController>().AsSingle();
-        Installer<AdvertismentInstaller<AdvertismentController, AppodealAdBehavior>>.Install(container);
-        container.Bind<IAskForConsent>().To<AskForConsent>().AsSingle();
-        Installer<FeedbackInstaller<FeedbackController, LocalFeedbackRequestChecker>>.Install(container);
-        Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(container);
-        container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
-        container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
-        Installer<InternetConnectionInstaller<InternetConnection>>.Install(container);
-        InAppPurchasingInstaller.Install(container, Player.Prefab(null, root => Rig(root.AddComponent<InAppController>())));
-        Installer<ContentServiceInstaller>.Install(container);
-        container.Bind<IAnalyticsService>().To<AppMetricaService>().AsSingle();
-        container.BindInterfacesAndSelfTo<AnalyticsBaseEventsSender>().AsSingle();
-        container.Instantiate<CharacterConfigHolder>();
-        // Bound after the project context started: its start hands the analytics service over.
-        container.Resolve<AnalyticsBaseEventsSender>().Initialize();
         Scenes.PopupManager.OnPopupShow += _shown.Add;
         Scenes.PopupManager.OnPopupClose += _closed.Add;
         AppMetrica.ReportedEvents.Clear();
@@ -68,9 +40,7 @@ public class RoadPicnicTests : IDisposable
 
     public void Dispose()
     {
-        var exceptions = Player.Exceptions.ToArray();
-        Player.Reset();
-        Appodeal.Reset();
+        var exceptions = Scenes.Stop();
         PicnicController.ResetProgress();
         GameController.BasementGameComplete = false;
         GameController.UnlockNewProduct = false;

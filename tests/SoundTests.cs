@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Localization;
 using SoundsFramework;
 using UnityEngine;
 using Xunit;
@@ -9,36 +8,17 @@ using Zenject;
 
 public class SoundTests : IDisposable
 {
-    // The sound bindings of GlobalInstaller, with the localization that PicnicSoundManager injects.
-    private class SoundInstaller : MonoInstaller
-    {
-        public override void InstallBindings()
-        {
-            Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Container);
-            Container.BindInterfacesAndSelfTo<SoundSavedSettings>().AsSingle();
-            Container.Bind<SoundManager>().To<PicnicSoundManager>().FromNewComponentOnNewGameObject().AsSingle();
-        }
-    }
-
     public SoundTests()
     {
-        Player.Reset();
+        Scenes.Start();
     }
 
     public void Dispose()
     {
-        Player.Reset();
+        Scenes.Stop();
     }
 
-    private static DiContainer StartProject()
-    {
-        Player.Prefab("ProjectContext", project =>
-        {
-            project.AddComponent<ProjectContext>();
-            project.AddComponent<SoundInstaller>();
-        });
-        return ProjectContext.Instance.Container;
-    }
+    private static DiContainer StartProject() => Scenes.Container;
 
     private static string[] AudibleClips(SoundManager soundManager)
     {
@@ -119,7 +99,7 @@ public class SoundTests : IDisposable
     public void AGroupSwitchedOffPlaysNothingStaysOffAfterARestartAndStillCallsBack()
     {
         StartProject().Resolve<SoundSavedSettings>().SetState(SoundGroup.Music, false);
-        Player.Reset(clearPrefs: false);
+        Scenes.Start(clearPrefs: false);
 
         var soundManager = StartProject().Resolve<SoundManager>();
         var ended = false;
