@@ -22,26 +22,6 @@ public class FrameworkTests : IDisposable
         Scenes.Stop();
     }
 
-    private static void MainCamera()
-    {
-        var camera = new GameObject("Main Camera");
-        camera.tag = "MainCamera";
-        camera.transform.position = new Vector3(0f, 0f, -10f);
-        camera.AddComponent<Camera>();
-    }
-
-    private static void Drag(Vector2 from, Vector2 to)
-    {
-        Player.Press(from);
-        Player.RunFrames(1);
-        Player.Move((from + to) / 2f);
-        Player.RunFrames(1);
-        Player.Move(to);
-        Player.RunFrames(1);
-        Player.Release(to);
-        Player.RunFrames(1);
-    }
-
     [Fact]
     public void ATapOnAButtonRunsItsAction()
     {
@@ -110,7 +90,7 @@ public class FrameworkTests : IDisposable
 
     private static void BuildBasement(Basement basement)
     {
-        MainCamera();
+        Scenes.MainCamera();
         tk2dCamera camera = Camera.main.gameObject.AddComponent<tk2dCamera>();
         new GameObject("HelpController").AddComponent<HelpController>();
 
@@ -205,7 +185,7 @@ public class FrameworkTests : IDisposable
         Transform bushPivot = null;
         GameContent.Scene(LevelId.GameBerries, () =>
         {
-            MainCamera();
+            Scenes.MainCamera();
             bushPivot = Point("BushPivot", new Vector3(-3f, 0f, 0f));
             var sounds = new GameObject("ActionSounds").AddComponent<ActionSoundController>();
             GameContent.Set(sounds, "_rightSounds", new List<string> { "v_d_berries_rightTap2" });
@@ -269,7 +249,7 @@ public class FrameworkTests : IDisposable
         BerriesBush bush = StartBerries();
         BerryController red = bush.Berries.Find(berry => berry.BerryID == BerriesID.Red);
 
-        Drag(red.transform.position, BucketPosition);
+        Scenes.Drag(red.transform.position, BucketPosition);
         Assert.False(red.DragInProgress);
         Player.RunSeconds(1f);
 
@@ -286,14 +266,14 @@ public class FrameworkTests : IDisposable
     public void ADropGoesToTheTargetFoundUnderTheItem()
     {
         // An item with no target of its own: only the collider search can place it.
-        MainCamera();
+        Scenes.MainCamera();
         var hand = new GameObject("Hand");
         hand.transform.position = BucketPosition;
         hand.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
         hand.AddComponent<BrushwoodCharacterHand>();
         var stick = GameContent.Button<GameDragAndClickItem<int, BrushwoodCharacterHand>>(Vector2.zero);
 
-        Drag(Vector2.zero, BucketPosition);
+        Scenes.Drag(Vector2.zero, BucketPosition);
         Player.RunSeconds(1f);
 
         Assert.Equal(BucketPosition, stick.transform.position);
@@ -307,7 +287,7 @@ public class FrameworkTests : IDisposable
         GameProduct other = basement.Other;
         Vector3 origin = other.transform.position;
 
-        Drag(origin, new Vector2(0f, -4f));
+        Scenes.Drag(origin, new Vector2(0f, -4f));
         Assert.True(other.transform.position.y < origin.y - 1f);
         Player.RunSeconds(1f);
 

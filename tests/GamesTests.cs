@@ -46,9 +46,7 @@ public class GamesTests : IDisposable
     {
         GameContent.Scene(level, () =>
         {
-            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
-            camera.transform.position = new Vector3(0f, 0f, -10f);
-            camera.AddComponent<Camera>();
+            Scenes.MainCamera();
             Add<ActionSoundController>(null, 0, 0, "_rightSounds", new List<string> { "v_d_berries_rightTap2" }, "_wrongSounds", new List<string> { "v_d_tutor_berries" });
             build(new GameObject("Game").transform);
         });
@@ -131,18 +129,6 @@ public class GamesTests : IDisposable
 
     // ---- the child's hand ----
 
-    private static void Drag(Vector3 from, Vector3 to)
-    {
-        Player.Press(from);
-        Player.RunFrames(1);
-        Player.Move((from + to) / 2f);
-        Player.RunFrames(1);
-        Player.Move(to);
-        Player.RunFrames(1);
-        Player.Release(to);
-        Player.RunFrames(1);
-    }
-
     // ---- what the game records ----
 
     /// <summary>The win as BaseGameController states it: level changes locked, 2 s later the win popup
@@ -186,13 +172,13 @@ public class GamesTests : IDisposable
         // A blue berry is refused and flies back to its bush.
         var blue = berries.First(berry => berry.BerryID == BerriesID.Blue);
         var bluePosition = blue.transform.position;
-        Drag(bluePosition, basket.transform.position);
+        Scenes.Drag(bluePosition, basket.transform.position);
         Player.RunSeconds(1f);
         Assert.True(Vector3.Distance(bluePosition, blue.transform.position) < 0.01f);
 
         foreach (var red in berries.Where(berry => berry.BerryID == BerriesID.Red))
         {
-            Drag(red.transform.position, basket.transform.position);
+            Scenes.Drag(red.transform.position, basket.transform.position);
             Player.RunSeconds(1f);
             Assert.Same(basket.transform, red.transform.parent.parent);
         }
@@ -229,7 +215,7 @@ public class GamesTests : IDisposable
             Assert.True(Player.RunUntil(() => (offered = UnityEngine.Object.FindObjectsOfType<MushroomController>().FirstOrDefault(m => m.DragEnabled)) != null || game.State != BaseGameState.Started, 600));
             if (offered != null)
             {
-                Drag(offered.transform.position, basket.transform.position);
+                Scenes.Drag(offered.transform.position, basket.transform.position);
                 Assert.True(Player.RunUntil(() => !offered.DragEnabled, 600));
             }
         }
@@ -394,7 +380,7 @@ public class GamesTests : IDisposable
         Assert.True(Player.RunUntil(() => game.RequestedProduct != ProductId.none, 300));
         // A product other than the one in the wish bubble goes back to its place.
         var other = products.First(product => product.gameObject.activeSelf && product.ProductID != game.RequestedProduct);
-        Drag(other.transform.position, bucket.transform.position);
+        Scenes.Drag(other.transform.position, bucket.transform.position);
         Player.RunSeconds(0.5f);
         Assert.True(Vector3.Distance(other.OriginPos, other.transform.localPosition) < 0.01f);
 
@@ -403,7 +389,7 @@ public class GamesTests : IDisposable
         {
             Assert.True(Player.RunUntil(() => game.RequestedProduct != ProductId.none, 300));
             requests.Add(game.RequestedProduct);
-            Drag(products.Find(product => product.ProductID == game.RequestedProduct).transform.position, bucket.transform.position);
+            Scenes.Drag(products.Find(product => product.ProductID == game.RequestedProduct).transform.position, bucket.transform.position);
             Assert.Equal(ProductId.none, game.RequestedProduct);
         }
 
@@ -437,7 +423,7 @@ public class GamesTests : IDisposable
 
         foreach (var stick in sticks)
         {
-            Drag(stick.transform.position, hand.transform.position);
+            Scenes.Drag(stick.transform.position, hand.transform.position);
             Assert.False(stick.DragEnabled);
         }
 

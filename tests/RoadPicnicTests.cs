@@ -56,7 +56,7 @@ public class RoadPicnicTests : IDisposable
         GameContent.Scene(LevelId.Picnic);
         Scenes.Popup<PopupWin>(PopupId.MiniGameWin);
         var game = StartRoad(false);
-        Drag(ShurupPoint, CarPoint);
+        Scenes.Drag(ShurupPoint, CarPoint);
         Assert.Equal(CharacterID.Shurup, GameController.SelectedCharacter);
 
         var obstacles = game.RoadGenerator.GeneratedObstacles;
@@ -107,7 +107,7 @@ public class RoadPicnicTests : IDisposable
     public void TheDirtHoldsTheCarUntilTheFatherTappedFiveTimesPushesItOutAndNoLaterRoadHasDirt()
     {
         var game = StartRoad(true);
-        Drag(ShurupPoint, CarPoint);
+        Scenes.Drag(ShurupPoint, CarPoint);
         var dirt = game.RoadGenerator.GeneratedObstacles[0];
         Assert.IsType<RoadObstacleDirt>(dirt);
         var father = UnityEngine.Object.FindObjectOfType<RoadPapaDirtAnimatorController>();
@@ -168,7 +168,7 @@ public class RoadPicnicTests : IDisposable
         Scenes.Popup<PopupFullVersionWithAds>(PopupId.OpenForAds, (popup, window) => Rig(popup));
         var game = StartRoad(false);
         var sazhik = CharacterConfig.Config.Find(config => config.Character == CharacterID.Sazhik);
-        Drag(SazhikPoint, CarPoint);
+        Scenes.Drag(SazhikPoint, CarPoint);
         Player.RunSeconds(1f);
         Assert.Equal(new[] { PopupId.OpenForAds }, _shown);
         Assert.Equal(CharacterID.None, GameController.SelectedCharacter);
@@ -241,7 +241,7 @@ public class RoadPicnicTests : IDisposable
         // The basket tapped lays the food on the cloth; the tomato fed to Sazhik ends the enter phase.
         Player.Tap(BasketPoint);
         Player.RunSeconds(1.5f);
-        Drag(TableClothPoint, GuestPoint);
+        Scenes.Drag(TableClothPoint, GuestPoint);
         Assert.False(guest.BoxCollider.enabled);
         Player.RunSeconds(4.5f);
         Assert.True(((Transform)GameContent.Get(game, "brushwoodLevelButton")).localScale.x >= 1f);
@@ -257,9 +257,9 @@ public class RoadPicnicTests : IDisposable
         // Back from the berries game: its berries go to the fire, then onto the plaid, and the cats eat.
         PicnicController.WinLevel(LevelId.GameBerries);
         Scenes.Load(LevelId.Picnic);
-        Drag(RawPoint, FirePoint);
+        Scenes.Drag(RawPoint, FirePoint);
         Player.RunSeconds(1f);
-        Drag(FriedPoint, PlaidPoint);
+        Scenes.Drag(FriedPoint, PlaidPoint);
         Player.RunSeconds(2f);
 
         Assert.Equal(BaseGameState.Ended, PicnicController.Instance.State);
@@ -321,18 +321,6 @@ public class RoadPicnicTests : IDisposable
     private static bool CarAt(RoadGameController game, RoadObstacleBase obstacle)
     {
         return Math.Abs(((Transform)GameContent.Get(game, "cameraTR")).position.x - obstacle.ObstacleCameraPivot.position.x) < 0.001f;
-    }
-
-    private static void Drag(Vector2 from, Vector2 to)
-    {
-        Player.Press(from);
-        Player.RunFrames(1);
-        Player.Move((from + to) / 2f);
-        Player.RunFrames(1);
-        Player.Move(to);
-        Player.RunFrames(1);
-        Player.Release(to);
-        Player.RunFrames(1);
     }
 
     private static T At<T>(Transform parent, Vector2 point, bool collider = false) where T : Component
@@ -399,7 +387,7 @@ public class RoadPicnicTests : IDisposable
         var obstacles = new List<RoadObstacleBase> { Obstacle<RoadObstacleMole>(), Obstacle<RoadObstacleTree>() };
         GameContent.Scene(LevelId.GameRoad, () =>
         {
-            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            Scenes.MainCamera();
             var root = new GameObject("Road").transform;
             var game = root.gameObject.AddComponent<RoadGameController>();
             if (dirt)
@@ -460,7 +448,7 @@ public class RoadPicnicTests : IDisposable
         }).GetComponent<PicnicProduct>();
         GameContent.Scene(LevelId.Picnic, () =>
         {
-            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            Scenes.MainCamera();
             var root = new GameObject("Picnic").transform;
             var game = root.gameObject.AddComponent<PicnicController>();
             var guest = At<PicnicCharacterSazhik>(root, GuestPoint, true);

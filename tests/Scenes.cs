@@ -64,4 +64,25 @@ public static class Scenes
             build?.Invoke(popup, window);
         });
     }
+
+    /// <summary>The scene's main camera, ten units in front of the content.</summary>
+    public static void MainCamera()
+    {
+        var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+        camera.transform.position = new Vector3(0f, 0f, -10f);
+        camera.AddComponent<Camera>();
+    }
+
+    /// <summary>A child's drag: press, two moves, release, a frame after each.</summary>
+    public static void Drag(Vector2 from, Vector2 to)
+    {
+        Player.Press(from);
+        Player.RunFrames(1);
+        Player.Move((from + to) / 2f);
+        Player.RunFrames(1);
+        Player.Move(to);
+        Player.RunFrames(1);
+        Player.Release(to);
+        Player.RunFrames(1);
+    }
 }
