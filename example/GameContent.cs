@@ -17,6 +17,12 @@ public static class GameContent
     {
         Player.Reset(false);
         Project(debugBuild);
+        StartScenes();
+    }
+
+    /// <summary>The scenes of the start: Logo (its controller and LogoLoadMainMenu) and MainMenu (its controller, play, settings and full-version buttons).</summary>
+    public static void StartScenes()
+    {
         Scene(LevelId.Logo, () =>
         {
             var logo = Fill(new GameObject("Logo").AddComponent<LogoController>(), null, "_screens", new List<GameObject> { new GameObject("LogoScreen") });

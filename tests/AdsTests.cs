@@ -5,6 +5,7 @@ using System.Reflection;
 using Advertisment;
 using AppodealAds.Unity.Api;
 using Common.ContentService;
+using Games.Road;
 using InAppPurchasing;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -13,17 +14,15 @@ using Xunit;
 public class AdsTests : IDisposable
 {
     private static readonly Vector2 ButtonPoint = new Vector2(100, 100);
+    private static readonly Vector2 PlayButtonPoint = new Vector2(0, -300);
+    private static readonly Vector2 SettingsButtonPoint = new Vector2(800, 400);
 
+    /// <summary>The start's content (GlobalInstaller with its prefabs, the Logo and MainMenu scenes), and a game with its exit button.</summary>
     public AdsTests()
     {
         Scenes.Start();
-        GameContent.Scene(LevelId.MainMenu, () =>
-        {
-            var menu = new GameObject("MainMenu").AddComponent<MainMenuController>();
-            GameContent.Set(menu, "car", GameContent.Child(menu.transform, "Car").transform);
-            GameContent.Set(GameContent.Button<MiniGameExitButton>(ButtonPoint), "_levelId", LevelId.GameRoad);
-        });
-        GameContent.Scene(LevelId.GameBerries);
+        GameContent.StartScenes();
+        GameContent.Scene(LevelId.GameBerries, () => GameContent.Set(GameContent.Button<MiniGameExitButton>(ButtonPoint), "_levelId", LevelId.MainMenu));
     }
 
     public void Dispose()
@@ -51,10 +50,15 @@ public class AdsTests : IDisposable
         Scenes.Load(LevelId.MainMenu);
     }
 
-    private static void TapTheExitButtonToTheRoad()
+    /// <summary>From a game, its exit button to the menu, then the menu's play button to the Road.</summary>
+    private static void ExitAGameThenPlayTheRoad()
     {
         RoadPicnicTests.BuildRoad();
+        Scenes.Load(LevelId.GameBerries);
         Player.Tap(ButtonPoint);
+        Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "MainMenu", 120));
+        Player.RunFrames(2);
+        Player.Tap(PlayButtonPoint);
         Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "GameRoad", 120));
         Player.RunFrames(2);
     }
@@ -98,9 +102,9 @@ public class AdsTests : IDisposable
         foreach (var escWithRate in new[] { 0, 1, 0 })
         {
             PlayerPrefs.SetInt("EscFromSettingsWithRate", escWithRate);
-            Scenes.PopupManager.ShowPopup(PopupId.Settings);
+            Player.Tap(SettingsButtonPoint);
             Player.RunSeconds(0.5f);
-            Scenes.PopupManager.ClosePopup();
+            Player.PressKey(KeyCode.Escape);
             Player.RunSeconds(0.5f);
         }
 
@@ -111,24 +115,21 @@ public class AdsTests : IDisposable
     [Fact]
     public void MiniGameExitButtonArmsAnInterstitialThatTheNextGamesStartShowsOnce()
     {
-        Scenes.Load(LevelId.MainMenu);
+        ExitAGameThenPlayTheRoad();
 
-        TapTheExitButtonToTheRoad();
-        Assert.Equal(new[] { Appodeal.BANNER_BOTTOM, Appodeal.INTERSTITIAL }, ShownTypes);
+        // The menu's own on the return, then the armed one at the Road's start.
+        Assert.Equal(new[] { Appodeal.INTERSTITIAL, Appodeal.BANNER_BOTTOM, Appodeal.INTERSTITIAL }, ShownTypes);
         Assert.False(Resolve<IAdsService>().IsNeedAdsOnLoad);
-
         Scenes.Load(LevelId.GameRoad);
-        Assert.Equal(2, Appodeal.ShownAds.Count);
+        Assert.Equal(3, Appodeal.ShownAds.Count);
     }
 
     [Fact]
     public void APremiumBuildShowsNoAdsAndLeavesTheArmedOneSet()
     {
         ContentServiceInstaller.BuildType = BuildType.Premium;
-        Scenes.Load(LevelId.MainMenu);
-        BackToTheMenuFromAGame();
 
-        TapTheExitButtonToTheRoad();
+        ExitAGameThenPlayTheRoad();
 
         Assert.Empty(Appodeal.ShownAds);
         Assert.True(Resolve<IAdsService>().IsNeedAdsOnLoad);
@@ -210,14 +211,13 @@ public class AdsTests : IDisposable
     [InlineData(false)]
     public void TheConsentScreenAnswerReachesTheCallbacksAndTheSdk(bool agree)
     {
-        var pages = new Dictionary<string, GameObject>();
         Scenes.Popup<AppodealConsentPopupManagerCrutch>(PopupId.AppodealAskForConsent, (popup, window) =>
         {
             foreach (var page in new[] { "_startPageObjs", "_agreePageObjs", "_disagreePageObjs" })
             {
-                pages[page] = GameContent.Child(window, page);
-                pages[page].SetActive(page == "_startPageObjs");
-                GameContent.Set(popup, page, new List<GameObject> { pages[page] });
+                var pageObject = GameContent.Child(window, page);
+                pageObject.SetActive(page == "_startPageObjs");
+                GameContent.Set(popup, page, new List<GameObject> { pageObject });
             }
         });
         var askForConsent = Resolve<IAskForConsent>();
