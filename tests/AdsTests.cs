@@ -17,25 +17,17 @@ public class AdsTests : IDisposable
     private static readonly Vector2 PlayButtonPoint = new Vector2(0, -300);
     private static readonly Vector2 SettingsButtonPoint = new Vector2(800, 400);
 
-    /// <summary>The start's content (GlobalInstaller with its prefabs, the MainMenu scene), and a game with its exit button.</summary>
+    /// <summary>The start's content (GlobalInstaller with its prefabs, the Logo and MainMenu scenes), and a game with its exit button.</summary>
     public AdsTests()
     {
-        Player.Reset();
-        Appodeal.Reset();
-        StoreStandIn.Reset();
-        ContentServiceInstaller.BuildType = BuildType.Freemium;
-        GameContent.Build();
-        Scenes.Scene(LevelId.GameBerries, () => Scenes.Set(Scenes.Button<MiniGameExitButton>(ButtonPoint), "_levelId", LevelId.MainMenu));
+        Scenes.Start();
+        GameContent.StartScenes();
+        GameContent.Scene(LevelId.GameBerries, () => GameContent.Set(GameContent.Button<MiniGameExitButton>(ButtonPoint), "_levelId", LevelId.MainMenu));
     }
 
     public void Dispose()
     {
-        var exceptions = Player.Exceptions.ToArray();
-        Player.Reset();
-        Appodeal.Reset();
-        StoreStandIn.Reset();
-        ContentServiceInstaller.BuildType = BuildType.Freemium;
-        Assert.Empty(exceptions);
+        Assert.Empty(Scenes.Stop());
     }
 
     private static T Resolve<T>() => Scenes.Container.Resolve<T>();
@@ -102,8 +94,8 @@ public class AdsTests : IDisposable
     {
         Scenes.Popup<PopupSettings>(PopupId.Settings, (popup, window) =>
         {
-            Scenes.Set(popup, "authors4x3", Scenes.Child(window, "Authors4x3").transform);
-            Scenes.Set(popup, "authors16x9", Scenes.Child(window, "Authors16x9").transform);
+            GameContent.Set(popup, "authors4x3", GameContent.Child(window, "Authors4x3").transform);
+            GameContent.Set(popup, "authors16x9", GameContent.Child(window, "Authors16x9").transform);
         });
         Scenes.Load(LevelId.MainMenu);
 
@@ -161,8 +153,8 @@ public class AdsTests : IDisposable
         RoadPicnicTests.BuildRoad();
         Scenes.Popup<PopupFullVersionWithAds>(PopupId.OpenForAds, (popup, window) =>
         {
-            Scenes.Set(popup, "adsPulseButton", Scenes.Child(window, "AdsButton").transform);
-            Scenes.Set(popup, "disabledButton", Scenes.Child(window, "Disabled").transform);
+            GameContent.Set(popup, "adsPulseButton", GameContent.Child(window, "AdsButton").transform);
+            GameContent.Set(popup, "disabledButton", GameContent.Child(window, "Disabled").transform);
         });
         Scenes.Load(LevelId.GameRoad);
         // As RoadCharacter does when the ads character is dropped on the car.
@@ -193,8 +185,8 @@ public class AdsTests : IDisposable
     [Fact]
     public void EveryThirdTapOfALevelButtonWithInterstitialShowsOne()
     {
-        Scenes.Scene(LevelId.MainMenu, () => Scenes.Set(Scenes.Button<LevelChangerButtonWithInterstitial>(ButtonPoint), "_levelId", LevelId.GameBerries));
-        Scenes.Scene(LevelId.GameBerries, () => Scenes.Set(Scenes.Button<LevelChangerButtonWithInterstitial>(ButtonPoint), "_levelId", LevelId.MainMenu));
+        GameContent.Scene(LevelId.MainMenu, () => GameContent.Set(GameContent.Button<LevelChangerButtonWithInterstitial>(ButtonPoint), "_levelId", LevelId.GameBerries));
+        GameContent.Scene(LevelId.GameBerries, () => GameContent.Set(GameContent.Button<LevelChangerButtonWithInterstitial>(ButtonPoint), "_levelId", LevelId.MainMenu));
         Scenes.Load(LevelId.MainMenu);
         var shownAfterTap = new List<int>();
 
@@ -223,9 +215,9 @@ public class AdsTests : IDisposable
         {
             foreach (var page in new[] { "_startPageObjs", "_agreePageObjs", "_disagreePageObjs" })
             {
-                var pageObject = Scenes.Child(window, page);
+                var pageObject = GameContent.Child(window, page);
                 pageObject.SetActive(page == "_startPageObjs");
-                Scenes.Set(popup, page, new List<GameObject> { pageObject });
+                GameContent.Set(popup, page, new List<GameObject> { pageObject });
             }
         });
         var askForConsent = Resolve<IAskForConsent>();

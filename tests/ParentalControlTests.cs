@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Localization;
-using ParentalControl;
 using TMPro;
 using UnityEngine;
 using Xunit;
-using Zenject;
 
 public class ParentalControlTests : IDisposable
 {
@@ -19,20 +16,18 @@ public class ParentalControlTests : IDisposable
     public ParentalControlTests()
     {
         Scenes.Start();
-        Installer<LocalizationInstaller<GoogleSheetsLocalizationController>>.Install(Scenes.Container);
         // The gate popup: its question label and a row of buttons, the first at x 0.
         Scenes.Popup<PopupParentalControl>(PopupId.ParentControl, (popup, window) =>
         {
-            Scenes.Set(popup, "_questionLabel", Scenes.Child(window, "Question").AddComponent<TextMeshPro>());
-            Scenes.Set(popup, "_buttons", Names.Select((name, index) => Button(window, index)).ToList());
+            GameContent.Set(popup, "_questionLabel", GameContent.Child(window, "Question").AddComponent<TextMeshPro>());
+            GameContent.Set(popup, "_buttons", Names.Select((name, index) => Button(window, index)).ToList());
         });
         PopupParentalControl.SetAction(() => _passed++, () => _failed++);
     }
 
     public void Dispose()
     {
-        var exceptions = Player.Exceptions.ToArray();
-        Player.Reset();
+        var exceptions = Scenes.Stop();
         PopupParentalControl.SetAction(null);
         Assert.Empty(exceptions);
     }
@@ -45,7 +40,7 @@ public class ParentalControlTests : IDisposable
     // A bare tk2d button at its point: the popup itself listens to its clicks.
     private static tk2dUIItem Button(Transform window, int index)
     {
-        GameObject button = Scenes.Child(window, "Button" + index);
+        GameObject button = GameContent.Child(window, "Button" + index);
         button.transform.position = ButtonPoint(index);
         button.AddComponent<BoxCollider>();
         return button.AddComponent<tk2dUIItem>();
@@ -121,7 +116,6 @@ public class ParentalControlTests : IDisposable
     [Fact]
     public void WithoutParentalControl_RunsTheTransitionAtOnce_AsAPassedCheck()
     {
-        Installer<ParentalControlInstaller<WithoutParentalControl>>.Install(Scenes.Container);
         var parentalControl = Scenes.Container.Resolve<IParentalControl>();
         var results = new List<bool>();
         parentalControl.OnParentalControlResult += results.Add;
