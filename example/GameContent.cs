@@ -91,8 +91,10 @@ public static class GameContent
     }
 
     /// <summary>
-    /// Sets the named fields as the inspector would, then gives every other empty serialized field that holds a
-    /// component, a GameObject or a Transform a blank placeholder child (missing art), under parent or the component.
+    /// Sets the named fields as the inspector would, then gives every other empty serialized field a blank
+    /// placeholder (missing art): a GameObject, Transform or engine component is a child under parent or the
+    /// component, a collider is the component's own BoxCollider, a list is a new list holding one such placeholder;
+    /// fields of the game's own classes stay empty (their lists empty).
     /// </summary>
     public static T Fill<T>(T component, Transform parent = null, params object[] namesAndValues) where T : Component
     {
@@ -102,21 +104,38 @@ public static class GameContent
         }
         foreach (var field in Fields(component.GetType()))
         {
-            if (field.GetValue(component) != null || !typeof(UnityEngine.Object).IsAssignableFrom(field.FieldType) || !Serialized(field))
+            if (field.GetValue(component) != null || !Serialized(field))
             {
                 continue;
             }
-            var child = Child(parent ?? component.transform, field.Name);
-            if (field.FieldType == typeof(GameObject))
+            var list = field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>);
+            var placeholder = Placeholder(list ? field.FieldType.GetGenericArguments()[0] : field.FieldType, component.gameObject, parent ?? component.transform, field.Name);
+            if (list)
             {
-                field.SetValue(component, child);
+                var items = (IList)Activator.CreateInstance(field.FieldType);
+                if (placeholder != null)
+                {
+                    items.Add(placeholder);
+                }
+                placeholder = items;
             }
-            else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
-            {
-                field.SetValue(component, field.FieldType == typeof(Transform) ? child.transform : child.AddComponent(field.FieldType));
-            }
+            field.SetValue(component, placeholder);
         }
         return component;
+    }
+
+    private static object Placeholder(Type type, GameObject owner, Transform parent, string name)
+    {
+        if (type == typeof(Collider) || type == typeof(BoxCollider))
+        {
+            return owner.GetComponent<BoxCollider>() ?? owner.AddComponent<BoxCollider>();
+        }
+        if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.Assembly != typeof(Component).Assembly))
+        {
+            return null;
+        }
+        var child = Child(parent, name);
+        return type == typeof(GameObject) ? child : type == typeof(Transform) ? child.transform : (object)child.AddComponent(type);
     }
 
     /// <summary>Sets a serialized field, private ones of base classes too.</summary>
@@ -147,7 +166,7 @@ public static class GameContent
 
     private static bool Serialized(FieldInfo field)
     {
-        return field.IsPublic || field.IsDefined(typeof(SerializeField), true);
+        return field.IsPublic ? !field.IsNotSerialized : field.IsDefined(typeof(SerializeField), true);
     }
 
     private static IEnumerable<FieldInfo> Fields(Type type)

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Games;
 using Games.Apple;
 using Games.Basement;
@@ -61,9 +60,8 @@ public class GamesTests : IDisposable
     }
 
     /// <summary>A child at a local position with the component and the given field values (name, value
-    /// pairs). A tappable item also gets its collider and tk2dUIItem, a drop target its collider; each
-    /// engine or toolkit part that its fields name and the pairs leave unset (sprite, transform,
-    /// particles, label, collider) is a blank placeholder.</summary>
+    /// pairs). A tappable item also gets its collider and tk2dUIItem, a drop target its collider; the
+    /// fields that the pairs leave unset get GameContent.Fill's blank placeholders.</summary>
     private static T Add<T>(Transform parent, float x = 0f, float y = 0f, params object[] fields) where T : Component
     {
         var gameObject = GameContent.Child(parent, typeof(T).Name);
@@ -76,38 +74,7 @@ public class GamesTests : IDisposable
                 gameObject.AddComponent<tk2dUIItem>();
             }
         }
-        var component = gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
-        for (var i = 0; i < fields.Length; i += 2)
-        {
-            GameContent.Set(component, (string)fields[i], fields[i + 1]);
-        }
-        for (var type = typeof(T); type.Assembly == typeof(BaseGameState).Assembly; type = type.BaseType)
-        {
-            foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsNotSerialized && field.GetValue(component) == null && Placeholder(field.FieldType, gameObject, field.Name) is object art)
-                {
-                    field.SetValue(component, art);
-                }
-            }
-        }
-        return component;
-    }
-
-    private static object Placeholder(Type type, GameObject owner, string name)
-    {
-        if (type == typeof(Collider) || type == typeof(BoxCollider))
-        {
-            return owner.GetComponent<BoxCollider>() ?? owner.AddComponent<BoxCollider>();
-        }
-        if (type == typeof(GameObject) || type == typeof(Transform))
-        {
-            var child = GameContent.Child(owner.transform, name);
-            return type == typeof(GameObject) ? child : child.transform;
-        }
-        return typeof(Component).IsAssignableFrom(type) && type.Assembly != typeof(BaseGameState).Assembly && !type.IsAbstract
-            ? GameContent.Child(owner.transform, name).AddComponent(type)
-            : null;
+        return GameContent.Fill(gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>(), null, fields);
     }
 
     private static bool Is(Type type, params Type[] bases)

@@ -92,7 +92,7 @@ public class RoadPicnicTests : IDisposable
         {
             new GameObject("Help").AddComponent<HelpController>();
             tree = GameContent.Button<RoadObstacleTree>(Vector2.zero);
-            Rig(tree, "_boxCollider", tree.GetComponent<BoxCollider>());
+            GameContent.Fill(tree, null, "_boxCollider", tree.GetComponent<BoxCollider>());
         });
         Scenes.Load(LevelId.GameRoad);
         var hint = (Transform)GameContent.Get(tree, "_helpItem");
@@ -133,7 +133,7 @@ public class RoadPicnicTests : IDisposable
     public void TheFatherPumpsTheTireFiveTimesWithTapsDuringAPumpMergedIntoOneThenTheTireIsFixed()
     {
         RoadPapaAnimationController father = null;
-        GameContent.Scene(LevelId.GameRoad, () => father = Rig(GameContent.Button<RoadPapaAnimationController>(FatherPoint)));
+        GameContent.Scene(LevelId.GameRoad, () => father = GameContent.Fill(GameContent.Button<RoadPapaAnimationController>(FatherPoint)));
         Scenes.Load(LevelId.GameRoad);
         var counter = (TMPro.TextMeshPro)GameContent.Get(father, "_pimpCounterVisualizer");
         var fixes = 0;
@@ -165,7 +165,7 @@ public class RoadPicnicTests : IDisposable
     [Fact]
     public void ACharacterOpenForAdsDroppedOnTheCarAsksForItsAdAndTheWatchedVideoTakesItToTheRoad()
     {
-        Scenes.Popup<PopupFullVersionWithAds>(PopupId.OpenForAds, (popup, window) => Rig(popup));
+        Scenes.Popup<PopupFullVersionWithAds>(PopupId.OpenForAds, (popup, window) => GameContent.Fill(popup));
         var game = StartRoad(false);
         var sazhik = CharacterConfig.Config.Find(config => config.Character == CharacterID.Sazhik);
         Scenes.Drag(SazhikPoint, CarPoint);
@@ -194,12 +194,12 @@ public class RoadPicnicTests : IDisposable
         {
             root.AddComponent<BoxCollider>();
             root.AddComponent<tk2dUIItem>();
-            Rig(root.AddComponent<GameProduct>(), "_productID", ProductId.banana);
+            GameContent.Fill(root.AddComponent<GameProduct>(), null, "_productID", ProductId.banana);
         }).GetComponent<GameProduct>();
         Scenes.Popup<PopupUnlockProduct>(PopupId.UnlockProduct, (popup, window) =>
         {
-            Rig(popup, "products", new List<GameProduct> { banana });
-            Rig(GameContent.Button<PopupUnlockProductCloseButton>(ClosePoint, window), "_popupUnlockProduct", popup);
+            GameContent.Fill(popup, null, "products", new List<GameProduct> { banana });
+            GameContent.Fill(GameContent.Button<PopupUnlockProductCloseButton>(ClosePoint, window), null, "_popupUnlockProduct", popup);
         });
         Scenes.Popup<PopupScreenWindow>(PopupId.Rate);
         BuildRoad();
@@ -334,49 +334,6 @@ public class RoadPicnicTests : IDisposable
         return item.AddComponent<T>();
     }
 
-    /// <summary>
-    /// Sets the named fields, then fills each empty serialized reference to engine content (transform,
-    /// sprite, collider, particles, text...) with a child of its own, as the scene's art holds them;
-    /// an empty list of the game's classes becomes an empty list.
-    /// </summary>
-    private static T Rig<T>(T component, params object[] fields) where T : Component
-    {
-        for (var i = 0; i < fields.Length; i += 2)
-        {
-            GameContent.Set(component, (string)fields[i], fields[i + 1]);
-        }
-        for (var type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
-        {
-            foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                var serialized = field.IsPublic ? !field.IsNotSerialized : field.IsDefined(typeof(SerializeField));
-                if (!serialized || field.GetValue(component) != null)
-                {
-                    continue;
-                }
-                var list = field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(List<>);
-                var contentType = list ? field.FieldType.GetGenericArguments()[0] : field.FieldType;
-                object content = null;
-                if (contentType.Assembly == typeof(Transform).Assembly)
-                {
-                    var child = GameContent.Child(component.transform, field.Name);
-                    content = contentType == typeof(GameObject) ? child : contentType == typeof(Transform) ? child.transform : (object)child.AddComponent(contentType);
-                }
-                if (list)
-                {
-                    var items = (System.Collections.IList)Activator.CreateInstance(field.FieldType);
-                    if (content != null)
-                    {
-                        items.Add(content);
-                    }
-                    content = items;
-                }
-                field.SetValue(component, content);
-            }
-        }
-        return component;
-    }
-
     /// <summary>GameRoad: the controller, its road (two tap obstacles, or the dirt first with the father to push the
     /// car out), the cat quest, Shurup (open) and Sazhik (ads), the car.</summary>
     internal static void BuildRoad(bool dirt = false)
@@ -396,9 +353,9 @@ public class RoadPicnicTests : IDisposable
                 var sample = GameContent.Child(root, "Dirt");
                 sample.SetActive(false);
                 sample.AddComponent<tk2dUIItem>();
-                obstacles.Add(Rig(sample.AddComponent<RoadObstacleDirt>(), "_boxCollider", sample.AddComponent<BoxCollider>(), "_papaDirtAnimatorController", Rig(father)));
+                obstacles.Add(GameContent.Fill(sample.AddComponent<RoadObstacleDirt>(), null, "_boxCollider", sample.AddComponent<BoxCollider>(), "_papaDirtAnimatorController", GameContent.Fill(father)));
             }
-            var generator = Rig(GameContent.Child(root, "Generator").AddComponent<RoadGenerator>(),
+            var generator = GameContent.Fill(GameContent.Child(root, "Generator").AddComponent<RoadGenerator>(), null,
                 "_obstacleSamples", obstacles, "frontHillSample", scenery, "treesSample", scenery, "backHillSample", scenery,
                 "fruitSample", scenery, "bushesSample", scenery, "roadSample", scenery, "roadLenght", 20f, "frontHillLenght", 10f,
                 "roadPartLenght", 10f, "obstacleGenerationLenght", 10f, "fruitLenghtMin", 5f, "fruitLenghtMax", 5f,
@@ -408,20 +365,20 @@ public class RoadPicnicTests : IDisposable
             var car = At<RoadCar>(root, CarPoint, true);
             var characters = new List<RoadCharacter>
             {
-                Rig(GameContent.Button<RoadCharacter>(ShurupPoint, root), "character", CharacterID.Shurup, "_car", car),
-                Rig(GameContent.Button<RoadCharacter>(SazhikPoint, root), "character", CharacterID.Sazhik, "_car", car)
+                GameContent.Fill(GameContent.Button<RoadCharacter>(ShurupPoint, root), null, "character", CharacterID.Shurup, "_car", car),
+                GameContent.Fill(GameContent.Button<RoadCharacter>(SazhikPoint, root), null, "character", CharacterID.Sazhik, "_car", car)
             };
-            var inCar = characters.Select(character => Rig(GameContent.Child(root, "InCar").AddComponent<RoadCharacterInCar>(), "character", character.Character)).ToList();
+            var inCar = characters.Select(character => GameContent.Fill(GameContent.Child(root, "InCar").AddComponent<RoadCharacterInCar>(), null, "character", character.Character)).ToList();
 
             var quest = GameContent.Child(root, "Quest").AddComponent<RoadQuestLanding>();
             var bucket = GameContent.Child(root, "Bucket").AddComponent<RoadCarBucket>();
-            var seat = Rig(GameContent.Button<RoadCatButton>(CarPoint + Vector2.up * 3f, bucket.transform), "RoadCatId", RoadCatsId.Kompot);
-            var cat = Rig(GameContent.Button<RoadCatButton>(CatPoint, root), "RoadCatId", RoadCatsId.Kompot, "_car", bucket);
-            Rig(bucket, "_dupeCatInCar", new List<RoadCatButton> { seat }, "_roadQuestLanding", quest);
-            Rig(quest, "_catsInStreetStack", new List<RoadCatButton> { cat }, "_roadGame", game);
+            var seat = GameContent.Fill(GameContent.Button<RoadCatButton>(CarPoint + Vector2.up * 3f, bucket.transform), null, "RoadCatId", RoadCatsId.Kompot);
+            var cat = GameContent.Fill(GameContent.Button<RoadCatButton>(CatPoint, root), null, "RoadCatId", RoadCatsId.Kompot, "_car", bucket);
+            GameContent.Fill(bucket, null, "_dupeCatInCar", new List<RoadCatButton> { seat }, "_roadQuestLanding", quest);
+            GameContent.Fill(quest, null, "_catsInStreetStack", new List<RoadCatButton> { cat }, "_roadGame", game);
 
-            Rig(game, "characters", characters, "charactersInCar", inCar, "roadGenerator", generator, "_roadQuest", quest,
-                "mama", Rig(GameContent.Child(root, "Mama").AddComponent<RoadMama>()),
+            GameContent.Fill(game, null, "characters", characters, "charactersInCar", inCar, "roadGenerator", generator, "_roadQuest", quest,
+                "mama", GameContent.Fill(GameContent.Child(root, "Mama").AddComponent<RoadMama>()),
                 "motherOfCatsInCar", GameContent.Child(root, "MamaInCar").AddComponent<RoadCharacterInCar>(),
                 "motherOfCatsNearDoor", GameContent.Child(root, "MamaAtDoor").AddComponent<RoadCharacterInCar>(),
                 "_bgMusicController", GameContent.Child(root, "Music").AddComponent<BGMusicController>());
@@ -433,7 +390,7 @@ public class RoadPicnicTests : IDisposable
         return Player.Prefab(null, root =>
         {
             root.AddComponent<tk2dUIItem>();
-            Rig(root.AddComponent<T>(), "_boxCollider", root.AddComponent<BoxCollider>());
+            GameContent.Fill(root.AddComponent<T>(), null, "_boxCollider", root.AddComponent<BoxCollider>());
         }).GetComponent<T>();
     }
 
@@ -444,7 +401,7 @@ public class RoadPicnicTests : IDisposable
         {
             root.AddComponent<BoxCollider>();
             root.AddComponent<tk2dUIItem>();
-            Rig(root.AddComponent<PicnicProduct>(), "_productID", ProductId.tomato);
+            GameContent.Fill(root.AddComponent<PicnicProduct>(), null, "_productID", ProductId.tomato);
         }).GetComponent<PicnicProduct>();
         GameContent.Scene(LevelId.Picnic, () =>
         {
@@ -452,21 +409,21 @@ public class RoadPicnicTests : IDisposable
             var root = new GameObject("Picnic").transform;
             var game = root.gameObject.AddComponent<PicnicController>();
             var guest = At<PicnicCharacterSazhik>(root, GuestPoint, true);
-            Rig(guest, "character", CharacterID.Sazhik, "boxCollider", guest.GetComponent<BoxCollider>(),
+            GameContent.Fill(guest, null, "character", CharacterID.Sazhik, "boxCollider", guest.GetComponent<BoxCollider>(),
                 "_mouthPath", new List<Transform> { GameContent.Child(guest.transform, "Mouth").transform });
             var basket = GameContent.Button<PicnicBasket>(BasketPoint, root);
-            Rig(basket, "boxCollider", basket.GetComponent<BoxCollider>());
-            var berriesButton = Rig(GameContent.Button<LevelChangerButton>(BerriesButtonPoint, root), "_levelId", LevelId.GameBerries);
+            GameContent.Fill(basket, null, "boxCollider", basket.GetComponent<BoxCollider>());
+            var berriesButton = GameContent.Fill(GameContent.Button<LevelChangerButton>(BerriesButtonPoint, root), null, "_levelId", LevelId.GameBerries);
 
-            var onPlaid = Rig(GameContent.Child(root, "BerriesOnPlaid").AddComponent<PicnicProductFriedOnPlaid>(), "levelID", LevelId.GameBerries);
-            var fried = Rig(GameContent.Button<PicnicProductFried>(FriedPoint, root), "nextStatement", onPlaid);
-            var raw = Rig(GameContent.Button<PicnicProductOnPlaid>(RawPoint, root), "_productID", LevelId.GameBerries, "nextState", fried);
+            var onPlaid = GameContent.Fill(GameContent.Child(root, "BerriesOnPlaid").AddComponent<PicnicProductFriedOnPlaid>(), null, "levelID", LevelId.GameBerries);
+            var fried = GameContent.Fill(GameContent.Button<PicnicProductFried>(FriedPoint, root), null, "nextStatement", onPlaid);
+            var raw = GameContent.Fill(GameContent.Button<PicnicProductOnPlaid>(RawPoint, root), null, "_productID", LevelId.GameBerries, "nextState", fried);
             raw.gameObject.SetActive(false);
-            Rig(At<PicnicFireplace>(root, FirePoint, true));
-            Rig(At<PicnicPlaid>(root, PlaidPoint, true));
+            GameContent.Fill(At<PicnicFireplace>(root, FirePoint, true));
+            GameContent.Fill(At<PicnicPlaid>(root, PlaidPoint, true));
             GameObject.Find("SceneContext").AddComponent<PicnicBindings>().CookObjects.Add(raw);
 
-            Rig(game, "guests", new List<PicnicAbstractCharacter> { guest }, "allcharacters", new List<PicnicAbstractCharacter> { guest },
+            GameContent.Fill(game, null, "guests", new List<PicnicAbstractCharacter> { guest }, "allcharacters", new List<PicnicAbstractCharacter> { guest },
                 "productPrefabs", new List<PicnicProduct> { tomato }, "_levelsButtons", new List<LevelChangerButton> { berriesButton },
                 "basket", basket, "_bgMusicController", GameContent.Child(root, "Music").AddComponent<BGMusicController>());
             ((List<Transform>)GameContent.Get(game, "onTableClothProductPivots"))[0].position = TableClothPoint;
