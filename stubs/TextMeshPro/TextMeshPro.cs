@@ -1,4 +1,4 @@
-// Stand-in for TextMeshPro (namespace TMPro): texts and font assets, kept as state (text, colour, font), nothing drawn.
+// Stand-in for TextMeshPro (namespace TMPro): texts and font assets, kept as state (text), nothing drawn.
 using UnityEngine;
 
 namespace TMPro
@@ -13,8 +13,6 @@ namespace TMPro
         private const float LineHeight = 1f;
 
         [SerializeField] private string _text = string.Empty;
-        [SerializeField] private Color _color = Color.white;
-        [SerializeField] private TMP_FontAsset _font;
 
         public string text
         {
@@ -23,24 +21,6 @@ namespace TMPro
         }
 
         public bool isRightToLeftText { get; set; }
-
-        public Color color
-        {
-            get { return _color; }
-            set { _color = value; }
-        }
-
-        public float alpha
-        {
-            get { return _color.a; }
-            set { _color.a = value; }
-        }
-
-        public TMP_FontAsset font
-        {
-            get { return _font; }
-            set { _font = value; }
-        }
 
         // The height the text takes: one line height per line, none when empty.
         public float renderedHeight

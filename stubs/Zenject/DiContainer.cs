@@ -349,8 +349,7 @@ namespace Zenject
             private enum Scope
             {
                 Transient,
-                Single,
-                Cached
+                Single
             }
 
             private readonly DiContainer _container;
@@ -359,7 +358,6 @@ namespace Zenject
             private object _instance;
             private GameObject _prefab;
             private bool _onNewGameObject;
-            private Arguments _arguments = new Arguments();
             private bool _fromInstance;
 
             internal Binding(DiContainer container, Type concrete)
@@ -395,21 +393,9 @@ namespace Zenject
                 return this;
             }
 
-            public Binding WithArguments(params object[] arguments)
-            {
-                _arguments = ToArguments(arguments);
-                return this;
-            }
-
             public Binding AsSingle()
             {
                 _scope = Scope.Single;
-                return this;
-            }
-
-            public Binding AsCached()
-            {
-                _scope = Scope.Cached;
                 return this;
             }
 
@@ -446,20 +432,16 @@ namespace Zenject
                 }
                 else if (_onNewGameObject)
                 {
-                    instance = _container.NewComponentOnNewGameObject(_concrete, null, _arguments, out finish);
+                    instance = _container.NewComponentOnNewGameObject(_concrete, null, new Arguments(), out finish);
                 }
                 else
                 {
-                    instance = _container.Construct(_concrete, _arguments);
-                    finish = () => _container.Inject(instance, _arguments);
+                    instance = _container.Construct(_concrete, new Arguments());
+                    finish = () => _container.Inject(instance, new Arguments());
                 }
                 if (_scope == Scope.Single)
                 {
                     _container.Singletons[_concrete] = instance;
-                }
-                else if (_scope == Scope.Cached)
-                {
-                    _instance = instance;
                 }
                 finish();
                 return instance;
