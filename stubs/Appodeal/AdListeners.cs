@@ -16,9 +16,4 @@ namespace AppodealAds.Unity.Common
         void onRewardedVideoClosed(bool finished);
     }
 
-    public interface IBannerAdListener
-    {
-        void onBannerLoaded(int height, bool isPrecache);
-        void onBannerShown();
-    }
 }

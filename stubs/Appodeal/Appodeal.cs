@@ -14,14 +14,12 @@ namespace AppodealAds.Unity.Api
         public const int BANNER_TOP = 16;
         public const int REWARDED_VIDEO = 128;
 
-        private const int BannerHeight = 50;
 
         private static int _initializedKinds;
         private static int _loadedKinds;
         private static int _manualCacheKinds;
         private static IInterstitialAdListener _interstitialListener;
         private static IRewardedVideoAdListener _rewardedVideoListener;
-        private static IBannerAdListener _bannerListener;
 
         // Records of what the game asked.
         public static List<ShownAd> ShownAds { get; } = new List<ShownAd>();
@@ -47,11 +45,6 @@ namespace AppodealAds.Unity.Api
         public static void setRewardedVideoCallbacks(IRewardedVideoAdListener listener)
         {
             _rewardedVideoListener = listener;
-        }
-
-        public static void setBannerCallbacks(IBannerAdListener listener)
-        {
-            _bannerListener = listener;
         }
 
         public static void setAutoCache(int adTypes, bool autoCache)
@@ -93,7 +86,6 @@ namespace AppodealAds.Unity.Api
             if (kind == BANNER)
             {
                 IsBannerShown = true;
-                _bannerListener?.onBannerShown();
                 return true;
             }
 
@@ -127,7 +119,6 @@ namespace AppodealAds.Unity.Api
             _initializedKinds = _loadedKinds = _manualCacheKinds = 0;
             _interstitialListener = null;
             _rewardedVideoListener = null;
-            _bannerListener = null;
             ShownAds.Clear();
             DisabledNetworks.Clear();
             IsInitialized = HasConsent = IsBannerShown = false;
@@ -147,11 +138,6 @@ namespace AppodealAds.Unity.Api
             if ((kinds & INTERSTITIAL) != 0)
             {
                 _interstitialListener?.onInterstitialLoaded(false);
-            }
-
-            if ((kinds & BANNER) != 0)
-            {
-                _bannerListener?.onBannerLoaded(BannerHeight, false);
             }
 
             if ((kinds & REWARDED_VIDEO) != 0)

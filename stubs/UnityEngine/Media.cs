@@ -12,15 +12,11 @@ namespace UnityEngine
         public static Camera[] allCameras =>
             Engine.Live.Where(go => go.activeInHierarchy).SelectMany(go => go._components.OfType<Camera>()).Where(c => c.enabled).ToArray();
 
-        public bool orthographic { get; set; } = true;
-        public float orthographicSize { get; set; } = 5f;
         public float depth { get; set; }
         public int cullingMask { get; set; } = -1;
         public float aspect => (float)Screen.width / Screen.height;
 
         public Vector3 ScreenToWorldPoint(Vector3 position) => new Vector3(position.x, position.y, transform.position.z + position.z);
-        public Vector3 WorldToScreenPoint(Vector3 position) => new Vector3(position.x, position.y, position.z - transform.position.z);
-        public Ray ScreenPointToRay(Vector3 position) => new Ray(new Vector3(position.x, position.y, transform.position.z), Vector3.forward);
     }
 
     public class Renderer : Component
@@ -43,23 +39,11 @@ namespace UnityEngine
 
         public float speed { get; set; } = 1f;
         public void SetTrigger(string name) => _parameters[name] = true;
-        public void ResetTrigger(string name) => _parameters[name] = false;
         public void SetBool(string name, bool value) => _parameters[name] = value;
-        public bool GetBool(string name) => _parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void SetFloat(string name, float value) => _parameters[name] = value;
         public float GetFloat(string name) => _parameters.TryGetValue(name, out var v) && v is float f ? f : 0f;
         public void SetInteger(string name, int value) => _parameters[name] = value;
-        public int GetInteger(string name) => _parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => _states[Math.Max(layer, 0)] = stateName;
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
-            new AnimatorStateInfo(_states.TryGetValue(layerIndex, out var state) ? state : null);
-    }
-
-    public struct AnimatorStateInfo
-    {
-        private readonly string _name;
-        internal AnimatorStateInfo(string name) { _name = name; }
-        public bool IsName(string name) => _name == name;
     }
 
     /// <summary>Playing from Play until Stop (with its child systems unless told otherwise); emits nothing.</summary>

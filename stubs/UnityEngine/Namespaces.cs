@@ -5,7 +5,6 @@ namespace UnityEngine.UI
 {
     public class Graphic : Behaviour
     {
-        public Color color { get; set; } = Color.white;
     }
 }
 
@@ -13,8 +12,6 @@ namespace UnityEngine.EventSystems
 {
     public class EventSystem : Behaviour
     {
-        public static EventSystem current { get; set; }
-        public bool IsPointerOverGameObject() => false;
     }
 }
 
@@ -22,8 +19,6 @@ namespace UnityEngine.Rendering
 {
     public class SortingGroup : Behaviour
     {
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
     }
 }
 

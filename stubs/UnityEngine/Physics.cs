@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: colliders with world bounds, raycasts and overlaps, trigger messages, layers.
+// Stand-in for the Unity engine: colliders with world bounds, raycasts and overlaps, trigger messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -124,16 +124,5 @@ namespace UnityEngine
         }
 
         internal static void Reset() => _touching.Clear();
-    }
-
-    public struct LayerMask
-    {
-        private static readonly string[] Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public int value { get; set; }
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int value) => new LayerMask { value = value };
-        public static int NameToLayer(string layerName) => Array.IndexOf(Names, layerName) is var index && layerName != "" ? index : -1;
-        public static int GetMask(params string[] layerNames) =>
-            layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (mask, layer) => mask | (1 << layer));
     }
 }

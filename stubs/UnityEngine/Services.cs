@@ -137,11 +137,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static bool HasKey(string key) => Values.ContainsKey(key);
 
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key)) Write();
-        }
-
         public static void DeleteAll()
         {
             Values.Clear();
@@ -245,7 +240,6 @@ namespace UnityEngine
 
         internal static TouchScreenKeyboard Current;
 
-        public static bool isSupported => true;
         public static bool visible => Current != null && Current.active;
         public string text { get; set; }
         public bool active { get; set; }

@@ -35,8 +35,6 @@ namespace UnityEngine
 
         public Transform parent { get => _parent; set => SetParent(value, true); }
         public int childCount => _children.Count;
-        public Transform GetChild(int index) => _children[index];
-
         public Vector3 TransformPoint(Vector3 point)
         {
             var inParent = _localPosition + _localRotation * Vector3.Scale(_localScale, point);

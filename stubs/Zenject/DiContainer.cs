@@ -399,12 +399,6 @@ namespace Zenject
                 return this;
             }
 
-            public Binding AsTransient()
-            {
-                _scope = Scope.Transient;
-                return this;
-            }
-
             public Binding NonLazy()
             {
                 IsNonLazy = true;
