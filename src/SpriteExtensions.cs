@@ -1,3 +1,4 @@
+using System;
 using DG.Tweening;
 using UnityEngine;
 
@@ -10,31 +11,35 @@ public static class SpriteExtensions
 {
     public static Tween SetAlpha(this tk2dBaseSprite sprite, float alpha = 1f, float time = 0f)
     {
-        return DOTween.To(() => sprite.color.a, value =>
-        {
-            Color color = sprite.color;
-            sprite.color = new Color(color.r, color.g, color.b, value);
-        }, alpha, time);
+        return Fade(() => sprite.color, color => sprite.color = color, alpha, time);
     }
 
     public static Tween SetColor(this tk2dBaseSprite sprite, Color color, float time = 0f)
     {
-        Color from = sprite.color;
-        return DOTween.To(() => 0f, progress => sprite.color = Color.Lerp(from, color, progress), 1f, time);
+        return Tint(sprite.color, value => sprite.color = value, color, time);
     }
 
     public static Tween SetAlpha(this SpriteRenderer spriteRenderer, float alpha = 1f, float time = 0f)
     {
-        return DOTween.To(() => spriteRenderer.color.a, value =>
-        {
-            Color color = spriteRenderer.color;
-            spriteRenderer.color = new Color(color.r, color.g, color.b, value);
-        }, alpha, time);
+        return Fade(() => spriteRenderer.color, color => spriteRenderer.color = color, alpha, time);
     }
 
     public static Tween SetColor(this SpriteRenderer spriteRenderer, Color color, float time = 0f)
     {
-        Color from = spriteRenderer.color;
-        return DOTween.To(() => 0f, progress => spriteRenderer.color = Color.Lerp(from, color, progress), 1f, time);
+        return Tint(spriteRenderer.color, value => spriteRenderer.color = value, color, time);
+    }
+
+    private static Tween Fade(Func<Color> getColor, Action<Color> setColor, float alpha, float time)
+    {
+        return DOTween.To(() => getColor().a, value =>
+        {
+            Color color = getColor();
+            setColor(new Color(color.r, color.g, color.b, value));
+        }, alpha, time);
+    }
+
+    private static Tween Tint(Color from, Action<Color> setColor, Color to, float time)
+    {
+        return DOTween.To(() => 0f, progress => setColor(Color.Lerp(from, to, progress)), 1f, time);
     }
 }
