@@ -44,10 +44,16 @@ public static class GameContent
         Player.IsDebugBuild = debugBuild;
         var popupCamera = Player.Prefab(null, root =>
         {
+            // The popups lie nearer to the pointer than the scenes, and the dim's screen-wide collider between them.
+            root.transform.position = new Vector3(0f, 0f, -10f);
             var dummy = Child(root.transform, "PopupDummy");
+            dummy.transform.localPosition = Vector3.forward;
             var dim = dummy.AddComponent<tk2dSprite>();
             dim.color = new Color(0f, 0f, 0f, 0f);
-            var popupDummy = Fill(dummy.AddComponent<PopupDummy>(), null, "_dummySprite", dim, "_collider", dummy.AddComponent<BoxCollider>());
+            var blocker = dummy.AddComponent<BoxCollider>();
+            blocker.size = new Vector3(Player.ScreenSize.x, Player.ScreenSize.y, 1f);
+            blocker.enabled = false;
+            var popupDummy = Fill(dummy.AddComponent<PopupDummy>(), null, "_dummySprite", dim, "_collider", blocker);
             Fill(root.AddComponent<PopupManager>(), root.transform, "_popupDummy", popupDummy);
         });
         var loadScreen = Player.Prefab(null, root =>
@@ -73,14 +79,14 @@ public static class GameContent
         });
     }
 
-    /// <summary>A button at a point (a tap there clicks it): collider, tk2dUIItem, then the button component.</summary>
+    /// <summary>A button at a point (a tap there clicks it): collider, tk2dUIItem, then the button component (none more for a tk2dUIItem).</summary>
     public static T Button<T>(Vector2 point, Transform parent = null) where T : Component
     {
         var button = Child(parent, typeof(T).Name);
         button.transform.position = point;
         button.AddComponent<BoxCollider>();
         button.AddComponent<tk2dUIItem>();
-        return button.AddComponent<T>();
+        return button.GetComponent<T>() ?? button.AddComponent<T>();
     }
 
     public static GameObject Child(Transform parent, string name)

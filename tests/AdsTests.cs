@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Advertisment;
 using AppodealAds.Unity.Api;
 using Common.ContentService;
@@ -16,6 +15,8 @@ public class AdsTests : IDisposable
     private static readonly Vector2 ButtonPoint = new Vector2(100, 100);
     private static readonly Vector2 PlayButtonPoint = new Vector2(0, -300);
     private static readonly Vector2 SettingsButtonPoint = new Vector2(800, 400);
+    private static readonly Vector2 PopupButtonPoint = new Vector2(0, -100);
+    private static readonly Vector2 SecondPopupButtonPoint = new Vector2(200, -100);
 
     /// <summary>The start's content (GlobalInstaller with its prefabs, the Logo and MainMenu scenes), and a game with its exit button.</summary>
     public AdsTests()
@@ -153,7 +154,9 @@ public class AdsTests : IDisposable
         RoadPicnicTests.BuildRoad();
         Scenes.Popup<PopupFullVersionWithAds>(PopupId.OpenForAds, (popup, window) =>
         {
-            GameContent.Set(popup, "adsPulseButton", GameContent.Child(window, "AdsButton").transform);
+            var adsButton = GameContent.Button<tk2dUIItem>(PopupButtonPoint, window);
+            Scenes.Message(adsButton, popup, "ShowRewardedVideoAds");
+            GameContent.Set(popup, "adsPulseButton", adsButton.transform);
             GameContent.Set(popup, "disabledButton", GameContent.Child(window, "Disabled").transform);
         });
         Scenes.Load(LevelId.GameRoad);
@@ -171,8 +174,7 @@ public class AdsTests : IDisposable
 
         var openedAtReward = new List<bool>();
         Resolve<AdvertismentController>().OnRewardRecieved += (amount, tag) => openedAtReward.Add(Character(CharacterID.Sazhik).Opened);
-        // The ads button's message, as the popup's prefab sends it.
-        typeof(PopupFullVersionWithAds).GetMethod("ShowRewardedVideoAds", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(popup, null);
+        Player.Tap(PopupButtonPoint);
 
         Assert.Equal(new[] { false }, openedAtReward);
         Assert.True(Character(CharacterID.Sazhik).Opened);
@@ -213,9 +215,19 @@ public class AdsTests : IDisposable
     {
         Scenes.Popup<AppodealConsentPopupManagerCrutch>(PopupId.AppodealAskForConsent, (popup, window) =>
         {
+            // The start page's agree and disagree buttons; each answer's page has its close button.
             foreach (var page in new[] { "_startPageObjs", "_agreePageObjs", "_disagreePageObjs" })
             {
                 var pageObject = GameContent.Child(window, page);
+                if (page == "_startPageObjs")
+                {
+                    Scenes.Message(GameContent.Button<tk2dUIItem>(PopupButtonPoint, pageObject.transform), popup, "AgreeButtonClick");
+                    Scenes.Message(GameContent.Button<tk2dUIItem>(SecondPopupButtonPoint, pageObject.transform), popup, "DisagreeButtonClick");
+                }
+                else
+                {
+                    Scenes.Message(GameContent.Button<tk2dUIItem>(PopupButtonPoint, pageObject.transform), popup, "ClosePopup");
+                }
                 pageObject.SetActive(page == "_startPageObjs");
                 GameContent.Set(popup, page, new List<GameObject> { pageObject });
             }
@@ -231,18 +243,11 @@ public class AdsTests : IDisposable
         askForConsent.Ask();
         Player.RunSeconds(0.5f);
         var screen = UnityEngine.Object.FindObjectOfType<AppodealConsentPopupManagerCrutch>();
-        if (agree)
-        {
-            screen.AgreeButtonClick();
-        }
-        else
-        {
-            screen.DisagreeButtonClick();
-        }
+        Player.Tap(agree ? PopupButtonPoint : SecondPopupButtonPoint);
 
         Assert.False(screen.transform.Find("Window/_startPageObjs").gameObject.activeSelf);
         Assert.True(screen.transform.Find(agree ? "Window/_agreePageObjs" : "Window/_disagreePageObjs").gameObject.activeSelf);
-        screen.ClosePopup();
+        Player.Tap(PopupButtonPoint);
         Player.RunSeconds(0.5f);
 
         Assert.Equal(new[] { agree }, answers);

@@ -7,6 +7,7 @@ using Xunit;
 public class PopupTests : IDisposable
 {
     private static readonly Vector2 CloseButtonPoint = new Vector2(300, 200);
+    private static readonly Vector2 YesButtonPoint = new Vector2(-100, -100);
     private readonly List<PopupId> _shown = new List<PopupId>();
     private readonly List<PopupId> _closed = new List<PopupId>();
 
@@ -14,7 +15,7 @@ public class PopupTests : IDisposable
     {
         Scenes.Start();
         Scenes.Popup<PopupWin>(PopupId.MiniGameWin, (popup, window) => GameContent.Button<PopupCloseButton>(CloseButtonPoint, window));
-        Scenes.Popup<PopupConfirmExit>(PopupId.ConfirmExit);
+        ConfirmExitPopup();
         GameContent.Scene(LevelId.MainMenu);
         GameContent.Scene(LevelId.GameBerries);
         GameContent.Scene(LevelId.Picnic);
@@ -28,6 +29,12 @@ public class PopupTests : IDisposable
         var exceptions = Player.Exceptions.ToArray();
         Player.Reset();
         Assert.Empty(exceptions);
+    }
+
+    // The confirm-exit prefab: its yes button's click sends LoadMainScene to the popup.
+    private static void ConfirmExitPopup()
+    {
+        Scenes.Popup<PopupConfirmExit>(PopupId.ConfirmExit, (popup, window) => Scenes.Message(GameContent.Button<tk2dUIItem>(YesButtonPoint, window), popup, "LoadMainScene"));
     }
 
     [Fact]
@@ -55,7 +62,7 @@ public class PopupTests : IDisposable
     }
 
     [Fact]
-    public void SettingsButtonOpensSettingsFullscreenUndimmedWithTheAuthorsBlockOfTheScreenRatio()
+    public void SettingsButtonOpensSettingsFullscreenUndimmedWithTheAuthorsBlockOfTheScreenRatioAndItsLinkButton()
     {
         var settingsButtonPoint = new Vector2(-300, 200);
         GameContent.Scene(LevelId.MainMenu, () => GameContent.Set(GameContent.Button<PopupOpenButton>(settingsButtonPoint), "_popupId", PopupId.Settings));
@@ -64,10 +71,15 @@ public class PopupTests : IDisposable
         {
             GameContent.Set(popup, "authors4x3", GameContent.Child(popup.transform, "Authors4x3").transform);
             GameContent.Set(popup, "authors16x9", GameContent.Child(popup.transform, "Authors16x9").transform);
+            var urlButton = GameContent.Button<OpenURLButton>(YesButtonPoint, window);
+            GameContent.Set(urlButton, "url", "https://example.com/privacy");
+            Scenes.Message(urlButton, urlButton, "OpenURL");
         });
 
         Player.Tap(settingsButtonPoint);
         Player.RunSeconds(0.5f);
+        Player.Tap(YesButtonPoint);
+        Assert.Equal(new[] { "https://example.com/privacy" }, Player.OpenedUrls);
 
         var settings = UnityEngine.Object.FindObjectOfType<PopupSettings>().transform;
         Assert.Equal(Vector3.one, settings.localScale);
@@ -131,28 +143,43 @@ public class PopupTests : IDisposable
     [Fact]
     public void ConfirmExitQuitsInMainMenuAndElsewhereGoesBackToMainMenu()
     {
-        // The popup's yes button calls LoadMainScene by name (tk2dUIItem's message), as the prefab wires it.
         Scenes.PopupManager.ShowPopup(PopupId.ConfirmExit);
         Player.RunSeconds(0.5f);
-        UnityEngine.Object.FindObjectOfType<PopupConfirmExit>().Invoke("LoadMainScene", 0f);
-        Player.RunFrames(2);
+        Player.Tap(YesButtonPoint);
         Assert.True(Player.QuitCalled);
 
         Assert.Empty(Player.Exceptions);
         Player.Reset(false);
         Scenes.Start();
-        Scenes.Popup<PopupConfirmExit>(PopupId.ConfirmExit);
+        ConfirmExitPopup();
         GameContent.Scene(LevelId.MainMenu);
         GameContent.Scene(LevelId.GameBerries);
         Scenes.Load(LevelId.GameBerries);
         Scenes.PopupManager.ShowPopup(PopupId.ConfirmExit);
         Player.RunSeconds(0.5f);
-        UnityEngine.Object.FindObjectOfType<PopupConfirmExit>().Invoke("LoadMainScene", 0f);
+        Player.Tap(YesButtonPoint);
         Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "MainMenu", 600));
         Player.RunFrames(2);
 
         Assert.False(Player.QuitCalled);
         Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
         Assert.Null(UnityEngine.Object.FindObjectOfType<PopupConfirmExit>());
+    }
+
+    [Fact]
+    public void ATapOnAMenuButtonUnderAnOpenPopupDoesNothing()
+    {
+        var playButtonPoint = new Vector2(0, -300);
+        GameContent.StartScenes();
+        GameContent.Scene(LevelId.GameRoad);
+        Scenes.Load(LevelId.MainMenu);
+        Scenes.PopupManager.ShowPopup(PopupId.ConfirmExit);
+        Player.RunSeconds(0.5f);
+
+        Player.Tap(playButtonPoint);
+        Player.RunSeconds(1f);
+
+        Assert.Equal("MainMenu", Scenes.ActiveScene);
+        Assert.True(Scenes.PopupManager.IsAnyPopupsOpened);
     }
 }

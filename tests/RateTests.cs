@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Common.ContentService;
 using Feedback;
 using TMPro;
@@ -17,17 +16,6 @@ public class RateTests : IDisposable
     private static readonly Vector2 ClosePoint = new Vector2(300, 200);
     private static readonly Vector2 RateButtonPoint = new Vector2(-300, -300);
     private static readonly Vector2 FeedbackButtonPoint = new Vector2(300, -300);
-
-    // The inspector's click wiring of a tk2dUIItem: a click calls the named method of the target.
-    private class ClickMessage : MonoBehaviour
-    {
-        public MonoBehaviour Target;
-        public string Method;
-
-        private void OnEnable() => GetComponent<tk2dUIItem>().OnClick += Send;
-        private void OnDisable() => GetComponent<tk2dUIItem>().OnClick -= Send;
-        private void Send() => Target.GetType().GetMethod(Method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Target, null);
-    }
 
     private PopupVoting _popup;
 
@@ -73,9 +61,8 @@ public class RateTests : IDisposable
         GameContent.Set(input, "_inputField", input.gameObject.AddComponent<TextMeshPro>());
         GameContent.Set(popup, "input", input);
         GameContent.Set(popup, "sendButtonDisabled", GameContent.Child(window, "SendButtonDisabled").transform);
-        var sendButton = GameContent.Button<ClickMessage>(SendPoint, window);
-        sendButton.Target = popup;
-        sendButton.Method = "SendButtonPressed";
+        var sendButton = GameContent.Button<tk2dUIItem>(SendPoint, window);
+        Scenes.Message(sendButton, popup, "SendButtonPressed");
         GameContent.Set(popup, "sendButton", sendButton.transform);
         GameContent.Button<PopupCloseButton>(ClosePoint, window);
     }

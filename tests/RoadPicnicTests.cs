@@ -165,7 +165,13 @@ public class RoadPicnicTests : IDisposable
     [Fact]
     public void ACharacterOpenForAdsDroppedOnTheCarAsksForItsAdAndTheWatchedVideoTakesItToTheRoad()
     {
-        Scenes.Popup<PopupFullVersionWithAds>(PopupId.OpenForAds, (popup, window) => GameContent.Fill(popup));
+        var watchButtonPoint = new Vector2(0, -100);
+        Scenes.Popup<PopupFullVersionWithAds>(PopupId.OpenForAds, (popup, window) =>
+        {
+            var watchButton = GameContent.Button<tk2dUIItem>(watchButtonPoint, window);
+            Scenes.Message(watchButton, popup, "ShowRewardedVideoAds");
+            GameContent.Fill(popup, null, "adsPulseButton", watchButton.transform);
+        });
         var game = StartRoad(false);
         var sazhik = CharacterConfig.Config.Find(config => config.Character == CharacterID.Sazhik);
         Scenes.Drag(SazhikPoint, CarPoint);
@@ -174,8 +180,8 @@ public class RoadPicnicTests : IDisposable
         Assert.Equal(CharacterID.None, GameController.SelectedCharacter);
         Assert.Equal(SazhikPoint, (Vector2)((List<RoadCharacter>)GameContent.Get(game, "characters"))[1].transform.position);
 
-        // The popup's watch button (its inspector message) shows the rewarded video; the stand-in rewards and closes it.
-        Message(UnityEngine.Object.FindObjectOfType<PopupFullVersionWithAds>(), "ShowRewardedVideoAds");
+        // The popup's watch button shows the rewarded video; the stand-in rewards and closes it.
+        Player.Tap(watchButtonPoint);
         Player.RunSeconds(1.5f);
         Assert.True(sazhik.Opened);
         Assert.Equal(new[] { PopupId.OpenForAds }, _closed);
@@ -312,7 +318,7 @@ public class RoadPicnicTests : IDisposable
         return game;
     }
 
-    /// <summary>Calls a method that the scene's content calls by name (an animation clip's event, a button's message).</summary>
+    /// <summary>Calls a method that the scene's content calls by name (an animation clip's event).</summary>
     private static void Message(object target, string method)
     {
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);

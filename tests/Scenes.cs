@@ -65,6 +65,14 @@ public static class Scenes
         });
     }
 
+    /// <summary>The button's click message, as the prefab wires its tk2dUIItem: the method sent to the target's object.</summary>
+    public static void Message(Component button, Component target, string method)
+    {
+        var item = button.GetComponent<tk2dUIItem>();
+        item.sendMessageTarget = target.gameObject;
+        item.SendMessageOnClickMethodName = method;
+    }
+
     /// <summary>The scene's main camera, ten units in front of the content.</summary>
     public static void MainCamera()
     {

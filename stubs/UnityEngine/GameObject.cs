@@ -41,6 +41,15 @@ namespace UnityEngine
 
         public bool CompareTag(string value) => tag == value;
 
+        /// <summary>Calls the named method, private ones included, on each behaviour of the object; one that takes an argument is given the value.</summary>
+        public void SendMessage(string methodName, object value)
+        {
+            foreach (var behaviour in _components.OfType<MonoBehaviour>().ToList())
+            {
+                Engine.Send(behaviour, methodName, Engine.FindMethod(behaviour.GetType(), methodName, 1) != null ? new[] { value } : new object[0]);
+            }
+        }
+
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type componentType)

@@ -1,4 +1,5 @@
-// Stand-in for 2D Toolkit: a UI item that raises press, release and click events (driven by tk2dUIManager).
+// Stand-in for 2D Toolkit: a UI item that raises press, release and click events (driven by tk2dUIManager) and sends
+// the click message that the prefab wires (target object and method name).
 using System;
 using UnityEngine;
 
@@ -12,6 +13,10 @@ public class tk2dUIItem : MonoBehaviour
     public event Action<tk2dUIItem> OnUpUIItem;
     public event Action<tk2dUIItem> OnClickUIItem;
     public event Action<tk2dUIItem> OnReleaseUIItem;
+
+    // The prefab's wiring: a click sends this method name to the target object, given the item.
+    public GameObject sendMessageTarget;
+    public string SendMessageOnClickMethodName = "";
 
     private void OnEnable()
     {
@@ -40,6 +45,10 @@ public class tk2dUIItem : MonoBehaviour
         {
             OnClick?.Invoke();
             OnClickUIItem?.Invoke(this);
+            if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnClickMethodName))
+            {
+                sendMessageTarget.SendMessage(SendMessageOnClickMethodName, this);
+            }
         }
         OnRelease?.Invoke();
         OnReleaseUIItem?.Invoke(this);

@@ -77,14 +77,17 @@ public class tk2dUIManager : MonoBehaviour
         }
     }
 
-    // The enabled item on an active object whose collider holds the pointer, the nearest to the camera (lowest z) first.
+    // The item of the nearest collider under the pointer (lowest z first), if it is enabled; a collider without an item takes the press and presses nothing.
     private static tk2dUIItem ItemUnderPointer()
     {
         Vector3 pointer = Input.mousePosition;
         var ray = new Ray(new Vector3(pointer.x, pointer.y, -100000f), Vector3.forward);
-        return Physics.RaycastAll(ray, Mathf.Infinity, ~0)
-            .OrderBy(hit => hit.distance)
-            .Select(hit => hit.collider.GetComponent<tk2dUIItem>())
-            .FirstOrDefault(item => item != null && item.enabled && item.gameObject.activeInHierarchy);
+        RaycastHit hit;
+        if (!Physics.Raycast(ray, out hit, Mathf.Infinity, ~0))
+        {
+            return null;
+        }
+        var item = hit.collider.GetComponent<tk2dUIItem>();
+        return item != null && item.enabled ? item : null;
     }
 }
