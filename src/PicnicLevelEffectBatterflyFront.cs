@@ -22,7 +22,7 @@ public class PicnicLevelEffectBatterflyFront : MonoBehaviour
     {
         if (butterflies.Where(a => a.IsShown).Count() < 2)
         {
-            lastBatterfly = butterflies.Where(a => !a.IsShown || a != lastBatterfly).ToList().GetRandomItem();
+            lastBatterfly = butterflies.Where(a => !a.IsShown && a != lastBatterfly).ToList().GetRandomItem();
             lastBatterfly.MovementOnPicnicFront();
         }
     }

@@ -296,6 +296,28 @@ public class GamesTests : IDisposable
     }
 
     [Fact]
+    public void Batterfly_AButterflyInFlightIsNotSentOffAgainUntilItsFlightEnds()
+    {
+        // A seeded minute in which the last butterfly sent off ends its flight while the one before still flies.
+        UnityEngine.Random.InitState(16);
+        List<BatterflyBatterfly> butterflies = null;
+        Play(LevelId.GameBatterfly, root =>
+        {
+            butterflies = Enumerable.Range(0, 3).Select(i => Add<BatterflyBatterfly>(root)).ToList();
+            Controller<BatterflyGameController>(root, "butterflies", butterflies);
+        });
+
+        // Left alone, a butterfly shown in one frame is in the next a step further on its way, never back at the edge.
+        var was = butterflies.ToDictionary(b => b, b => (Vector3?)null);
+        Assert.False(Player.RunUntil(() => butterflies.Any(b =>
+        {
+            var jumped = b.IsShown && was[b] is Vector3 p && Vector3.Distance(b.transform.position, p) > 1f;
+            was[b] = b.IsShown ? b.transform.position : (Vector3?)null;
+            return jumped;
+        }), 3600));
+    }
+
+    [Fact]
     public void Caterpillar_TenTapsOnCocoonsAndCaterpillarsReleaseButterfliesToTheWin()
     {
         PopupWin.LevelToReturn = LevelId.Picnic;

@@ -144,7 +144,7 @@ namespace Games.Batterfly
             // nothing.
             if (butterflies.Where(a => a.IsShown).Count() < 2)
             {
-                lastBatterfly = butterflies.Where(a => !a.IsShown || a != lastBatterfly).ToList().GetRandomItem();
+                lastBatterfly = butterflies.Where(a => !a.IsShown && a != lastBatterfly).ToList().GetRandomItem();
                 lastBatterfly.Movement();
             }
         }
