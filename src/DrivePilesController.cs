@@ -158,7 +158,6 @@ public class DrivePilesController : MonoBehaviour
         if (_kompotIsComplete && _korjIsComplete)
         {
             _debugService.Log("WIN", Color.green);
-            PicnicController.WinLevel(LevelId.GameTent);
             Invoke(nameof(CatsDanceYield), .6f);
         }
     }

@@ -463,10 +463,10 @@ public class GamesTests : IDisposable
         }
         Assert.True(Player.RunUntil(() => game.State == BaseGameState.Ended, 300));
 
-        // The win is recorded twice (by the piles and by the tent's end), so the end event counts both.
-        AssertWon(game, LevelId.Picnic, "start_L_5", "Time_to_finish_L_7={0}");
+        // The win is counted once, so the end event is at the level of every other game's.
+        AssertWon(game, LevelId.Picnic, "start_L_5", "Time_to_finish_L_6={0}");
         Assert.Equal("0", progress.text);
-        Assert.Equal(2, PicnicController.WinLevelsCount);
+        Assert.Equal(1, PicnicController.WinLevelsCount);
         Assert.False(new SerializedPrefsBool("Gameplay.SpawnTentGame", true).Value);
     }
 }

@@ -166,8 +166,8 @@ namespace Games.Picnic
 
         public static void WinLevel(LevelId levelID)
         {
-            // This does not check for duplicates, so a level won twice is counted twice in
-            // WinLevelsCount.
+            // Each game calls this once, as its win ends the game (the Tent in EndGameTent). There
+            // is no check for duplicates: every call counts in WinLevelsCount.
             winLevels.Add(levelID);
         }
 
