@@ -296,6 +296,28 @@ public class GamesTests : IDisposable
     }
 
     [Fact]
+    public void Batterfly_AButterflyInFlightIsNotSentOffAgainUntilItsFlightEnds()
+    {
+        // A seeded minute in which the last butterfly sent off ends its flight while the one before still flies.
+        UnityEngine.Random.InitState(16);
+        List<BatterflyBatterfly> butterflies = null;
+        Play(LevelId.GameBatterfly, root =>
+        {
+            butterflies = Enumerable.Range(0, 3).Select(i => Add<BatterflyBatterfly>(root)).ToList();
+            Controller<BatterflyGameController>(root, "butterflies", butterflies);
+        });
+
+        // Left alone, a butterfly shown in one frame is in the next a step further on its way, never back at the edge.
+        var was = butterflies.ToDictionary(b => b, b => (Vector3?)null);
+        Assert.False(Player.RunUntil(() => butterflies.Any(b =>
+        {
+            var jumped = b.IsShown && was[b] is Vector3 p && Vector3.Distance(b.transform.position, p) > 1f;
+            was[b] = b.IsShown ? b.transform.position : (Vector3?)null;
+            return jumped;
+        }), 3600));
+    }
+
+    [Fact]
     public void Caterpillar_TenTapsOnCocoonsAndCaterpillarsReleaseButterfliesToTheWin()
     {
         PopupWin.LevelToReturn = LevelId.Picnic;
@@ -441,10 +463,10 @@ public class GamesTests : IDisposable
         }
         Assert.True(Player.RunUntil(() => game.State == BaseGameState.Ended, 300));
 
-        // The win is recorded twice (by the piles and by the tent's end), so the end event counts both.
-        AssertWon(game, LevelId.Picnic, "start_L_5", "Time_to_finish_L_7={0}");
+        // The win is counted once, so the end event is at the level of every other game's.
+        AssertWon(game, LevelId.Picnic, "start_L_5", "Time_to_finish_L_6={0}");
         Assert.Equal("0", progress.text);
-        Assert.Equal(2, PicnicController.WinLevelsCount);
+        Assert.Equal(1, PicnicController.WinLevelsCount);
         Assert.False(new SerializedPrefsBool("Gameplay.SpawnTentGame", true).Value);
     }
 }
