@@ -1,10 +1,35 @@
-// Stand-in for DOTween (DG.Tweening): Tween with its timeline (delay, loops, callbacks, kill), Tweener, Sequence and the eases.
+// Stand-in for DOTween (DG.Tweening): the operations on a tween (TweenExtensions), Tween with its timeline (delay, loops, callbacks, kill), Tweener, Sequence and the eases.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 namespace DG.Tweening
 {
+    // The operations on a tween; on a null tween they do nothing.
+    public static class TweenExtensions
+    {
+        // Tweens play from their creation on.
+        public static Tween Play(this Tween tween)
+        {
+            return tween;
+        }
+
+        public static bool IsPlaying(this Tween tween)
+        {
+            return tween != null && tween.active && !tween.completed;
+        }
+
+        public static float Duration(this Tween tween)
+        {
+            return tween == null ? 0f : tween.FullDuration;
+        }
+
+        public static void Kill(this Tween tween, bool complete = false)
+        {
+            tween?.Kill(complete);
+        }
+    }
+
     public abstract class Tween
     {
         public float timeScale = 1f;
@@ -46,7 +71,7 @@ namespace DG.Tweening
         {
             if (TargetGone)
             {
-                Kill();
+                Kill(false);
                 return;
             }
             deltaTime *= timeScale;
@@ -73,7 +98,7 @@ namespace DG.Tweening
                 }
                 finally
                 {
-                    Kill();
+                    Kill(false);
                 }
             }
         }
@@ -93,23 +118,8 @@ namespace DG.Tweening
             }
         }
 
-        // Tweens play from their creation on.
-        public Tween Play()
-        {
-            return this;
-        }
-
-        public bool IsPlaying()
-        {
-            return active && !completed;
-        }
-
-        public float Duration()
-        {
-            return FullDuration;
-        }
-
-        public void Kill(bool complete = false)
+        // Kills a tween that no sequence holds, after playing it to its end when complete is set.
+        internal void Kill(bool complete)
         {
             if (!active || parent != null)
             {
