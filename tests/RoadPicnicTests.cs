@@ -7,7 +7,6 @@ using Games.Picnic;
 using Games.Road;
 using UnityEngine;
 using Xunit;
-using Zenject;
 
 public class RoadPicnicTests : IDisposable
 {
@@ -21,6 +20,7 @@ public class RoadPicnicTests : IDisposable
     private static readonly Vector2 BasketPoint = new Vector2(-10f, 0f);
     private static readonly Vector2 TableClothPoint = new Vector2(-5f, 5f);
     private static readonly Vector2 GuestPoint = new Vector2(5f, 5f);
+    private static readonly Vector2 OtherGuestPoint = new Vector2(15f, 5f);
     private static readonly Vector2 BerriesButtonPoint = new Vector2(10f, 10f);
     private static readonly Vector2 RawPoint = new Vector2(-5f, -8f);
     private static readonly Vector2 FirePoint = new Vector2(0f, -8f);
@@ -233,8 +233,9 @@ public class RoadPicnicTests : IDisposable
         Scenes.Popup<PopupWin>(PopupId.MiniGameWin);
         Scenes.Load(LevelId.Picnic);
         var game = PicnicController.Instance;
-        var guest = ((List<PicnicAbstractCharacter>)GameContent.Get(game, "guests")).Single();
-        // No character chosen on the road: Sazhik comes, and wishes for the basement's tomato.
+        var guest = ((List<PicnicAbstractCharacter>)GameContent.Get(game, "guests")).Single(character => character.gameObject.activeSelf);
+        // No character chosen on the road: Sazhik comes (Shurup stays away), and wishes for the basement's tomato.
+        Assert.Equal(CharacterID.Sazhik, guest.Character);
         Assert.Equal(CharacterID.Sazhik, GameController.SelectedCharacter);
         Assert.Equal(ProductId.tomato, guest.ProductWish);
 
@@ -263,6 +264,7 @@ public class RoadPicnicTests : IDisposable
         Player.RunSeconds(2f);
 
         Assert.Equal(BaseGameState.Ended, PicnicController.Instance.State);
+        Assert.True(UnityEngine.Object.FindObjectOfType<PicnicLevelEffect>().gameObject.activeSelf);
         Assert.Equal(1, GameController.CompletedGameCycles.Value);
         Assert.True(GameController.UnlockNewProduct);
         Assert.Equal(CharacterID.Sazhik, GameController.LastPlayedCharacter);
@@ -394,7 +396,7 @@ public class RoadPicnicTests : IDisposable
         }).GetComponent<T>();
     }
 
-    /// <summary>Picnic: Sazhik as the guest, the basket, the tomato's prefab, the berries' button and their cooking (raw, fried, on the plaid).</summary>
+    /// <summary>Picnic: Sazhik and Shurup as the guests, the basket, the tomato's prefab, the berries' button and their cooking (raw, fried, on the plaid).</summary>
     private static void BuildPicnic()
     {
         var tomato = Player.Prefab(null, root =>
@@ -408,37 +410,28 @@ public class RoadPicnicTests : IDisposable
             Scenes.MainCamera();
             var root = new GameObject("Picnic").transform;
             var game = root.gameObject.AddComponent<PicnicController>();
-            var guest = At<PicnicCharacterSazhik>(root, GuestPoint, true);
-            GameContent.Fill(guest, null, "character", CharacterID.Sazhik, "boxCollider", guest.GetComponent<BoxCollider>(),
-                "_mouthPath", new List<Transform> { GameContent.Child(guest.transform, "Mouth").transform });
+            var guests = new List<PicnicAbstractCharacter> { At<PicnicCharacterSazhik>(root, GuestPoint, true), At<PicnicCharacterShurup>(root, OtherGuestPoint, true) };
+            guests.ForEach(guest => GameContent.Fill(guest, null, "character", guest is PicnicCharacterSazhik ? CharacterID.Sazhik : CharacterID.Shurup,
+                "_mouthPath", new List<Transform> { GameContent.Child(guest.transform, "Mouth").transform }));
             var basket = GameContent.Button<PicnicBasket>(BasketPoint, root);
             GameContent.Fill(basket, null, "boxCollider", basket.GetComponent<BoxCollider>());
             var berriesButton = GameContent.Fill(GameContent.Button<LevelChangerButton>(BerriesButtonPoint, root), null, "_levelId", LevelId.GameBerries);
 
             var onPlaid = GameContent.Fill(GameContent.Child(root, "BerriesOnPlaid").AddComponent<PicnicProductFriedOnPlaid>(), null, "levelID", LevelId.GameBerries);
+            var effect = GameContent.Fill(GameContent.Child(root, "BerriesEffect").AddComponent<PicnicLevelEffect>(), null, "_levelID", LevelId.GameBerries);
+            effect.gameObject.SetActive(false);
             var fried = GameContent.Fill(GameContent.Button<PicnicProductFried>(FriedPoint, root), null, "nextStatement", onPlaid);
             var raw = GameContent.Fill(GameContent.Button<PicnicProductOnPlaid>(RawPoint, root), null, "_productID", LevelId.GameBerries, "nextState", fried);
             raw.gameObject.SetActive(false);
             GameContent.Fill(At<PicnicFireplace>(root, FirePoint, true));
             GameContent.Fill(At<PicnicPlaid>(root, PlaidPoint, true));
-            GameObject.Find("SceneContext").AddComponent<PicnicBindings>().CookObjects.Add(raw);
+            GameContent.Fill(GameObject.Find("SceneContext").AddComponent<PicnicInstaller>(), null,
+                "_levelEffects", new List<PicnicLevelEffect> { effect }, "_cookObjects", new List<PicnicProductOnPlaid> { raw });
 
-            GameContent.Fill(game, null, "guests", new List<PicnicAbstractCharacter> { guest }, "allcharacters", new List<PicnicAbstractCharacter> { guest },
+            GameContent.Fill(game, null, "guests", guests, "allcharacters", guests.ToList(),
                 "productPrefabs", new List<PicnicProduct> { tomato }, "_levelsButtons", new List<LevelChangerButton> { berriesButton },
                 "basket", basket, "_bgMusicController", GameContent.Child(root, "Music").AddComponent<BGMusicController>());
             ((List<Transform>)GameContent.Get(game, "onTableClothProductPivots"))[0].position = TableClothPoint;
         });
-    }
-
-    /// <summary>The Picnic scene's bindings of its level effects (none here) and cook objects.</summary>
-    private class PicnicBindings : MonoInstaller
-    {
-        public readonly List<IPicnicLevelCookObject> CookObjects = new List<IPicnicLevelCookObject>();
-
-        public override void InstallBindings()
-        {
-            Container.Bind<List<IPicnicLevelEffectObject>>().FromInstance(new List<IPicnicLevelEffectObject>());
-            Container.Bind<List<IPicnicLevelCookObject>>().FromInstance(CookObjects);
-        }
     }
 }
