@@ -8,28 +8,33 @@ using System.Reflection;
 using InAppPurchasing;
 using Logo.DefaultScreens;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Zenject;
 
 public static class GameContent
 {
-    /// <summary>A fresh engine with the project context, Logo and MainMenu registered.</summary>
+    /// <summary>A fresh engine with the project context, Logo and MainMenu registered, and the store's prices.</summary>
     public static void Build(bool debugBuild = false)
     {
         Player.Reset(false);
         Project(debugBuild);
         StartScenes();
+        StoreStandIn.Reset();
+        StoreStandIn.Prices["com.torravo.catspicnic.unlockall"] = new ProductMetadata("$2.99", 2.99m, "USD");
     }
 
-    /// <summary>The scenes of the start: Logo (its controller and LogoLoadMainMenu) and MainMenu (its controller, play, settings and full-version buttons).</summary>
+    /// <summary>The scenes of the start: Logo (its controller and LogoLoadMainMenu) and MainMenu (its controller, play, settings and full-version buttons), each with its LocalizationController.</summary>
     public static void StartScenes()
     {
         Scene(LevelId.Logo, () =>
         {
+            new GameObject("LocalizationController").AddComponent<LocalizationController>();
             var logo = Fill(new GameObject("Logo").AddComponent<LogoController>(), null, "_screens", new List<GameObject> { new GameObject("LogoScreen") });
             Set(new GameObject("LogoLoadMainMenu").AddComponent<LogoLoadMainMenu>(), "_logoController", logo);
         });
         Scene(LevelId.MainMenu, () =>
         {
+            new GameObject("LocalizationController").AddComponent<LocalizationController>();
             var characters = new List<PicnicAbstractCharacter> { Fill(new GameObject("Mama").AddComponent<PicnicCharacterMama>()) };
             Fill(new GameObject("MainMenuController").AddComponent<MainMenuController>(), null, "_chars", characters);
             Fill(Button<LevelChangerButton>(new Vector2(0, -300)), null, "_levelId", LevelId.GameRoad);
@@ -57,7 +62,12 @@ public static class GameContent
             Fill(screen.AddComponent<LoadScreenRandomImage>(), screen.transform, "variants", new List<string> { "loadscreen_1", "loadscreen_2" });
             Set(root.AddComponent<LoadscreenManager>(), "_screen", screen);
         });
-        var connectionToStore = Player.Prefab(null, root => Fill(root.AddComponent<InAppController>(), root.transform));
+        var connectionToStore = Player.Prefab(null, root =>
+        {
+            var screen = Child(root.transform, "Screen");
+            screen.SetActive(false);
+            Fill(root.AddComponent<InAppController>(), root.transform, "_connectionToStoreScreen", screen);
+        });
         Player.Prefab("ProjectContext", root => Fill(root.AddComponent<GlobalInstaller>(), root.transform,
             "_popupCameraPrefab", popupCamera, "_loadScreenPrefab", loadScreen, "_connectionToStoreScreenPrefab", connectionToStore));
     }

@@ -29,6 +29,7 @@ public class PurchaseTests : IDisposable
     private DiContainer StartProject(bool clearPrefs = true)
     {
         Scenes.Start(clearPrefs);
+        StoreStandIn.Prices[UnlockAllId] = new ProductMetadata("299,00 ₽", 299m, "RUB");
         _connectionToStoreScreen = (GameObject)GameContent.Get(Scenes.Container.Resolve<InAppController>(), "_connectionToStoreScreen");
         return Scenes.Container;
     }
@@ -73,6 +74,7 @@ public class PurchaseTests : IDisposable
         controller.OnPurchaseSuccesses += purchased.Add;
         var screenShown = new List<bool>();
         controller.Store.OnConnectionStateChange += state => screenShown.Add(_connectionToStoreScreen.activeSelf);
+        Assert.False(_connectionToStoreScreen.activeSelf);
 
         Player.Tap(BuyButtonPoint);
         Player.RunFrames(2);
@@ -83,7 +85,7 @@ public class PurchaseTests : IDisposable
         Assert.False(container.Resolve<IContentService>().IsUnlockAll);
         Assert.True(_fullVersionButton.activeSelf);
         Assert.True(_fullVersionElement.activeSelf);
-        Assert.NotEqual("Bought", _priceLabel.text);
+        Assert.Equal("299 ₽", _priceLabel.text);
         Assert.False(Character(CharacterID.Noodle).Opened);
     }
 

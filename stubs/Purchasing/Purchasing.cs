@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): a billing stand-in that answers every purchase unpaid unless a test set StoreStandIn.ApprovePurchases.
+// Stand-in for Unity IAP (UnityEngine.Purchasing): a billing stand-in that answers with the prices the host set (StoreStandIn.Prices) and every purchase unpaid unless a test set StoreStandIn.ApprovePurchases.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -83,23 +83,32 @@ namespace UnityEngine.Purchasing
         public ProductType type { get; }
     }
 
-    // The stand-in has no price list: the game keeps its own prices.
+    // A product's price as the store answers it, localized for the store's country.
     public class ProductMetadata
     {
-        public string localizedPriceString { get; } = string.Empty;
+        public ProductMetadata(string localizedPriceString, decimal localizedPrice, string isoCurrencyCode)
+        {
+            this.localizedPriceString = localizedPriceString;
+            this.localizedPrice = localizedPrice;
+            this.isoCurrencyCode = isoCurrencyCode;
+        }
+
+        public string localizedPriceString { get; }
         public decimal localizedPrice { get; }
-        public string isoCurrencyCode { get; } = string.Empty;
+        public string isoCurrencyCode { get; }
     }
 
     public class Product
     {
+        // Its price is the one the store holds (StoreStandIn.Prices), or empty when the store holds none.
         internal Product(ProductDefinition definition)
         {
             this.definition = definition;
+            metadata = StoreStandIn.Prices.TryGetValue(definition.id, out var price) ? price : new ProductMetadata(string.Empty, 0m, string.Empty);
         }
 
         public ProductDefinition definition { get; }
-        public ProductMetadata metadata { get; } = new ProductMetadata();
+        public ProductMetadata metadata { get; }
         public string receipt { get; internal set; }
         public bool hasReceipt => !string.IsNullOrEmpty(receipt);
     }
@@ -187,7 +196,7 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        // Answers at once: initialized with the configured products, or failed when there are none.
+        // Answers at once: initialized with the configured products at the store's prices, or failed when there are none.
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             if (builder.products.Count == 0)
