@@ -2,6 +2,7 @@
 // the main menu stands. `dotnet run --project example -- debug` starts a development build (with the CheatPanel).
 using System;
 using System.Linq;
+using Advertisment;
 using AppodealAds.Unity.Api;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -20,6 +21,7 @@ public static class Program
         Console.WriteLine("Main menu: " + (UnityEngine.Object.FindObjectOfType<MainMenuController>() != null ? "started" : "missing"));
         Console.WriteLine("Bottom banner shown: " + Appodeal.IsBannerShown);
         Console.WriteLine("Interstitials shown (none on the first arrival): " + Appodeal.ShownAds.Count(ad => ad.AdType == Appodeal.INTERSTITIAL));
+        Console.WriteLine("Ads consent asked: " + (UnityEngine.Object.FindObjectOfType<AppodealConsentPopupManagerCrutch>() != null));
         Console.WriteLine("CheatPanel: " + (UnityEngine.Object.FindObjectOfType<CheatPanel>() != null ? "present" : "none"));
         Console.WriteLine("Errors: " + Player.Exceptions.Count);
         return menu && Player.Exceptions.Count == 0 ? 0 : 1;

@@ -15,7 +15,12 @@ public class RateButton : AbstractButton
 		Debug.Log("rate button pressed");
 		// Rating starts only after the connection check passes. Otherwise the lost-internet
 		// message is shown.
-		_internetConnection.CheckConnection(() => _rateController.RateNow(), null, LostInternetMessage.transition);
+		// The settings popup is then left after a rate: MainMenuController shows no interstitial on its close.
+		_internetConnection.CheckConnection(() =>
+		{
+			PlayerPrefs.SetInt("EscFromSettingsWithRate", 1);
+			_rateController.RateNow();
+		}, null, LostInternetMessage.transition);
 	}
 
 	protected override void OnEnable()

@@ -8,6 +8,7 @@ using Games.Road;
 using InAppPurchasing;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class AdsTests : IDisposable
@@ -16,7 +17,10 @@ public class AdsTests : IDisposable
     private static readonly Vector2 PlayButtonPoint = new Vector2(0, -300);
     private static readonly Vector2 SettingsButtonPoint = new Vector2(800, 400);
     private static readonly Vector2 PopupButtonPoint = new Vector2(0, -100);
-    private static readonly Vector2 SecondPopupButtonPoint = new Vector2(200, -100);
+    private static readonly Vector2 ConsentAgreePoint = new Vector2(-200, -200);
+    private static readonly Vector2 ConsentDisagreePoint = new Vector2(200, -200);
+    private static readonly Vector2 ConsentClosePoint = new Vector2(0, -200);
+    private static readonly Vector2 RateButtonPoint = new Vector2(-300, -300);
 
     /// <summary>The start's content (GlobalInstaller with its prefabs, the Logo and MainMenu scenes), and a game with its exit button.</summary>
     public AdsTests()
@@ -91,25 +95,30 @@ public class AdsTests : IDisposable
     }
 
     [Fact]
-    public void ClosingSettingsShowsAnInterstitialUnlessEscFromSettingsWithRateIsSet()
+    public void ClosingSettingsShowsAnInterstitialUnlessItsRateButtonWasTapped()
     {
         Scenes.Popup<PopupSettings>(PopupId.Settings, (popup, window) =>
         {
             GameContent.Set(popup, "authors4x3", GameContent.Child(window, "Authors4x3").transform);
             GameContent.Set(popup, "authors16x9", GameContent.Child(window, "Authors16x9").transform);
+            GameContent.Button<RateButton>(RateButtonPoint, window);
         });
         Scenes.Load(LevelId.MainMenu);
 
-        foreach (var escWithRate in new[] { 0, 1, 0 })
+        foreach (var rate in new[] { false, true, false })
         {
-            PlayerPrefs.SetInt("EscFromSettingsWithRate", escWithRate);
             Player.Tap(SettingsButtonPoint);
             Player.RunSeconds(0.5f);
+            if (rate)
+            {
+                Player.Tap(RateButtonPoint);
+            }
             Player.PressKey(KeyCode.Escape);
             Player.RunSeconds(0.5f);
         }
 
         Assert.Equal(new[] { Appodeal.BANNER_BOTTOM, Appodeal.INTERSTITIAL, Appodeal.INTERSTITIAL }, ShownTypes);
+        Assert.Equal(new[] { ServicesIds.VotingURL }, Player.OpenedUrls);
         Assert.Equal(0, PlayerPrefs.GetInt("EscFromSettingsWithRate"));
     }
 
@@ -155,7 +164,7 @@ public class AdsTests : IDisposable
         Scenes.Popup<PopupFullVersionWithAds>(PopupId.OpenForAds, (popup, window) =>
         {
             var adsButton = GameContent.Button<tk2dUIItem>(PopupButtonPoint, window);
-            Scenes.Message(adsButton, popup, "ShowRewardedVideoAds");
+            GameContent.Message(adsButton, popup, "ShowRewardedVideoAds");
             GameContent.Set(popup, "adsPulseButton", adsButton.transform);
             GameContent.Set(popup, "disabledButton", GameContent.Child(window, "Disabled").transform);
         });
@@ -211,49 +220,35 @@ public class AdsTests : IDisposable
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void TheConsentScreenAnswerReachesTheCallbacksAndTheSdk(bool agree)
+    public void AFirstStartAsksForTheConsentUntilTheScreenIsAnsweredAndALaterStartAsksNoMore(bool agree)
     {
-        Scenes.Popup<AppodealConsentPopupManagerCrutch>(PopupId.AppodealAskForConsent, (popup, window) =>
-        {
-            // The start page's agree and disagree buttons; each answer's page has its close button.
-            foreach (var page in new[] { "_startPageObjs", "_agreePageObjs", "_disagreePageObjs" })
-            {
-                var pageObject = GameContent.Child(window, page);
-                if (page == "_startPageObjs")
-                {
-                    Scenes.Message(GameContent.Button<tk2dUIItem>(PopupButtonPoint, pageObject.transform), popup, "AgreeButtonClick");
-                    Scenes.Message(GameContent.Button<tk2dUIItem>(SecondPopupButtonPoint, pageObject.transform), popup, "DisagreeButtonClick");
-                }
-                else
-                {
-                    Scenes.Message(GameContent.Button<tk2dUIItem>(PopupButtonPoint, pageObject.transform), popup, "ClosePopup");
-                }
-                pageObject.SetActive(page == "_startPageObjs");
-                GameContent.Set(popup, page, new List<GameObject> { pageObject });
-            }
-        });
-        var askForConsent = Resolve<IAskForConsent>();
-        var answers = new List<bool>();
-        askForConsent.OnConsentAnswer += answers.Add;
-        Assert.True(askForConsent.IsAskingNeeded());
-        // The ads started with the project, before any answer.
+        PlayerPrefs.DeleteAll();
+        SceneManager.LoadScene(LevelId.Logo.ToString());
+        Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "MainMenu", 3000));
+        Player.RunSeconds(0.5f);
+        // The ads started before the answer; the screen, asked at the Logo, stands again in the menu.
         Assert.True(Appodeal.IsInitialized);
         Assert.False(Appodeal.HasConsent);
-
-        askForConsent.Ask();
-        Player.RunSeconds(0.5f);
         var screen = UnityEngine.Object.FindObjectOfType<AppodealConsentPopupManagerCrutch>();
-        Player.Tap(agree ? PopupButtonPoint : SecondPopupButtonPoint);
+        Assert.NotNull(screen);
 
-        Assert.False(screen.transform.Find("Window/_startPageObjs").gameObject.activeSelf);
-        Assert.True(screen.transform.Find(agree ? "Window/_agreePageObjs" : "Window/_disagreePageObjs").gameObject.activeSelf);
-        Player.Tap(PopupButtonPoint);
+        Player.Tap(agree ? ConsentAgreePoint : ConsentDisagreePoint);
+        Assert.False(screen.transform.Find("_startPageObjs").gameObject.activeSelf);
+        Assert.True(screen.transform.Find(agree ? "_agreePageObjs" : "_disagreePageObjs").gameObject.activeSelf);
+        Player.Tap(ConsentClosePoint);
         Player.RunSeconds(0.5f);
 
-        Assert.Equal(new[] { agree }, answers);
         Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
-        Assert.False(askForConsent.IsAskingNeeded());
+        Assert.Equal(agree, Appodeal.HasConsent);
+        Scenes.Load(LevelId.GameBerries);
+        Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
 
+        Scenes.Start(false);
+        GameContent.StartScenes();
+        SceneManager.LoadScene(LevelId.Logo.ToString());
+        Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "MainMenu", 3000));
+        Player.RunSeconds(0.5f);
+        Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
         Assert.Equal(agree, Appodeal.HasConsent);
     }
 }

@@ -34,7 +34,7 @@ public class PopupTests : IDisposable
     // The confirm-exit prefab: its yes button's click sends LoadMainScene to the popup.
     private static void ConfirmExitPopup()
     {
-        Scenes.Popup<PopupConfirmExit>(PopupId.ConfirmExit, (popup, window) => Scenes.Message(GameContent.Button<tk2dUIItem>(YesButtonPoint, window), popup, "LoadMainScene"));
+        Scenes.Popup<PopupConfirmExit>(PopupId.ConfirmExit, (popup, window) => GameContent.Message(GameContent.Button<tk2dUIItem>(YesButtonPoint, window), popup, "LoadMainScene"));
     }
 
     [Fact]
@@ -73,7 +73,7 @@ public class PopupTests : IDisposable
             GameContent.Set(popup, "authors16x9", GameContent.Child(popup.transform, "Authors16x9").transform);
             var urlButton = GameContent.Button<OpenURLButton>(YesButtonPoint, window);
             GameContent.Set(urlButton, "url", "https://example.com/privacy");
-            Scenes.Message(urlButton, urlButton, "OpenURL");
+            GameContent.Message(urlButton, urlButton, "OpenURL");
         });
 
         Player.Tap(settingsButtonPoint);

@@ -37,7 +37,7 @@ public class PushTests : IDisposable
             GameContent.Set(yesButton.gameObject.AddComponent<PopupReportPush>(), "_state", true);
             var noButton = GameContent.Button<PopupCloseButton>(NoPoint, window);
             GameContent.Set(noButton.gameObject.AddComponent<PopupReportPush>(), "_state", false);
-            Scenes.Message(noButton, popup, "NoButtonPressed");
+            GameContent.Message(noButton, popup, "NoButtonPressed");
         });
         Scenes.PopupManager.ShowPopup(PopupId.PushRequest);
         Player.RunSeconds(0.5f);

@@ -62,7 +62,7 @@ public class RateTests : IDisposable
         GameContent.Set(popup, "input", input);
         GameContent.Set(popup, "sendButtonDisabled", GameContent.Child(window, "SendButtonDisabled").transform);
         var sendButton = GameContent.Button<tk2dUIItem>(SendPoint, window);
-        Scenes.Message(sendButton, popup, "SendButtonPressed");
+        GameContent.Message(sendButton, popup, "SendButtonPressed");
         GameContent.Set(popup, "sendButton", sendButton.transform);
         GameContent.Button<PopupCloseButton>(ClosePoint, window);
     }

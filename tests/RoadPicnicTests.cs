@@ -169,7 +169,7 @@ public class RoadPicnicTests : IDisposable
         Scenes.Popup<PopupFullVersionWithAds>(PopupId.OpenForAds, (popup, window) =>
         {
             var watchButton = GameContent.Button<tk2dUIItem>(watchButtonPoint, window);
-            Scenes.Message(watchButton, popup, "ShowRewardedVideoAds");
+            GameContent.Message(watchButton, popup, "ShowRewardedVideoAds");
             GameContent.Fill(popup, null, "adsPulseButton", watchButton.transform);
         });
         var game = StartRoad(false);

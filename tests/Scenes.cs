@@ -16,10 +16,14 @@ public static class Scenes
     public static LevelChanger LevelChanger => Container.Resolve<LevelChanger>();
     public static string ActiveScene => SceneManager.GetActiveScene().name;
 
-    /// <summary>A fresh engine (prefs cleared unless kept) with the game's project context, the SDK records cleared.</summary>
+    /// <summary>A fresh engine (prefs cleared unless kept: the ads consent then answered yes before) with the game's project context, the SDK records cleared.</summary>
     public static void Start(bool clearPrefs = true)
     {
         Player.Reset(clearPrefs);
+        if (clearPrefs)
+        {
+            PlayerPrefs.SetInt("Advertisment.Consent", 1);
+        }
         ClearRecords();
         GameContent.Project();
     }
@@ -63,14 +67,6 @@ public static class Scenes
             }
             build?.Invoke(popup, window);
         });
-    }
-
-    /// <summary>The button's click message, as the prefab wires its tk2dUIItem: the method sent to the target's object.</summary>
-    public static void Message(Component button, Component target, string method)
-    {
-        var item = button.GetComponent<tk2dUIItem>();
-        item.sendMessageTarget = target.gameObject;
-        item.SendMessageOnClickMethodName = method;
     }
 
     /// <summary>The scene's main camera, ten units in front of the content.</summary>

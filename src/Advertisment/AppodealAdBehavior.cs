@@ -1,6 +1,7 @@
 using System;
 using AppodealAds.Unity.Api;
 using AppodealAds.Unity.Common;
+using UnityEngine.SceneManagement;
 
 namespace Advertisment
 {
@@ -36,7 +37,24 @@ namespace Advertisment
             // An answer given later, on the consent screen, reaches the SDK too.
             _askForConsent.OnConsentAnswer += Appodeal.updateConsent;
             Appodeal.initialize(ServicesIds.AppodealApiKey, Consts.AdsType, _askForConsent.ConsentResult);
+            // Until it is answered, the consent screen is asked as each scene stands (a load drops the open popup).
+            if (_askForConsent.IsAskingNeeded())
+            {
+                SceneManager.sceneLoaded += AskForConsentOnSceneLoaded;
+            }
             OnAdvertismentInit?.Invoke();
+        }
+
+        private void AskForConsentOnSceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            if (_askForConsent.IsAskingNeeded())
+            {
+                _askForConsent.Ask();
+            }
+            else
+            {
+                SceneManager.sceneLoaded -= AskForConsentOnSceneLoaded;
+            }
         }
 
         public bool IsAvailable(AdType adType)

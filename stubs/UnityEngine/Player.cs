@@ -174,6 +174,7 @@ namespace UnityEngine
         public static void Reset(bool clearPrefs = true)
         {
             Engine.Clear();
+            SceneManagement.SceneManager.Reset();
             Scenes.Clear();
             PendingLoads.Clear();
             _input.Clear();

@@ -44,6 +44,9 @@ namespace UnityEngine.SceneManagement
             Player.PendingLoads.Add(() => Engine.LoadScene(sceneName, index, Player.Scenes[index].build));
         }
 
+        // A fresh application: no handlers.
+        internal static void Reset() => sceneLoaded = null;
+
         internal static void RaiseLoaded(Scene scene)
         {
             if (sceneLoaded == null) return;
