@@ -217,15 +217,21 @@ public class AdsTests : IDisposable
         Assert.All(Appodeal.ShownAds, ad => Assert.Equal(Appodeal.INTERSTITIAL, ad.AdType));
     }
 
+    /// <summary>The start: the Logo, then the menu standing.</summary>
+    private static void StartToTheMenu()
+    {
+        SceneManager.LoadScene(LevelId.Logo.ToString());
+        Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "MainMenu", 3000));
+        Player.RunSeconds(0.5f);
+    }
+
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
     public void AFirstStartAsksForTheConsentUntilTheScreenIsAnsweredAndALaterStartAsksNoMore(bool agree)
     {
         PlayerPrefs.DeleteAll();
-        SceneManager.LoadScene(LevelId.Logo.ToString());
-        Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "MainMenu", 3000));
-        Player.RunSeconds(0.5f);
+        StartToTheMenu();
         // The ads started before the answer; the screen, asked at the Logo, stands again in the menu.
         Assert.True(Appodeal.IsInitialized);
         Assert.False(Appodeal.HasConsent);
@@ -245,9 +251,7 @@ public class AdsTests : IDisposable
 
         Scenes.Start(false);
         GameContent.StartScenes();
-        SceneManager.LoadScene(LevelId.Logo.ToString());
-        Assert.True(Player.RunUntil(() => Scenes.ActiveScene == "MainMenu", 3000));
-        Player.RunSeconds(0.5f);
+        StartToTheMenu();
         Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
         Assert.Equal(agree, Appodeal.HasConsent);
     }
