@@ -183,6 +183,9 @@ public class GamesTests : IDisposable
             if (offered != null)
             {
                 Scenes.Drag(offered.transform.position, basket.transform.position);
+                // Each drop plays its right or wrong sound once.
+                Assert.Single(Scenes.Container.Resolve<SoundManager>().GetComponents<AudioSource>(), source => source.isPlaying
+                    && source.clip.name == (offered.MushroomID == MushroomID.Eatable ? "gameCommon_rightAction" : "gameCommon_wrongAction"));
                 Assert.True(Player.RunUntil(() => !offered.DragEnabled, 600));
             }
         }

@@ -20,19 +20,10 @@ namespace Games.Mushroom {
         private List<Transform> mushroomPivots;
 
         /// <summary>
-        /// Compare also plays the reaction: only Eatable is accepted, and anything else makes the
-        /// character sad.
+        /// Only Eatable is accepted; the mushroom's RightAction or WrongAction plays the reaction.
         /// </summary>
         public override bool Compare(MushroomID id) {
             bool result = id == MushroomID.Eatable;
-            if (result) {
-                _soundManager.PlaySfx("gameCommon_rightAction");
-                character.StandHappy();
-
-            } else {
-                ActionSoundController.Instance.PlayWrongSound();
-                character.StandSad();
-            }
             return result;
         }
         public void SetupMushroom(MushroomController mushroom) {
