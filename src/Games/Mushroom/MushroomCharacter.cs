@@ -35,7 +35,7 @@ namespace Games.Mushroom {
             _pupils.ForEach((MushroomCharacterPupil a) => {
                 a.LookBase();
             });
-            // StandBase is the only method that sets all three faces.
+            // StandBase and StandSad set all three faces.
             _faceBase.SetAlpha(1, 0.1f);
             _faceHappy.SetAlpha(0, 0.1f);
             _faceSad.SetAlpha(0, 0.1f);
@@ -56,6 +56,7 @@ namespace Games.Mushroom {
 
             _faceSad.SetAlpha(1, 0.0f);
             _faceBase.SetAlpha(0, 0.1f);
+            _faceHappy.SetAlpha(0, 0.1f);
         }
 
         public void LookBook() {
