@@ -36,9 +36,9 @@ namespace Games.Caterpillar
             {
                 lastObj.SetActive(false);
             }
-            // Skipping the previous object changes the look each spawn; with one entry the
-            // filtered list is empty from the second spawn on.
-            lastObj = objs.Where(a => a != lastObj).ToList().GetRandomItem();
+            // Skipping the previous object changes the look each spawn; a single entry is kept
+            // for every spawn.
+            lastObj = objs.Where(a => a != lastObj || objs.Count == 1).ToList().GetRandomItem();
             lastObj.SetActive(true);
 
             Collider.enabled = true;
