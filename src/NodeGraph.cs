@@ -11,8 +11,8 @@ public class NodeGraph : MonoBehaviour
     [SerializeField] private TentGameController _tentGame;
 
     /// <summary>
-    /// Called after a node is filled. It makes the first Empty node in list order Usable, so the
-    /// list order sets the drawing order. With no Empty node left, the shape closes through node 0
+    /// Called after a node is filled. It makes the first InActive node in list order Usable, so the
+    /// list order sets the drawing order. With no InActive node left, the shape closes through node 0
     /// and the next quest starts.
     /// </summary>
     public void Fill()
@@ -24,7 +24,7 @@ public class NodeGraph : MonoBehaviour
         {
             if (Nodes[i].State == NodeState.InActive)
             {
-                // For example, with 5 nodes and index 2 the first Empty one, the bar is at 0.4 and
+                // For example, with 5 nodes and index 2 the first InActive one, the bar is at 0.4 and
                 // the text shows 3.
                 _tentGame.SetProgress(i / (float)Nodes.Count, Nodes.Count - i);
                 Nodes[i].Init(NodeState.Usable);
