@@ -31,6 +31,7 @@ public class CheatPanel : MonoBehaviour
     private bool _popupPanelActive;
     private bool _settingsPanelActive;
     private bool _isPortrait;
+    private bool _inputBlocked;
 
     private const int MAX_ANCHOR_COUNT = 4;
 
@@ -72,9 +73,8 @@ public class CheatPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps at most about 20 lines by dropping one old entry per read, so a burst of logs shrinks
-    /// only one line per read. Throws on an empty list, though the init lines always leave it
-    /// non-empty.
+    /// Keeps at most about 20 lines: each new entry and each read drop the oldest beyond 20. Throws
+    /// on an empty list, though the init lines always leave it non-empty.
     /// </summary>
     public string Log
     {
@@ -98,19 +98,26 @@ public class CheatPanel : MonoBehaviour
 
     /// <summary>
     /// Blocks tk2d input while any full panel is open so taps don't fall through to the game; the
-    /// flag is written only when it changes.
+    /// flag is written only when it changes, and given back only when this panel blocked it, so the
+    /// game's own blocking stays.
     /// </summary>
     private void FixedUpdate()
     {
         if (_consoleActive || _scenePanelActive || _popupPanelActive || _settingsPanelActive)
         {
             if (tk2dUIManager.Instance.InputEnabled)
+            {
                 tk2dUIManager.Instance.InputEnabled = false;
+                _inputBlocked = true;
+            }
         }
         else
         {
-            if (!tk2dUIManager.Instance.InputEnabled)
+            if (_inputBlocked)
+            {
                 tk2dUIManager.Instance.InputEnabled = true;
+                _inputBlocked = false;
+            }
         }
     }
 
@@ -221,6 +228,8 @@ public class CheatPanel : MonoBehaviour
         }
 
         _logList.Add(value);
+        if (_logList.Count > 20)
+            _logList.RemoveAt(0);
     }
 
     void Update()
@@ -296,7 +305,7 @@ public class CheatPanel : MonoBehaviour
 
     private bool IsAnyPanelActive()
     {
-        return _consoleActive || _scenePanelActive || _popupPanelActive;
+        return _consoleActive || _scenePanelActive || _popupPanelActive || _settingsPanelActive;
     }
 
     private void FillIphoneX(GUIStyle boxStyle)

@@ -50,6 +50,27 @@ public class StartTests : IDisposable
     }
 
     [Fact]
+    public void ADebugBuildsCheatPanelLeavesTheInputBlockedWhileAPopupHides()
+    {
+        GameContent.Build(true);
+        PlayerPrefs.SetInt("Advertisment.Consent", 1);
+        Scenes.Popup<PopupSettings>(PopupId.Settings, (popup, window) => GameContent.Fill(popup, window));
+        SceneManager.LoadScene(LevelId.Logo.ToString());
+        Assert.True(Player.RunUntil(() => SceneManager.GetActiveScene().name == LevelId.MainMenu.ToString(), 3000));
+        Player.RunFrames(2);
+        Player.Tap(SettingsButtonPoint);
+        Player.RunSeconds(0.5f);
+
+        Player.PressKey(KeyCode.Escape);
+        Player.RunFrames(3);
+        Assert.False(tk2dUIManager.Instance.InputEnabled);
+        Player.RunSeconds(0.5f);
+        Assert.True(tk2dUIManager.Instance.InputEnabled);
+        Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
     public void TheStartSpeaksTheDeviceLanguageAndALanguageButtonInTheMenuSwitchesIt()
     {
         GameContent.Build();
