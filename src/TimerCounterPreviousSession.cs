@@ -27,11 +27,7 @@ public class TimerCounterPreviousSession : SingletonMonoBehaviour<TimerCounterPr
             {
                 _previousSessionTimePrefs = new SerializedPrefsFloat("Common.PreviousSession");
             }
-            // The stored value only grows, so a shorter session is ignored.
-            if (value > _previousSessionTimePrefs.Value)
-            {
-                _previousSessionTimePrefs.Value = value;
-            }
+            _previousSessionTimePrefs.Value = value;
         }
     }
 

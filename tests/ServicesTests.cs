@@ -165,7 +165,7 @@ public class ServicesTests : IDisposable
     }
 
     [Fact]
-    public void PreviousSession_ReportedInWholeMinutesRoundedUp_AndOnlyALongerOneStored()
+    public void PreviousSession_ReportedInWholeMinutesRoundedUp_AndAShorterOneStored()
     {
         PlayerPrefs.SetFloat("Common.PreviousSession", 61f);
         StartProject();
@@ -176,7 +176,7 @@ public class ServicesTests : IDisposable
 
         Assert.Equal("time_session", LastEvent.Message);
         Assert.True(LastEvent.Parameters.ContainsKey("2"));
-        Assert.Equal(61f, timer.TimeInSecondsPreviousSession);
+        Assert.Equal(30f, timer.TimeInSecondsPreviousSession, 1);
     }
 
     [Fact]
