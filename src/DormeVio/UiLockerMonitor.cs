@@ -17,10 +17,12 @@ namespace DormeVio
 		{
 			// Releases this monitor's lock at start. Unlock ignores a locker that never locked.
 			_uiLocker.ChangeLockState(this, false);
+			_adService.AdsStateChanged += OnAdsStateChangeHandler;
 		}
 
 		private void OnDestroy()
 		{
+			_adService.AdsStateChanged -= OnAdsStateChangeHandler;
 		}
 
 		#endregion
