@@ -51,6 +51,10 @@ public abstract class AbstractIntArrowPicker : MonoBehaviour
 
     protected virtual void OnDisable()
     {
+        // A press that the disable cuts off gets no release.
+        _valueUpPressed = false;
+        _valueDownPressed = false;
+
         _valueDownUiItem.OnDown -= ValueDownOnDown;
         _valueDownUiItem.OnClick -= ValueDonwOnClick;
         _valueDownUiItem.OnRelease -= ValueDownOnRelease;
@@ -93,11 +97,6 @@ public abstract class AbstractIntArrowPicker : MonoBehaviour
 
     protected virtual void ValueUpOnRelease()
     {
-        if (!_isAvailable)
-        {
-            return;
-        }
-
         _valueUpPressed = false;
     }
 
@@ -124,11 +123,6 @@ public abstract class AbstractIntArrowPicker : MonoBehaviour
 
     protected virtual void ValueDownOnRelease()
     {
-        if (!_isAvailable)
-        {
-            return;
-        }
-
         _valueDownPressed = false;
     }
 
