@@ -221,6 +221,8 @@ namespace Store
                 TimerActive.Value = false;
                 // The cast drops fractions: 330.9 seconds adds 330.
                 Timer.Value += (int)(DateTime.Now - _startAppTime).TotalSeconds;
+                // The next pause counts from here, so these seconds are not added twice.
+                _startAppTime = DateTime.Now;
             }
 
             if (OnPurchaseSuccesses != null)
@@ -264,9 +266,9 @@ namespace Store
         }
 
         /// <summary>
-        /// Pausing adds the seconds since the last resume, whatever TimerActive holds, and resuming
-        /// restarts the count. A pause 120 seconds after resume adds 120; paused time is never
-        /// counted.
+        /// Pausing adds the seconds since the last resume or first purchase, whatever TimerActive
+        /// holds, and resuming restarts the count. A pause 120 seconds after resume adds 120; paused
+        /// time is never counted.
         /// </summary>
         private void OnApplicationPause(bool status)
         {
