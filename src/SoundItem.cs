@@ -23,9 +23,11 @@ public class SoundItem
     public SoundItem(SoundItem soundItem)
     {
         _soundId = soundItem.SoundId;
+        _group = soundItem.Group;
         _volume = soundItem.Volume;
         _playOnAwake = soundItem.PlayOnAwake;
         _loop = soundItem.Loop;
+        _clipResourcesPath = soundItem.ClipResourcesPath;
         // Scenes go into a new list, so the copy can change them without touching the source.
         _scenes = new List<LevelId>();
         _scenes.AddRange(soundItem.Scenes);
