@@ -50,8 +50,8 @@ public class DropDownMenu : AbstractButton
         isExpanded = true;
 
         elements.ForEach(obj => {
-            if (DOTween.IsTweening(obj))
-                DOTween.Kill(obj);
+            if (DOTween.IsTweening(obj.transform))
+                DOTween.Kill(obj.transform);
         });
 
         // The selected element is never scaled, so it stays visible as the closed menu's face.
@@ -69,8 +69,8 @@ public class DropDownMenu : AbstractButton
         isExpanded = false;
 
         elements.ForEach(obj => {
-            if (DOTween.IsTweening(obj))
-                DOTween.Kill(obj);
+            if (DOTween.IsTweening(obj.transform))
+                DOTween.Kill(obj.transform);
         });
         
         List<DropDownElement> list = elements.FindAll(obj => obj.ID != Value).ToList();
