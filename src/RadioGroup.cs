@@ -47,6 +47,7 @@ public class RadioGroup : MonoBehaviour
 
         if (value < 0 || value >= _radioButtons.Count)
         {
+            _value = -1;
             return;
         }
 
