@@ -46,6 +46,12 @@ public class PlatformObjectSwitcher : MonoBehaviour
 	{
 
 		_currentPlatform = Application.platform;
+#if UNITY_EDITOR
+		if (_isTest)
+		{
+			_currentPlatform = _testPlatform;
+		}
+#endif
 
 		// Only the first entry for a platform applies; duplicates are ignored.
 		var po = _objects.Find(a => a.platform == _currentPlatform);
