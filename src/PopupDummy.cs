@@ -34,6 +34,11 @@ public sealed class PopupDummy : MonoBehaviour
         }
         else
         {
+            // Kills a running fade, so it doesn't set the alpha back.
+            if (twener != null && twener.IsPlaying())
+            {
+                twener.Kill();
+            }
             _dummySprite.SetAlpha(0f);
         }
     }
