@@ -204,12 +204,14 @@ public class RoadPapaAnimationController : AbstractButton, IHelpObject
 
         if (_finishAfterAnimation)
         {
+            _finishAfterAnimation = false;
             PimpSuccessComplete();
             return;
         }
         if (_userTaps >= _countTapsToFix)
         {
             StayHappy();
+            _anotherPimpAfterAnimation = false;
             _finishAfterAnimation = true;
             _finish = true;
         }

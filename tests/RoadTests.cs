@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Games;
+using UnityEngine;
+using Xunit;
+
+public class RoadTests : IDisposable
+{
+    private static readonly Vector2 FatherPoint = new Vector2(0f, -30f);
+    private static readonly Vector2 ClosePoint = new Vector2(30f, 30f);
+
+    public RoadTests()
+    {
+        Scenes.Start();
+    }
+
+    public void Dispose()
+    {
+        var exceptions = Scenes.Stop();
+        GameController.BasementGameComplete = false;
+        GameController.UnlockNewProduct = false;
+        Assert.Empty(exceptions);
+    }
+
+    [Fact]
+    public void ASecondTyreRoundAfterATapDuringTheLastPumpOfTheFirstCountsFromItsOwnTaps()
+    {
+        RoadPapaAnimationController father = null;
+        GameContent.Scene(LevelId.GameRoad, () => father = GameContent.Fill(GameContent.Button<RoadPapaAnimationController>(FatherPoint)));
+        Scenes.Load(LevelId.GameRoad);
+        var counter = (TMPro.TextMeshPro)GameContent.Get(father, "_pimpCounterVisualizer");
+        var fixes = 0;
+        father.OnTireFix += () => fixes++;
+        father.MoveFatherOutOfCar();
+        Player.RunSeconds(1f);
+        for (var tap = 0; tap < 5; tap++)
+        {
+            Player.Tap(FatherPoint);
+            if (tap == 4)
+            {
+                // A tap during the fifth pump: the tyre is done, it counts for nothing.
+                Player.Tap(FatherPoint);
+            }
+            Message(father, "AnimationComplete");
+        }
+        Message(father, "AnimationComplete");
+        Player.RunSeconds(1f);
+        Assert.Equal(1, fixes);
+
+        // The next flat tyre: one tap makes one pump, whose end neither ends the round nor pumps again.
+        father.MoveFatherOutOfCar();
+        Player.RunSeconds(1f);
+        Player.Tap(FatherPoint);
+        Message(father, "AnimationComplete");
+        Player.RunSeconds(1f);
+        Assert.Equal("4", counter.text);
+        Assert.Equal(1, fixes);
+        Assert.True(father.GetComponent<BoxCollider>().enabled);
+    }
+
+    /// <summary>Calls a method that the scene's content calls by name (an animation clip's event).</summary>
+    private static void Message(object target, string method)
+    {
+        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, null);
+    }
+}
