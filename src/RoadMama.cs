@@ -45,6 +45,7 @@ public class RoadMama : MonoBehaviour
 
 	public void WaveHandBreak()
 	{
+		StopAllCoroutines();
 		wavingHand.DOKill();
 		
 		wavingHand.DOLocalRotate(Vector3.forward * wavingHandStartDegree, 0.5f);

@@ -60,6 +60,18 @@ public class RoadTests : IDisposable
         Assert.True(father.GetComponent<BoxCollider>().enabled);
     }
 
+    [Fact]
+    public void MamaStoppedWavingKeepsHerHandDownThroughTheNextCycles()
+    {
+        RoadPicnicTests.BuildRoad();
+        Scenes.Load(LevelId.GameRoad);
+        var mama = UnityEngine.Object.FindObjectOfType<RoadMama>();
+        var hand = (Transform)GameContent.Get(mama, "wavingHand");
+        GameContent.Set(mama, "wavingHandEndDegree", 30f);
+        mama.WaveHandBreak();
+        Assert.False(Player.RunUntil(() => Math.Min(hand.localEulerAngles.z, 360f - hand.localEulerAngles.z) > 5f, 60 * 12));
+    }
+
     /// <summary>Calls a method that the scene's content calls by name (an animation clip's event).</summary>
     private static void Message(object target, string method)
     {

@@ -65,6 +65,10 @@ namespace UnityEngine
         {
             foreach (var c in Engine.Coroutines.Where(c => c.Owner == this && c.MethodName == methodName).ToList()) c.Stop();
         }
+        public void StopAllCoroutines()
+        {
+            foreach (var c in Engine.Coroutines.Where(c => c.Owner == this).ToList()) c.Stop();
+        }
     }
 
     public class YieldInstruction { }
