@@ -59,6 +59,7 @@ public class RoadQuestLanding : MonoBehaviour
         }
         if (GameController.BasementGameComplete )
         {
+            _startVoicePlayed = true;
             _soundManager.PlayVoice(_startLanidngVoice.GetRandomItem());
 
             StartCoroutine(MoveRandomSpirit());

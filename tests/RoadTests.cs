@@ -72,6 +72,48 @@ public class RoadTests : IDisposable
         Assert.False(Player.RunUntil(() => Math.Min(hand.localEulerAngles.z, 360f - hand.localEulerAngles.z) > 5f, 60 * 12));
     }
 
+    [Fact]
+    public void BackFromTheBasementTheLandingGreetsOnceThoughAPopupClosesAfter()
+    {
+        // Back from the basement with a product to unlock and no rate or push request due.
+        GameController.BasementGameComplete = true;
+        GameController.UnlockNewProduct = true;
+        GameController.ProductsFromBasement.Clear();
+        ProductConfig.Config.FindAll(product => product.Product != ProductId.banana).ForEach(product => product.IsUnlocked = true);
+        var banana = Player.Prefab(null, root =>
+        {
+            root.AddComponent<BoxCollider>();
+            root.AddComponent<tk2dUIItem>();
+            GameContent.Fill(root.AddComponent<GameProduct>(), null, "_productID", ProductId.banana);
+        }).GetComponent<GameProduct>();
+        Scenes.Popup<PopupUnlockProduct>(PopupId.UnlockProduct, (popup, window) =>
+        {
+            GameContent.Fill(popup, null, "products", new List<GameProduct> { banana });
+            GameContent.Fill(GameContent.Button<PopupUnlockProductCloseButton>(ClosePoint, window), null, "_popupUnlockProduct", popup);
+        });
+        RoadPicnicTests.BuildRoad();
+        Scenes.Load(LevelId.GameRoad);
+        var voices = Voices(60);
+        Player.Tap(ClosePoint);
+        voices.AddRange(Voices(180));
+
+        Assert.False(Scenes.PopupManager.IsAnyPopupsOpened);
+        Assert.Equal(new[] { "v_d_tutor_chooseCharacter" }, voices.Where(voice => voice.StartsWith("v_d_")).Distinct());
+    }
+
+    /// <summary>The clips heard over the next frames.</summary>
+    private static List<string> Voices(int frames)
+    {
+        var clips = new List<string>();
+        for (var frame = 0; frame < frames; frame++)
+        {
+            Player.RunFrames(1);
+            clips.AddRange(Scenes.Container.Resolve<SoundManager>().GetComponents<AudioSource>()
+                .Where(source => source.isPlaying).Select(source => source.clip.name));
+        }
+        return clips;
+    }
+
     /// <summary>Calls a method that the scene's content calls by name (an animation clip's event).</summary>
     private static void Message(object target, string method)
     {
