@@ -94,11 +94,13 @@ namespace Games.Road
             // The subscription is paired with the removal in OnDisable, so a disabled controller
             // gets no popup events.
             _popupManager.OnPopupClose += OnPopupClose;
+            _popupManager.OnPopupClose += OnPopupDispose;
             base.OnEnable();
         }
         protected override void OnDisable()
         {
             _popupManager.OnPopupClose -= OnPopupClose;
+            _popupManager.OnPopupClose -= OnPopupDispose;
             base.OnDisable();
         }
 
@@ -292,7 +294,7 @@ namespace Games.Road
         {
             // Elapsed time is rounded up to whole minutes, so 61 s gives 2.
             float sessionTimeMin = Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - _startGameTime) / 60f);
-            string sessionTimeString = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
+            string sessionTimeString = AnalyticsBaseEventsSender.PeriodDatas1.Where(obj => obj == sessionTimeMin).Select(obj => obj.ToString()).FirstOrDefault();
 
             if (sessionTimeString != null)
             {
