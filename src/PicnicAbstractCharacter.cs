@@ -224,6 +224,9 @@ public abstract class PicnicAbstractCharacter : AbstractDragAndDropTarget<Produc
 
     protected virtual void IdleAnimationStop()
     {
+        // Rewound before the kill: the idle tweens start from the current pose, so one stopped
+        // midway must not leave its offset for the next start.
+        IdleAnimationSequence.Rewind();
         IdleAnimationSequence.Kill();
     }
 

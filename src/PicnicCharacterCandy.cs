@@ -133,10 +133,13 @@ public class PicnicCharacterCandy : PicnicAbstractCharacter
 	protected override void IdleAnimationStop()
 	{
 		// The leg tweens are started from a callback, so the sequence does not own them and they
-		// are killed here. The eyes are reset so a stop during a blink does not leave them closed.
+		// are rewound and killed here. The eyes are reset so a stop during a blink does not leave
+		// them closed.
 		base.IdleAnimationStop();
 		_body.DOKill();
+		_legLeft.DORewind();
 		_legLeft.DOKill();
+		_legRight.DORewind();
 		_legRight.DOKill();
 		_faceBase.SetAlpha(1f);
 		_faceClosedEyes.SetAlpha(0f);

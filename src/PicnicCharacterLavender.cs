@@ -187,8 +187,11 @@ public class PicnicCharacterLavender : PicnicAbstractCharacter
     protected override void IdleAnimationStop()
     {
         base.IdleAnimationStop();
-        _legLeft.DOKill(true);
-        _legRight.DOKill(true);
+        // The legs loop forever, so they are rewound to their start angle before the kill.
+        _legLeft.DORewind();
+        _legLeft.DOKill();
+        _legRight.DORewind();
+        _legRight.DOKill();
         _body.DOKill();
         // The body goes back to 0° because the next start offsets from the current angle.
         _body.DOLocalRotate(Vector3.zero, 0.1f);

@@ -108,8 +108,11 @@ public class PicnicCharacterShurup : PicnicAbstractCharacter
     protected override void IdleAnimationStop()
     {
         base.IdleAnimationStop();
-        // Killing the legs lets the next IdleAnimationStart pass its guard and restart them.
+        // The legs are rewound to their start angle; killing them lets the next IdleAnimationStart
+        // pass its guard and restart them.
+        _legLeft.DORewind();
         _legLeft.DOKill();
+        _legRight.DORewind();
         _legRight.DOKill();
         _body.DOKill();
         // Reopens the eyes in case the stop came mid-blink.

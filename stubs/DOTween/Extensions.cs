@@ -158,6 +158,11 @@ namespace DG.Tweening
             return DOTween.Kill(target, complete);
         }
 
+        public static int DORewind(this Component target)
+        {
+            return DOTween.Rewind(target);
+        }
+
         public static bool DOIsTweening(this Component target)
         {
             return DOTween.IsTweening(target);

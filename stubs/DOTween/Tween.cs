@@ -1,4 +1,4 @@
-// Stand-in for DOTween (DG.Tweening): the operations on a tween (TweenExtensions), Tween with its timeline (delay, loops, callbacks, kill), Tweener, Sequence and the eases.
+// Stand-in for DOTween (DG.Tweening): the operations on a tween (TweenExtensions), Tween with its timeline (delay, loops, callbacks, kill, rewind), Tweener, Sequence and the eases.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -16,7 +16,7 @@ namespace DG.Tweening
 
         public static bool IsPlaying(this Tween tween)
         {
-            return tween != null && tween.active && !tween.completed;
+            return tween != null && tween.active && !tween.completed && !tween.paused;
         }
 
         public static float Duration(this Tween tween)
@@ -27,6 +27,11 @@ namespace DG.Tweening
         public static void Kill(this Tween tween, bool complete = false)
         {
             tween?.Kill(complete);
+        }
+
+        public static void Rewind(this Tween tween)
+        {
+            tween?.Rewind();
         }
     }
 
@@ -50,6 +55,7 @@ namespace DG.Tweening
         internal bool active = true;
         internal bool started;
         internal bool completed;
+        internal bool paused;
         private float _waited;
         private float _position;
 
@@ -72,6 +78,10 @@ namespace DG.Tweening
             if (TargetGone)
             {
                 Kill(false);
+                return;
+            }
+            if (paused)
+            {
                 return;
             }
             deltaTime *= timeScale;
@@ -149,6 +159,24 @@ namespace DG.Tweening
             active = false;
         }
 
+        // Puts a tween that no sequence holds back to its start values (its delay to wait again) and pauses it.
+        internal void Rewind()
+        {
+            if (!active || parent != null)
+            {
+                return;
+            }
+            RewindValues();
+            paused = true;
+        }
+
+        internal virtual void RewindValues()
+        {
+            _position = 0f;
+            _waited = 0f;
+            completed = false;
+        }
+
         private void Start()
         {
             started = true;
@@ -186,6 +214,16 @@ namespace DG.Tweening
         internal override float Startup()
         {
             return startup();
+        }
+
+        // A tween that never started leaves its target as it is.
+        internal override void RewindValues()
+        {
+            if (started)
+            {
+                Render(0, 0f);
+            }
+            base.RewindValues();
         }
 
         internal override void Render(int loop, float time)
@@ -464,6 +502,17 @@ namespace DG.Tweening
                     tween.GotoNested(Math.Min(Math.Max(to - at, 0f), tween.FullDuration));
                 }
             }
+        }
+
+        // The nested tweens go back last to first; no callback is played.
+        internal override void RewindValues()
+        {
+            for (int k = _items.Count - 1; k >= 0; k--)
+            {
+                _items[k].tween?.RewindValues();
+            }
+            _loop = -1;
+            base.RewindValues();
         }
 
         internal override void Deactivate()
