@@ -142,15 +142,15 @@ public class PicnicCharacterLavender : PicnicAbstractCharacter
         }
         if (!_legLeft.DOIsTweening())
         {
-            // The target is the leg's world Z angle plus 3.5°, applied as a local rotation.
-            _legLeft.DOLocalRotate(Vector3.forward * (_legLeft.eulerAngles.z + 3.5f), 1.5f)
+            // The target is the leg's local Z angle plus 3.5°.
+            _legLeft.DOLocalRotate(Vector3.forward * (_legLeft.localEulerAngles.z + 3.5f), 1.5f)
                 .SetLoops(-1, LoopType.Yoyo)
                 .SetEase(Ease.InOutSine);
         }
         if (!_legRight.DOIsTweening())
         {
             // The 0.3 s delay keeps the right leg out of step with the left.
-            _legRight.DOLocalRotate(Vector3.forward * (_legRight.eulerAngles.z + 2.5f), 1.5f)
+            _legRight.DOLocalRotate(Vector3.forward * (_legRight.localEulerAngles.z + 2.5f), 1.5f)
                 .SetLoops(-1, LoopType.Yoyo)
                 .SetEase(Ease.InOutSine)
                 .SetDelay(0.3f);

@@ -37,7 +37,7 @@ public class PicnicCharacterNoodle : PicnicAbstractCharacter
             _armLeft.transform.DOKill();
             _armRight.transform.DOKill();
         }
-        _armLeft.transform.DORotate(Vector3.forward * _armLeftBaseRot, 0.5f);
+        _armLeft.transform.DOLocalRotate(Vector3.forward * _armLeftBaseRot, 0.5f);
         _armRight.transform.DOLocalRotate(Vector3.forward * _armRightBaseRot, 0.5f);
     }
 
@@ -79,7 +79,7 @@ public class PicnicCharacterNoodle : PicnicAbstractCharacter
         // loops dip 3 degrees and come back over 3 s.
         IdleAnimationSequence = DOTween.Sequence()
             .Append(_body.DOLocalRotate(Vector3.forward * (_body.localEulerAngles.z - 3.0f), 1.5f).SetEase(Ease.InOutSine).SetLoops(2, LoopType.Yoyo))
-        .Append(_armLeft.transform.DOLocalRotate(Vector3.forward * (_armLeft.transform.localRotation.z - 20.0f), 0.75f).SetEase(Ease.InOutSine).SetLoops(4, LoopType.Yoyo)
+        .Append(_armLeft.transform.DOLocalRotate(Vector3.forward * (_armLeft.transform.localEulerAngles.z - 20.0f), 0.75f).SetEase(Ease.InOutSine).SetLoops(4, LoopType.Yoyo)
             .SetDelay(UnityEngine.Random.Range(0.2f, 1.2f)))
         .AppendInterval(UnityEngine.Random.Range(1f, 1.5f))
         .AppendCallback(() =>
