@@ -85,6 +85,11 @@ namespace Games.Picnic
         public void ShowHelp()
         {
             var target = this.picnicCharacters.Find(obj => obj.gameObject.activeSelf && obj.BoxCollider.enabled && obj.ProductWish == ProductID);
+            // With no such character there is nowhere to point.
+            if (target == null)
+            {
+                return;
+            }
 
             // Z of -10 keeps the pointer in front, and the move below keeps that z.
             this.helpItem.transform.localPosition = new Vector3(0, 0, -10);
