@@ -40,7 +40,7 @@ public class GameProduct : GameDragAndClickItem<ProductId, BasementBucket>, IHel
     public bool HelpAvailable => DragEnabled && isOnScene && BaseGameController<BasementController>.Instance.RequestedProduct == _productID;
 
     public bool IsOnScene { set => isOnScene = value; }
-    public bool InWishBubble { set => _inWishBubble = true; }
+    public bool InWishBubble { set => _inWishBubble = value; }
     /// <summary>
     /// Editor helper that builds a half-transparent copy of the sprite under a "GhostItem" child,
     /// used as the help ghost.

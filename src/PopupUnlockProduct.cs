@@ -70,7 +70,7 @@ public class PopupUnlockProduct : PopupScreenWindow
     sequence.AppendCallback(() =>
     {
       _productInPopupTR.DOScale(Vector3.zero, 1f).SetEase(Ease.InOutCubic);
-      _productInPopupTR.DOLocalMove(hidePoint, 1f).SetEase(Ease.InOutCubic);
+      _productInPopupTR.DOMove(hidePoint, 1f).SetEase(Ease.InOutCubic);
     });
     // The product tweens are not part of the sequence, so this 1.01 s interval waits just past
     // their 1 s before the callback runs.

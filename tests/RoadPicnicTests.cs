@@ -265,7 +265,7 @@ public class RoadPicnicTests : IDisposable
         PicnicController.WinLevel(LevelId.GameBerries);
         Scenes.Load(LevelId.Picnic);
         Scenes.Drag(RawPoint, FirePoint);
-        Player.RunSeconds(1f);
+        Player.RunSeconds(2f);
         Scenes.Drag(FriedPoint, PlaidPoint);
         Player.RunSeconds(2f);
 

@@ -228,13 +228,14 @@ namespace Games.Picnic
 
                 List<string> voicesStartPhase = new List<string> { "v_d_picnicStart1", "v_d_picnicStart2", "v_d_picnicStart3" };
 
-                if (_soundManager.GetSoundGroupState(SoundGroup.Sfx))
+                if (_soundManager.GetSoundGroupState(SoundGroup.Voice))
                 {
                     _soundManager.ChangeSoundVolume(SoundKeyType.tag, "music", 0.5f, 0.1f);
                 }
 
                 _soundManager.PlayVoice(voicesStartPhase.GetRandomItem(), callback: () =>
                 {
+                    _soundManager.ChangeSoundVolume(SoundKeyType.tag, "music", 1f, 0.5f);
                     if (FirstSolution.Value)
                     {
                         PlayTutorialSound();

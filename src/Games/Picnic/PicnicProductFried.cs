@@ -95,9 +95,9 @@ namespace Games.Picnic
 
             if (this.previousStatement != null)
             {
-                // The callbacks run back to back. All timing comes from each tween's own duration
-                // and delay: the raw sprite takes 0.5 s, the others take 1 s after a 0.5 s delay,
-                // and the raw sprite fades out at 1.5 s.
+                // The first two callbacks run back to back, the fades timed by each tween's own
+                // duration and delay: the raw sprite takes 0.5 s, the others take 1 s after a 0.5 s
+                // delay. At 1.5 s, with all faded in, the raw sprite fades out and dragging unlocks.
                 Sequence seq = DOTween.Sequence();
 
                 seq.AppendCallback(() =>
@@ -113,10 +113,11 @@ namespace Games.Picnic
                     });
                 });
 
+                seq.AppendInterval(1.5f);
                 seq.AppendCallback(() =>
                 {
                     // This fade-out is not stored in alphaTweeners, so a drop does not kill it.
-                    previousStatement.SetAlpha(0f, 0.1f).SetDelay(1.5f);
+                    previousStatement.SetAlpha(0f, 0.1f);
                     this.DragEnabled = true;
                     Collider.enabled = true;
 
@@ -128,7 +129,7 @@ namespace Games.Picnic
             }
             else
             {
-                // With no raw sprite, every sprite fades in together over 0.5 s.
+                // With no raw sprite, every sprite fades in together over 0.5 s, then dragging unlocks.
                 Sequence seq = DOTween.Sequence();
 
                 seq.AppendCallback(() =>
@@ -139,6 +140,7 @@ namespace Games.Picnic
                     });
                 });
 
+                seq.AppendInterval(0.5f);
                 seq.AppendCallback(() =>
                 {
                     this.DragEnabled = true;
