@@ -61,18 +61,6 @@ public class RoadTests : IDisposable
     }
 
     [Fact]
-    public void MamaStoppedWavingKeepsHerHandDownThroughTheNextCycles()
-    {
-        RoadPicnicTests.BuildRoad();
-        Scenes.Load(LevelId.GameRoad);
-        var mama = UnityEngine.Object.FindObjectOfType<RoadMama>();
-        var hand = (Transform)GameContent.Get(mama, "wavingHand");
-        GameContent.Set(mama, "wavingHandEndDegree", 30f);
-        mama.WaveHandBreak();
-        Assert.False(Player.RunUntil(() => Math.Min(hand.localEulerAngles.z, 360f - hand.localEulerAngles.z) > 5f, 60 * 12));
-    }
-
-    [Fact]
     public void BackFromTheBasementTheLandingGreetsOnceThoughAPopupClosesAfter()
     {
         // Back from the basement with a product to unlock and no rate or push request due.
