@@ -32,9 +32,7 @@ public class GamesTests : IDisposable
 
     public void Dispose()
     {
-        var exceptions = Scenes.Stop();
-        PicnicController.ResetProgress();
-        Assert.Empty(exceptions);
+        Assert.Empty(Scenes.Stop());
     }
 
     // ---- the scene content ----

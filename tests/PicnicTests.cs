@@ -22,10 +22,7 @@ public class PicnicTests : IDisposable
 
     public void Dispose()
     {
-        var exceptions = Scenes.Stop();
-        PicnicController.ResetProgress();
-        GameController.ProductsFromBasement.Clear();
-        Assert.Empty(exceptions);
+        Assert.Empty(Scenes.Stop());
     }
 
     [Fact]
@@ -62,12 +59,7 @@ public class PicnicTests : IDisposable
     private static List<PicnicAbstractCharacter> BuildPicnic()
     {
         var characters = new List<PicnicAbstractCharacter>();
-        var tomato = Player.Prefab(null, root =>
-        {
-            root.AddComponent<BoxCollider>();
-            root.AddComponent<tk2dUIItem>();
-            GameContent.Fill(root.AddComponent<PicnicProduct>(), null, "_productID", ProductId.tomato);
-        }).GetComponent<PicnicProduct>();
+        var tomato = RoadPicnicTests.Tomato();
         GameContent.Scene(LevelId.Picnic, () =>
         {
             Scenes.MainCamera();

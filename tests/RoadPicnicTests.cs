@@ -41,10 +41,7 @@ public class RoadPicnicTests : IDisposable
     public void Dispose()
     {
         var exceptions = Scenes.Stop();
-        PicnicController.ResetProgress();
-        GameController.BasementGameComplete = false;
         GameController.UnlockNewProduct = false;
-        GameController.ProductsFromBasement.Clear();
         Assert.Empty(exceptions);
     }
 
@@ -130,7 +127,7 @@ public class RoadPicnicTests : IDisposable
     }
 
     [Fact]
-    public void TheFatherPumpsTheTireFiveTimesWithTapsDuringAPumpMergedIntoOneThenTheTireIsFixed()
+    public void TheFatherPumpsTheTireFiveTimesWithTapsDuringAPumpMergedIntoOneThenTheTireIsFixedAndTheNextRoundCountsItsOwnTaps()
     {
         RoadPapaAnimationController father = null;
         GameContent.Scene(LevelId.GameRoad, () => father = GameContent.Fill(GameContent.Button<RoadPapaAnimationController>(FatherPoint)));
@@ -151,6 +148,11 @@ public class RoadPicnicTests : IDisposable
         for (var tap = 0; tap < 3; tap++)
         {
             Player.Tap(FatherPoint);
+            if (tap == 2)
+            {
+                // A tap during the fifth pump: the tyre is done, it counts for nothing.
+                Player.Tap(FatherPoint);
+            }
             Message(father, "AnimationComplete");
         }
         // The fifth pump's end makes him happy; a tap then is ignored, and the happy clip's end takes him back in.
@@ -160,6 +162,16 @@ public class RoadPicnicTests : IDisposable
         Assert.Equal("0", counter.text);
         Assert.Equal(1, fixes);
         Assert.False(father.GetComponent<BoxCollider>().enabled);
+
+        // The next flat tyre: one tap makes one pump, whose end neither ends the round nor pumps again.
+        father.MoveFatherOutOfCar();
+        Player.RunSeconds(1f);
+        Player.Tap(FatherPoint);
+        Message(father, "AnimationComplete");
+        Player.RunSeconds(1f);
+        Assert.Equal("4", counter.text);
+        Assert.Equal(1, fixes);
+        Assert.True(father.GetComponent<BoxCollider>().enabled);
     }
 
     [Fact]
@@ -195,18 +207,7 @@ public class RoadPicnicTests : IDisposable
         // The picnic of the second cycle has just ended; every product but the banana is open.
         GameController.UnlockNewProduct = true;
         GameController.CompletedGameCycles.Value = 2;
-        ProductConfig.Config.FindAll(product => product.Product != ProductId.banana).ForEach(product => product.IsUnlocked = true);
-        var banana = Player.Prefab(null, root =>
-        {
-            root.AddComponent<BoxCollider>();
-            root.AddComponent<tk2dUIItem>();
-            GameContent.Fill(root.AddComponent<GameProduct>(), null, "_productID", ProductId.banana);
-        }).GetComponent<GameProduct>();
-        Scenes.Popup<PopupUnlockProduct>(PopupId.UnlockProduct, (popup, window) =>
-        {
-            GameContent.Fill(popup, null, "products", new List<GameProduct> { banana });
-            GameContent.Fill(GameContent.Button<PopupUnlockProductCloseButton>(ClosePoint, window), null, "_popupUnlockProduct", popup);
-        });
+        UnlockProductPopup();
         Scenes.Popup<PopupScreenWindow>(PopupId.Rate);
         BuildRoad();
         Scenes.Load(LevelId.GameRoad);
@@ -226,6 +227,23 @@ public class RoadPicnicTests : IDisposable
         Assert.Equal(new[] { PopupId.UnlockProduct }, _closed);
         Assert.Equal(new[] { PopupId.UnlockProduct, PopupId.Rate }, _shown);
         Assert.Equal(2, GameController.LastCallVoteCompletedGameCycles.Value);
+    }
+
+    [Fact]
+    public void BackFromTheBasementTheLandingGreetsOnceThoughAPopupClosesAfter()
+    {
+        // Back from the basement with a product to unlock and no rate or push request due.
+        GameController.BasementGameComplete = true;
+        GameController.UnlockNewProduct = true;
+        UnlockProductPopup();
+        BuildRoad();
+        Scenes.Load(LevelId.GameRoad);
+        var voices = Voices(60);
+        Player.Tap(ClosePoint);
+        voices.AddRange(Voices(180));
+
+        Assert.Equal(new[] { PopupId.UnlockProduct }, _closed);
+        Assert.Equal(new[] { "v_d_tutor_chooseCharacter" }, voices.Where(voice => voice.StartsWith("v_d_")).Distinct());
     }
 
     // ---------------------------------------------------------------- Picnic
@@ -304,6 +322,36 @@ public class RoadPicnicTests : IDisposable
     }
 
     // ---------------------------------------------------------------- builders
+
+    /// <summary>The unlock-product popup, with every product but the banana open.</summary>
+    private static void UnlockProductPopup()
+    {
+        ProductConfig.Config.FindAll(product => product.Product != ProductId.banana).ForEach(product => product.IsUnlocked = true);
+        var banana = Player.Prefab(null, root =>
+        {
+            root.AddComponent<BoxCollider>();
+            root.AddComponent<tk2dUIItem>();
+            GameContent.Fill(root.AddComponent<GameProduct>(), null, "_productID", ProductId.banana);
+        }).GetComponent<GameProduct>();
+        Scenes.Popup<PopupUnlockProduct>(PopupId.UnlockProduct, (popup, window) =>
+        {
+            GameContent.Fill(popup, null, "products", new List<GameProduct> { banana });
+            GameContent.Fill(GameContent.Button<PopupUnlockProductCloseButton>(ClosePoint, window), null, "_popupUnlockProduct", popup);
+        });
+    }
+
+    /// <summary>The clips heard over the next frames.</summary>
+    private static List<string> Voices(int frames)
+    {
+        var clips = new List<string>();
+        for (var frame = 0; frame < frames; frame++)
+        {
+            Player.RunFrames(1);
+            clips.AddRange(Scenes.Container.Resolve<SoundManager>().GetComponents<AudioSource>()
+                .Where(source => source.isPlaying).Select(source => source.clip.name));
+        }
+        return clips;
+    }
 
     /// <summary>GameRoad back from the basement: the cat in the street tapped takes its seat, which fills the
     /// quest; the basket goes to the car and the camera turns to the characters, who can now be chosen.</summary>
@@ -403,14 +451,20 @@ public class RoadPicnicTests : IDisposable
     }
 
     /// <summary>Picnic: Sazhik and Shurup as the guests, the basket, the tomato's prefab, the berries' button and their cooking (raw, fried, on the plaid).</summary>
-    private static void BuildPicnic()
+    /// <summary>The tomato's prefab.</summary>
+    internal static PicnicProduct Tomato()
     {
-        var tomato = Player.Prefab(null, root =>
+        return Player.Prefab(null, root =>
         {
             root.AddComponent<BoxCollider>();
             root.AddComponent<tk2dUIItem>();
             GameContent.Fill(root.AddComponent<PicnicProduct>(), null, "_productID", ProductId.tomato);
         }).GetComponent<PicnicProduct>();
+    }
+
+    private static void BuildPicnic()
+    {
+        var tomato = Tomato();
         GameContent.Scene(LevelId.Picnic, () =>
         {
             Scenes.MainCamera();

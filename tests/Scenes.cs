@@ -35,6 +35,9 @@ public static class Scenes
         Player.Reset();
         ClearRecords();
         ContentServiceInstaller.BuildType = BuildType.Freemium;
+        GameController.BasementGameComplete = false;
+        GameController.ProductsFromBasement.Clear();
+        Games.Picnic.PicnicController.ResetProgress();
         return exceptions;
     }
 
