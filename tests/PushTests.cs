@@ -43,7 +43,7 @@ public class PushTests : IDisposable
         Player.RunSeconds(0.5f);
     }
 
-    private static string[] AudibleClips()
+    internal static string[] AudibleClips()
     {
         return Scenes.Container.Resolve<SoundManager>().GetComponents<AudioSource>()
             .Where(source => source.isPlaying)

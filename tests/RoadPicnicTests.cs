@@ -347,8 +347,7 @@ public class RoadPicnicTests : IDisposable
         for (var frame = 0; frame < frames; frame++)
         {
             Player.RunFrames(1);
-            clips.AddRange(Scenes.Container.Resolve<SoundManager>().GetComponents<AudioSource>()
-                .Where(source => source.isPlaying).Select(source => source.clip.name));
+            clips.AddRange(PushTests.AudibleClips());
         }
         return clips;
     }
@@ -450,7 +449,6 @@ public class RoadPicnicTests : IDisposable
         }).GetComponent<T>();
     }
 
-    /// <summary>Picnic: Sazhik and Shurup as the guests, the basket, the tomato's prefab, the berries' button and their cooking (raw, fried, on the plaid).</summary>
     /// <summary>The tomato's prefab.</summary>
     internal static PicnicProduct Tomato()
     {
@@ -462,6 +460,7 @@ public class RoadPicnicTests : IDisposable
         }).GetComponent<PicnicProduct>();
     }
 
+    /// <summary>Picnic: Sazhik and Shurup as the guests, the basket, the tomato's prefab, the berries' button and their cooking (raw, fried, on the plaid).</summary>
     private static void BuildPicnic()
     {
         var tomato = Tomato();

@@ -62,13 +62,6 @@ namespace DG.Tweening
             return count;
         }
 
-        public static int Rewind(object targetOrId)
-        {
-            var tweens = Tweens.FindAll(tween => tween.active && Equals(tween.target, targetOrId));
-            tweens.ForEach(tween => tween.Rewind());
-            return tweens.Count;
-        }
-
         public static bool IsTweening(object targetOrId)
         {
             return Tweens.Exists(tween => tween.active && !tween.completed && Equals(tween.target, targetOrId));

@@ -158,9 +158,9 @@ namespace DG.Tweening
             return DOTween.Kill(target, complete);
         }
 
-        public static int DORewind(this Component target)
+        public static void DORewind(this Component target)
         {
-            return DOTween.Rewind(target);
+            DOTween.Tweens.FindAll(tween => tween.active && Equals(tween.target, target)).ForEach(tween => tween.Rewind());
         }
 
         public static bool DOIsTweening(this Component target)
