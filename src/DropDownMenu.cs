@@ -89,7 +89,7 @@ public class DropDownMenu : AbstractButton
         
         // This runs before currentValue changes, so Value still names the old pick, which takes
         // the new pick's slot and swaps the two.
-        elements.Find(obj => obj.ID == Value).transform.localPosition = elements.Find(obj2 => obj2.ID == newValue).transform.localPosition;
+        elements.Find(obj => obj.ID == Value).transform.localPosition = elements.Find(element => element.ID == newValue).transform.localPosition;
         currentValue = newValue;
         // The new pick moves to the top position at the local origin.
         elements.Find(obj => obj.ID == Value).transform.localPosition = new Vector3(0f, 0f, 0.5f);
@@ -102,8 +102,8 @@ public class DropDownMenu : AbstractButton
         else
         {
             // This snaps to the collapsed look without tweens.
-            elements.FindAll(obj => obj.ID != Value).ForEach(obj2 => { obj2.transform.localScale = Vector3.zero; });
-            elements.FindAll(obj => obj.ID == Value).ForEach(obj2 => { obj2.transform.localScale = Vector3.one; });
+            elements.FindAll(obj => obj.ID != Value).ForEach(element => { element.transform.localScale = Vector3.zero; });
+            elements.FindAll(obj => obj.ID == Value).ForEach(element => { element.transform.localScale = Vector3.one; });
         }
     }
 
