@@ -55,8 +55,7 @@ public class DropDownMenu : AbstractButton
         });
 
         // The selected element is never scaled, so it stays visible as the closed menu's face.
-        List<DropDownElement> list = elements.FindAll(obj => obj.ID != Value).ToList();
-        list.ForEach(obj => { 
+        elements.FindAll(obj => obj.ID != Value).ForEach(obj => { 
             obj.transform.DOScale(Vector3.one, 0.25f).SetEase(Ease.InOutCubic);
         });
         
@@ -73,8 +72,7 @@ public class DropDownMenu : AbstractButton
                 DOTween.Kill(obj.transform);
         });
         
-        List<DropDownElement> list = elements.FindAll(obj => obj.ID != Value).ToList();
-        list.ForEach(obj => {
+        elements.FindAll(obj => obj.ID != Value).ForEach(obj => {
             obj.transform.DOScale(Vector3.zero, 0.25f).SetEase(Ease.InOutCubic);
         });
     }
