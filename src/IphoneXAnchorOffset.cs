@@ -23,11 +23,11 @@ public class IphoneXAnchorOffset : MonoBehaviour
         if (!IsIphoneX)
             return;
 
-        Vector2 v2 = anchor.AnchorOffsetPixels;
+        Vector2 offset = anchor.AnchorOffsetPixels;
         // Left anchors move right by 90 px; every other anchor, center ones included, moves left
         // by 90 px.
-        v2.x += IsLeftAnchor(anchor.AnchorPoint) ? _anchorOffsetLandscape : -_anchorOffsetLandscape;
-        anchor.AnchorOffsetPixels = v2;
+        offset.x += IsLeftAnchor(anchor.AnchorPoint) ? _anchorOffsetLandscape : -_anchorOffsetLandscape;
+        anchor.AnchorOffsetPixels = offset;
     }
 
     private static bool IsLeftAnchor(tk2dBaseSprite.Anchor anchor)
