@@ -562,22 +562,22 @@ public class CheatPanel : MonoBehaviour
     /// Slides between -height/4 (hidden) and 0 (shown); the flag reads the old state until the
     /// tween completes.
     /// </summary>
-    private void SwitchCheatPanel(float delay)
+    private void SwitchCheatPanel(float duration)
     {
-        DOTween.To(() => _cheatPanelOrigin, (v) => _cheatPanelOrigin = v, _cheatPanelActive ? -_scrH / 4 : 0, delay).OnComplete(() => _cheatPanelActive = !_cheatPanelActive);
+        DOTween.To(() => _cheatPanelOrigin, (v) => _cheatPanelOrigin = v, _cheatPanelActive ? -_scrH / 4 : 0, duration).OnComplete(() => _cheatPanelActive = !_cheatPanelActive);
     }
 
-    private void SwitchUpperPanel(float delay, bool state)
+    private void SwitchUpperPanel(float duration, bool state)
     {
         // Showing snaps the panel to its hidden position first so it always slides in from the
         // top; hiding tweens from wherever it is and clears all panel flags at the end.
         _upperPanelOrigin =  state ? -_scrH / 2 : _upperPanelOrigin;
         if (state)
         {
-            DOTween.To(() => _upperPanelOrigin, (v) => _upperPanelOrigin = v, 0, delay);
+            DOTween.To(() => _upperPanelOrigin, (v) => _upperPanelOrigin = v, 0, duration);
         }
         else
-            DOTween.To(() => _upperPanelOrigin, (v) => _upperPanelOrigin = v, -_scrH / 2, delay).OnComplete(SetOffPanels);
+            DOTween.To(() => _upperPanelOrigin, (v) => _upperPanelOrigin = v, -_scrH / 2, duration).OnComplete(SetOffPanels);
     }
 
     private void SetOffPanels()
