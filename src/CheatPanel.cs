@@ -60,7 +60,7 @@ public class CheatPanel : MonoBehaviour
     private int _earSizeY;
     private bool _isDrawBanner = true;
     int _fps;
-    private bool e;
+    private bool _scenePanelDrawn;
     private readonly List<string> _logList = new List<string>();
 
     /// <summary>
@@ -465,7 +465,7 @@ public class CheatPanel : MonoBehaviour
             SwitchUpperPanel(0.1f, !_scenePanelActive);
         }
 
-        e = true;
+        _scenePanelDrawn = true;
     }
 
     private void FillSettingsPanel(GUIStyle boxStyle, GUIStyle btnStyle)
