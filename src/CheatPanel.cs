@@ -427,7 +427,7 @@ public class CheatPanel : MonoBehaviour
         var panelHeight = _scrH / 100 * 75;
         // Rows are Count/columns + 1, leaving an extra row for the close slot, for example 9
         // levels in 2 columns gives 5 rows.
-        var slotHeight = (int)(panelHeight / ((_levels.Count / columns) + 1));
+        var slotHeight = panelHeight / ((_levels.Count / columns) + 1);
 
         for (int i = 1; i <= _transparentLevel; i++)
         {
