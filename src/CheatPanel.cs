@@ -237,8 +237,7 @@ public class CheatPanel : MonoBehaviour
         // Exponential moving average with weight 0.1 smooths the frame time, for example 16 ms
         // frames settle near 63 fps after Ceil.
         deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
-        float fps = 1.0f / deltaTime;
-        _fps = (int)Mathf.Ceil(fps);
+        _fps = (int)Mathf.Ceil(1.0f / deltaTime);
     }
 
     private void RefreshResolution()
