@@ -160,10 +160,10 @@ public class GameController
                 }
                 return true;
             }).GetRandomItem();
-            var tempValue = 0;
+            var thirdGameId = 0;
             // The persisted flag, which defaults to true, forces the tent as the third game.
             if(_spawnTentGame.Value) {
-                tempValue = (int)LevelId.GameTent;
+                thirdGameId = (int)LevelId.GameTent;
             }
             else {
                 lvlIds = new List<LevelId>
@@ -174,7 +174,7 @@ public class GameController
                     LevelId.GameFish,
                     LevelId.GameTent
                 };
-                tempValue = (int)lvlIds.FindAll(obj => {
+                thirdGameId = (int)lvlIds.FindAll(obj => {
                     if (!_lastSpawnedLevels.IsNullOrEmpty() && _lastSpawnedLevels.Contains(obj) && !_preLastSpawnedLevels.IsNullOrEmpty() && _preLastSpawnedLevels.Contains(obj)) {
                         return false;
                     }
@@ -189,7 +189,7 @@ public class GameController
                 }).FindAll(obj => obj != firstGame).GetRandomItem();
             }
             
-            LevelId thirdGame = (LevelId)tempValue;
+            LevelId thirdGame = (LevelId)thirdGameId;
 
             lvlIds = new List<LevelId>
             {
