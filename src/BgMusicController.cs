@@ -38,7 +38,7 @@ public class BGMusicController : MonoBehaviour
         // several. Each completion picks the next.
         if (_bgMusic.Count > 1)
         {
-            var music = _bgMusic.FindAll(a => a != _cachedMusic).GetRandomItem();
+            var music = _bgMusic.FindAll(track => track != _cachedMusic).GetRandomItem();
 
             _soundManager.PlaySound(
                 music,

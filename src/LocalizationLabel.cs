@@ -29,6 +29,6 @@ public class LocalizationLabel : MonoBehaviour
     protected virtual void SetLabel(string languageCode)
     {
         string text = LanguageManager.Instance.GetTextValue(_key);
-        _labels.ForEach(a => a.text = text);
+        _labels.ForEach(label => label.text = text);
     }
 }

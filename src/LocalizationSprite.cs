@@ -26,6 +26,6 @@ public class LocalizationSprite : MonoBehaviour
         // The sprite name is key, underscore, language code, e.g. "title" and "en" give
         // "title_en". All sprites share it.
         string spriteName = string.Format("{0}_{1}", _key, languageCode);
-        _sprites.ForEach(a=> a.SetSprite(spriteName));
+        _sprites.ForEach(sprite=> sprite.SetSprite(spriteName));
     }
 }

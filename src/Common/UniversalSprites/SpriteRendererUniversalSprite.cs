@@ -29,7 +29,7 @@ namespace Common.UniversalSprites
 
         public override void SetSprite(string spriteName)
         {
-            var sprite = _switchableSprites.FirstOrDefault((a) => a.name == spriteName);
+            var sprite = _switchableSprites.FirstOrDefault((switchable) => switchable.name == spriteName);
             if (sprite == null)
             {
                 return;
