@@ -50,12 +50,12 @@ public class TextFormaterOffset : MonoBehaviour {
     }
 
     private void UpdateOffset () {
-        Vector2 tmpO;
-        if (OffsetDic.TryGetValue(_targetTextMesh.anchor, out tmpO)) {
+        Vector2 factor;
+        if (OffsetDic.TryGetValue(_targetTextMesh.anchor, out factor)) {
             Vector3 size =_targetTextMesh.GetEstimatedMeshBoundsForString(_targetTextMesh.text).size;
             Vector2 fullOffset = new Vector2(
-                                     size.x * tmpO.x + _offset.x,
-                                     size.y * tmpO.y + _offset.y
+                                     size.x * factor.x + _offset.x,
+                                     size.y * factor.y + _offset.y
                                  );
             
             Vector3 newPos = _targetTextMesh.transform.localPosition;
