@@ -54,7 +54,6 @@ public class PlatformObjectSwitcher : MonoBehaviour
 #endif
 
 		// Only the first entry for a platform applies; duplicates are ignored.
-		var po = _objects.Find(a => a.platform == _currentPlatform);
-		po?.SetActive(true);
+		_objects.Find(a => a.platform == _currentPlatform)?.SetActive(true);
 	}
 }
