@@ -39,7 +39,7 @@ public class MainMenuController : MonoBehaviour
         GameController.BasementGameComplete = false;
         GameController.BrushwoodGameComplete = false;
 
-        _chars.ForEach(a => a.StandIdle());
+        _chars.ForEach(character => character.StandIdle());
 
         // The car is shown only at 16:9 or 2:1.
         car.gameObject.SetActive(DeviceInfo.DeviceAspectRatio == DeviceAspectRatio.ratio_16x9 || DeviceInfo.DeviceAspectRatio == DeviceAspectRatio.ratio_2x1);

@@ -54,6 +54,6 @@ public class PlatformObjectSwitcher : MonoBehaviour
 #endif
 
 		// Only the first entry for a platform applies; duplicates are ignored.
-		_objects.Find(a => a.platform == _currentPlatform)?.SetActive(true);
+		_objects.Find(platformObject => platformObject.platform == _currentPlatform)?.SetActive(true);
 	}
 }

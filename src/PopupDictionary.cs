@@ -20,7 +20,7 @@ public sealed class PopupDictionary : AbstractFactory<PopupData, PopupId>
     public override PopupData GetObject(PopupId popupId)
     {
         // Returns null, with a log, when no entry matches, so callers must check.
-        PopupData data = _data.FirstOrDefault(a => a.PopupId == popupId);
+        PopupData data = _data.FirstOrDefault(entry => entry.PopupId == popupId);
 
         if (data == null)
         {

@@ -15,7 +15,7 @@ public class RadioGroup : MonoBehaviour
 
     private void Awake()
     {
-        _radioButtons.ForEach((a) => a.RegisterGroup(this));
+        _radioButtons.ForEach((radioButton) => radioButton.RegisterGroup(this));
         PickValue(Value);
     }
 
