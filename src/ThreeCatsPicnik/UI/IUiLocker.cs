@@ -7,8 +7,8 @@ namespace ThreeCatsPicnik.UI
         /// Locks are keyed by object, so each caller passes itself.
         /// </summary>
         bool IsLocked(object locker);
-        void ChangeLockState(object obj, bool state, string text = null);
-        void Lock(object obj, string text = "");
-        void Unlock(object obj);
+        void ChangeLockState(object locker, bool state, string text = null);
+        void Lock(object locker, string text = "");
+        void Unlock(object locker);
     }
 }
