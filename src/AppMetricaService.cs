@@ -31,13 +31,12 @@ public class AppMetricaService: IAnalyticsService
                     // Earlier items wrap outward, so ["a","b","k","v"] becomes {a:{b:{k:v}}}.
                     for (int i = parameters.Count - 1; i >= 0; --i)
                     {
-                        Dictionary<string, object> обер = new Dictionary<string, object>
+                        result = new Dictionary<string, object>
                         {
                             {
                                 parameters[i], result
                             }
                         };
-                        result = обер;
                     }
                 }
 
