@@ -16,7 +16,7 @@ public class CatsPushController : PushController
             // off cooldown.
             var maxTime = CharacterConfig.Config
                 .FindAll(charConfig => charConfig.OnCooldown)
-                .Max(charConf2 => charConf2.TimeThenCooldownComplete);
+                .Max(charConfig => charConfig.TimeThenCooldownComplete);
             string localPushTitle = _localizationController.GetText("Common.AppName");
             string localPushBody = GetPushBody(new List<string> { "Service.Push.CooldownTimerComplete" });
             CreateLocalPush(localPushTitle, localPushBody, maxTime);
