@@ -27,15 +27,15 @@ namespace Advertisment
         public void AgreeButtonClick()
         {
             _result = true;
-            _startPageObjs.ForEach(a => a.SetActive(false));
-            _agreePageObjs.ForEach(a => a.SetActive(true));
+            _startPageObjs.ForEach(pageObj => pageObj.SetActive(false));
+            _agreePageObjs.ForEach(pageObj => pageObj.SetActive(true));
         }
 
         public void DisagreeButtonClick()
         {
             _result = false;
-            _startPageObjs.ForEach(a => a.SetActive(false));
-            _disagreePageObjs.ForEach(a => a.SetActive(true));
+            _startPageObjs.ForEach(pageObj => pageObj.SetActive(false));
+            _disagreePageObjs.ForEach(pageObj => pageObj.SetActive(true));
         }
 
         /// <summary>
