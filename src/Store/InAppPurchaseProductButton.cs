@@ -97,7 +97,7 @@ namespace Store
 
         private void SetPriceText(string formattedPrice)
         {
-            _priceTextMeshes.ForEach(a => a.text = formattedPrice);
+            _priceTextMeshes.ForEach(textMesh => textMesh.text = formattedPrice);
         }
 
         /// <summary>

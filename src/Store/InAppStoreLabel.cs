@@ -12,10 +12,10 @@ namespace Store
         {
             string text = LanguageManager.Instance.GetTextValue("Store.ConnectionToStore");
 
-            _labels.ForEach(a => a.isRightToLeftText = false);
+            _labels.ForEach(label => label.isRightToLeftText = false);
             // The store name fills placeholder {0} of the localized text, and right-to-left is
             // always off.
-            _labels.ForEach(a => a.text = string.Format(text, StoreName));
+            _labels.ForEach(label => label.text = string.Format(text, StoreName));
         }
     }
 }
