@@ -79,16 +79,16 @@ namespace Games
         {
             State = BaseGameState.Started;
 
-            var startMethodName = StartGameEventName;
+            var startEventName = StartGameEventName;
             _startGameTime = _appTimeCounterService.CurrentSessionTimer;
 
-            if (!string.IsNullOrEmpty(startMethodName))
+            if (!string.IsNullOrEmpty(startEventName))
             {
                 AnalyticsController.LogEventToAppMetrica(
                     "GAME",
                     new List<string>
                     {
-                        startMethodName
+                        startEventName
                     });
             }
 
@@ -121,8 +121,8 @@ namespace Games
             Invoke(nameof(ShowWinPopup), 2f);
             PlayWinStartSounds();
 
-            var endGameMethodName = EndGameEventName;
-            if (string.IsNullOrEmpty(endGameMethodName))
+            var endGameEventName = EndGameEventName;
+            if (string.IsNullOrEmpty(endGameEventName))
             {
                 return;
             }
@@ -132,14 +132,14 @@ namespace Games
 
             // If no period entry equals the minute count, Find returns the element type's default,
             // and that value is logged.
-            var period1 = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
+            var periodData = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
 
             AnalyticsController.LogEventToAppMetrica(
                 "GAME",
                 new List<string>
                 {
-                    endGameMethodName,
-                    period1
+                    endGameEventName,
+                    periodData
                 });
         }
 
