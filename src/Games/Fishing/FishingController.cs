@@ -196,7 +196,7 @@ namespace Games.Fishing
                     fishRightTopSpawnPoint.position.z + UnityEngine.Random.Range(-1, 1f)
                     );
 
-                var seq = objectInWater.transform
+                var moveTween = objectInWater.transform
                     .DOMove(new Vector3(
                     fishLeftBottonSpawnPoint.position.x,
                     objectInWater.transform.position.y,
@@ -211,7 +211,7 @@ namespace Games.Fishing
                 // Only fish tweens are tracked, so a stick's splash can speed them up.
                 if (objectInWater is FishController)
                 {
-                    spawnedFishes.Add(seq);
+                    spawnedFishes.Add(moveTween);
                 }
 
             }
@@ -223,7 +223,7 @@ namespace Games.Fishing
                     fishRightTopSpawnPoint.position.z + UnityEngine.Random.Range(-1, 1f)
                     );
 
-                var seq = objectInWater.transform
+                var moveTween = objectInWater.transform
                     .DOMove(new Vector3(
                     fishRightTopSpawnPoint.position.x,
                     objectInWater.transform.position.y,
@@ -237,7 +237,7 @@ namespace Games.Fishing
                     });
                 if (objectInWater is FishController)
                 {
-                    spawnedFishes.Add(seq);
+                    spawnedFishes.Add(moveTween);
                 }
             }
         }
@@ -247,9 +247,9 @@ namespace Games.Fishing
             _soundManager.PlaySfx("gameFish_waterSplash");
             // Null and finished tweens are skipped. A time scale of 5 makes the fish swim off five
             // times faster.
-            spawnedFishes.FindAll(tweener => tweener != null && tweener.IsPlaying()).ForEach(tweener2 =>
+            spawnedFishes.FindAll(tweener => tweener != null && tweener.IsPlaying()).ForEach(tweener =>
             {
-                tweener2.timeScale = 5;
+                tweener.timeScale = 5;
             });
             // After landing, the thrown stick drifts left and is released to its pool at the edge.
             stick.transform
