@@ -178,9 +178,9 @@ namespace Games.Batterfly
 
             // Entry and exit edges are picked independently, so a flight may leave through the
             // same edge, top or bottom, it came in by.
-            var vals = new List<int>() {-1, 1};
+            var signs = new List<int>() {-1, 1};
             var worldPosition = new Vector3(Random.Range(-(width + 4f), (width + 4f)),
-                (height + 4f) * vals.GetRandomItem(), transform.position.z);
+                (height + 4f) * signs.GetRandomItem(), transform.position.z);
 
             transform.position = worldPosition;
 
@@ -189,7 +189,7 @@ namespace Games.Batterfly
             path[1] = new Vector3(Random.Range(-width, width), Random.Range(-height, height), transform.position.z);
             path[2] = new Vector3(Random.Range(-width, width), Random.Range(-height, height), transform.position.z);
             path[3] = new Vector3(Random.Range(-width, width), Random.Range(-height, height), transform.position.z);
-            path[4] = new Vector3(Random.Range(-width, width), (height + 4f) * vals.GetRandomItem(), transform.position.z);
+            path[4] = new Vector3(Random.Range(-width, width), (height + 4f) * signs.GetRandomItem(), transform.position.z);
 
             return path;
         }
