@@ -142,11 +142,11 @@ namespace Games.Caterpillar
             // the default value.
             float sessionTimeMin = Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - _startGameTime) / 60f);
 
-            var txtValue = Analytics.AnalyticsBaseEventsSender.PeriodDatas1
+            var periodData = Analytics.AnalyticsBaseEventsSender.PeriodDatas1
                 .Find(obj => obj == sessionTimeMin).ToString();
 
             AnalyticsController.LogEventToAppMetrica("GAME",
-                new List<string>() { "Time_to_finish_mini_game_gusenici", txtValue });
+                new List<string>() { "Time_to_finish_mini_game_gusenici", periodData });
 
             base.EndGame();
         }
