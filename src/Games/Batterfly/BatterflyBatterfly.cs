@@ -136,10 +136,8 @@ namespace Games.Batterfly
 
             // Starts 4 units above the inset top edge at any x, and the last point, at height + 3,
             // leads back out of view.
-            var worldPosition = new Vector3((width + 4f) * Random.Range(-1f, 1f),
+            transform.position = new Vector3((width + 4f) * Random.Range(-1f, 1f),
                 height + 4f, transform.position.z);
-
-            transform.position = worldPosition;
 
             var path = new Vector3[4];
             // Back-layer waypoints stay in the upper half (y from 0 to height).
@@ -157,10 +155,8 @@ namespace Games.Batterfly
             var height = BaseGameController<PicnicController>.Instance.SceneCamera.ScreenExtents.height / 2 - 2f;
 
             // Front-layer flights start just outside one of the four corners.
-            var worldPosition = new Vector3((width + 4f) * (Random.Range(0, 2) == 0 ? -1 : 1),
+            transform.position = new Vector3((width + 4f) * (Random.Range(0, 2) == 0 ? -1 : 1),
                 (height + 4f) * (Random.Range(0, 2) == 0 ? -1 : 1), transform.position.z);
-
-            transform.position = worldPosition;
 
             var path = new Vector3[4];
             path[0] = new Vector3(Random.Range(-width, width), Random.Range(-height, height), transform.position.z);
@@ -179,10 +175,8 @@ namespace Games.Batterfly
             // Entry and exit edges are picked independently, so a flight may leave through the
             // same edge, top or bottom, it came in by.
             var signs = new List<int>() {-1, 1};
-            var worldPosition = new Vector3(Random.Range(-(width + 4f), (width + 4f)),
+            transform.position = new Vector3(Random.Range(-(width + 4f), (width + 4f)),
                 (height + 4f) * signs.GetRandomItem(), transform.position.z);
-
-            transform.position = worldPosition;
 
             var path = new Vector3[5];
             path[0] = new Vector3(Random.Range(-width, width), Random.Range(-height, height), transform.position.z);

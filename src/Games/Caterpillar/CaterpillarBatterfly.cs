@@ -43,13 +43,11 @@ namespace Games.Caterpillar
             // Middle point: halfway in x, and in y between the start and halfway. From y 0 to y
             // 10, diff.y is 5, so it lands between 0 and 2.5.
             var diff = (Vector2)(position - transform.position) / 2f;
-            var path = new[]
+            return new[]
                 {
                     new Vector3(transform.position.x + diff.x, transform.position.y + diff.y - UnityEngine.Random.Range(0.5f, 1) * diff.y, position.z),
                     position
                 };
-
-            return path;
         }
     }
 }

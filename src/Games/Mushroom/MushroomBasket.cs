@@ -23,8 +23,7 @@ namespace Games.Mushroom {
         /// Only Eatable is accepted; the mushroom's RightAction or WrongAction plays the reaction.
         /// </summary>
         public override bool Compare(MushroomID id) {
-            bool result = id == MushroomID.Eatable;
-            return result;
+            return id == MushroomID.Eatable;
         }
         public void SetupMushroom(MushroomController mushroom) {
             // Uses the first empty pivot in list order; once every pivot holds a mushroom, it
