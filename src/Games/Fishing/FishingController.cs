@@ -31,9 +31,9 @@ namespace Games.Fishing
             set
             {
                 fishesCatched = value;
-                // The float casts prevent integer division, which would keep the bar at 0 until
+                // The float cast prevents integer division, which would keep the bar at 0 until
                 // the goal is reached.
-                counterProgressBar.Value = (float)fishesCatched / (float)countFishToCatch;
+                counterProgressBar.Value = (float)fishesCatched / countFishToCatch;
                 counterVisualizer.text = (countFishToCatch - fishesCatched).ToString();
                 if (State == BaseGameState.Started && fishesCatched >= countFishToCatch)
                 {
