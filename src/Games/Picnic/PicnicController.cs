@@ -160,7 +160,7 @@ namespace Games.Picnic
             GameController.BasementGameComplete = false;
             ActivateCharacter();
             ChangePicnicState();
-            allcharacters.FindAll(obj => obj.gameObject.activeSelf).ForEach(a => a.StandIdle());
+            allcharacters.FindAll(character => character.gameObject.activeSelf).ForEach(character => character.StandIdle());
             PopupWinVoice = new List<string> { "v_d_gameEnd1", "v_d_gameEnd2" };
         }
 
@@ -216,14 +216,14 @@ namespace Games.Picnic
                     trans.localPosition = Vector3.zero;
                     trans.localScale = Vector3.one;
                     // Each product gets its own copy of the character list.
-                    product.picnicCharacters = allcharacters.Select(obj => obj).ToList();
+                    product.picnicCharacters = allcharacters.Select(character => character).ToList();
                     product.Collider.enabled = false;
                     spawnedProducts.Add(product);
 
                     // The clone becomes a guest's wish. This needs at least as many active
                     // characters with no wish as there are products.
                     var productClone = Instantiate(product);
-                    allcharacters.FindAll(obj => obj.gameObject.activeSelf && obj.ProductWish == ProductId.none).ToList().GetRandomItem().SetWishFood(productClone);
+                    allcharacters.FindAll(character => character.gameObject.activeSelf && character.ProductWish == ProductId.none).ToList().GetRandomItem().SetWishFood(productClone);
                 }
 
                 List<string> voicesStartPhase = new List<string> { "v_d_picnicStart1", "v_d_picnicStart2", "v_d_picnicStart3" };
@@ -256,7 +256,7 @@ namespace Games.Picnic
                     // Elapsed time is rounded up to whole minutes. For example, 90 seconds gives
                     // 1.5, which becomes 2.
                     float sessionTimeMin = Mathf.Ceil((_timeCounterService.CurrentSessionTimer - _startPhaseTime) / 60f);
-                    var periodEnum = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
+                    var periodEnum = AnalyticsBaseEventsSender.PeriodDatas1.Find(period => period == sessionTimeMin).ToString();
                     AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "Time_to_finish_L_4", periodEnum });
                     _enterPhaseEventSended = true;
                 }
@@ -285,12 +285,12 @@ namespace Games.Picnic
 
                     _levelsButtons.ForEach(levelButton => levelButton.transform.localScale = Vector3.zero);
 
-                    _gratsParticles.ForEach(a => a.Play());
+                    _gratsParticles.ForEach(particles => particles.Play());
                 }
                 else
                 {
                     idleSoundsAvailble = false;
-                    _fireParticles.ForEach(a => a.Play());
+                    _fireParticles.ForEach(particles => particles.Play());
                     potFire.gameObject.SetActive(true);
                     pot.gameObject.SetActive(true);
                     brushwoodLevelButton.localScale = Vector3.zero;
@@ -309,14 +309,14 @@ namespace Games.Picnic
 
                     // Effects and cook objects of levels already won are shown again, so a return
                     // from a mini-game shows its result.
-                    _levelsEffects.FindAll(obj => winLevels.Contains(obj.ID)).ToList().ForEach(obj2 => obj2.SetActive(true));
-                    _levelsCookObjects.FindAll(obj => winLevels.Contains(obj.ID)).ToList().ForEach(obj3 => obj3.SetActive(true));
+                    _levelsEffects.FindAll(effect => winLevels.Contains(effect.ID)).ToList().ForEach(effect => effect.SetActive(true));
+                    _levelsCookObjects.FindAll(cookObject => winLevels.Contains(cookObject.ID)).ToList().ForEach(cookObject => cookObject.SetActive(true));
 
                     for (int i = 0; i < levelsToPlay.Count; i++)
                     {
                         // Every level in levelsToPlay needs a button with the same LevelId.
                         // Otherwise curLevelButton is null at first use.
-                        LevelChangerButton curLevelButton = _levelsButtons.Find(obj => obj.LevelId == levelsToPlay[i]);
+                        LevelChangerButton curLevelButton = _levelsButtons.Find(levelButton => levelButton.LevelId == levelsToPlay[i]);
                         Transform pivot;
 
                         if (i == 2 || i == 1)
@@ -328,11 +328,11 @@ namespace Games.Picnic
                                 // it back to -1.
                                 if (pivotNumberHard == -1)
                                 {
-                                    pivot = _levelButtonsPivots.Find(obj =>
+                                    pivot = _levelButtonsPivots.Find(buttonPivot =>
                                     {
-                                        foreach (Transform o in obj)
+                                        foreach (Transform child in buttonPivot)
                                         {
-                                            if (o.gameObject.activeSelf)
+                                            if (child.gameObject.activeSelf)
                                             {
                                                 return false;
                                             }
@@ -340,7 +340,7 @@ namespace Games.Picnic
 
                                         return true;
                                     });
-                                    pivotNumberHard = _levelButtonsPivots.FindIndex(obj => obj == pivot);
+                                    pivotNumberHard = _levelButtonsPivots.FindIndex(buttonPivot => buttonPivot == pivot);
                                 }
                             }
                         }
@@ -377,7 +377,7 @@ namespace Games.Picnic
                 _startPhaseTime = _timeCounterService.CurrentSessionTimer;
                 // end
 
-                _levelsEffects.FindAll(obj => winLevels.Contains(obj.ID)).ToList().ForEach(obj2 => obj2.SetActive(true));
+                _levelsEffects.FindAll(effect => winLevels.Contains(effect.ID)).ToList().ForEach(effect => effect.SetActive(true));
 
                 basket.gameObject.SetActive(false);
                 brushwoodLevelButton.localScale = Vector3.zero;
@@ -389,13 +389,13 @@ namespace Games.Picnic
                     _jarWithBatterflies.localPosition = Vector3.up;
                 }
 
-                _fireParticles.ForEach(a => a.Play());
+                _fireParticles.ForEach(particles => particles.Play());
                 // Cook objects become clickable and draggable only in the fill plaid phase.
-                _levelsCookObjects.FindAll(obj => winLevels.Contains(obj.ID)).ToList().ForEach(obj3 =>
+                _levelsCookObjects.FindAll(cookObject => winLevels.Contains(cookObject.ID)).ToList().ForEach(cookObject =>
                 {
-                    obj3.SetActive(true);
-                    obj3.Collider.enabled = true;
-                    obj3.DragEnabled = true;
+                    cookObject.SetActive(true);
+                    cookObject.Collider.enabled = true;
+                    cookObject.DragEnabled = true;
                 });
                 _soundManager.PlayVoice("v_d_picnic_cookStart", callback: () =>
                 {
@@ -422,7 +422,7 @@ namespace Games.Picnic
                 float sessionTimeMin = Mathf.Ceil((_timeCounterService.CurrentSessionTimer - _startPhaseTime) / 60f);
                 // Ending requires the Started state, so a second call after EndGame does not log
                 // or end again.
-                var periodEnum = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
+                var periodEnum = AnalyticsBaseEventsSender.PeriodDatas1.Find(period => period == sessionTimeMin).ToString();
                 AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "Time_to_finish_L_9", periodEnum });
                 // end
                 EndGame();
@@ -486,21 +486,21 @@ namespace Games.Picnic
         public IEnumerator EndCatsEating()
         {
             yield return new WaitForSeconds(1f);
-            _gratsParticles.ForEach(a => a.Play());
+            _gratsParticles.ForEach(particles => particles.Play());
 
             if (winLevels.Contains(LevelId.GameFish) || winLevels.Contains(LevelId.GameMushroom))
             {
                 friedOnPlaidProducts.ForEach(product => product.Deactivate());
-                allcharacters.ForEach(obj => obj.StandTakeEat());
-                allcharacters.ForEach(obj => obj.ActivatePicnicProductInHands(winLevels));
+                allcharacters.ForEach(character => character.StandTakeEat());
+                allcharacters.ForEach(character => character.ActivatePicnicProductInHands(winLevels));
                 yield return new WaitForSeconds(1f);
-                allcharacters.ForEach(obj => obj.DeactivatePicnicProductInHands());
-                allcharacters.ForEach(obj => obj.StandEat());
+                allcharacters.ForEach(character => character.DeactivatePicnicProductInHands());
+                allcharacters.ForEach(character => character.StandEat());
                 yield return new WaitForSeconds(6f);
             }
             else
             {
-                allcharacters.ForEach(obj => obj.StandHappy());
+                allcharacters.ForEach(character => character.StandHappy());
             }
 
             endCatsEatingPhaseComplete = true;
@@ -515,11 +515,11 @@ namespace Games.Picnic
         public void ClickOnBasket()
         {
             _isBasketTaped = true;
-            List<PicnicProduct> products = spawnedProducts.Select(obj => obj).ToList();
-            products.ForEach(obj =>
+            List<PicnicProduct> products = spawnedProducts.Select(product => product).ToList();
+            products.ForEach(product =>
             {
-                obj.Collider.enabled = false;
-                obj.DragEnabled = false;
+                product.Collider.enabled = false;
+                product.DragEnabled = false;
             });
 
             while (products.Count > 0)
@@ -557,7 +557,7 @@ namespace Games.Picnic
 
         public void BasketHideComplete()
         {
-            allcharacters.FindAll(obj => obj.gameObject.activeSelf).ForEach(character => character.ShowFoodBubble());
+            allcharacters.FindAll(character => character.gameObject.activeSelf).ForEach(character => character.ShowFoodBubble());
 
             if (FirstSolution.Value)
             {
@@ -579,7 +579,7 @@ namespace Games.Picnic
 
             // Butterfly, caterpillar, apple and tent levels put nothing on the plaid, so they
             // never hold up this phase.
-            if (levelsToPlay.TrueForAll(obj => obj == LevelId.GameBatterfly || obj == LevelId.GameCaterpillar || obj == LevelId.GameApple || obj == LevelId.GameTent || productsOnPlaid.Contains(obj)))
+            if (levelsToPlay.TrueForAll(level => level == LevelId.GameBatterfly || level == LevelId.GameCaterpillar || level == LevelId.GameApple || level == LevelId.GameTent || productsOnPlaid.Contains(level)))
             {
                 addProductsToPlaidPhaseComplete = true;
                 ChangePicnicState();
@@ -664,9 +664,9 @@ namespace Games.Picnic
             {
                 // Inactive cook objects count as done, so with no active ones the cook-end hint
                 // plays.
-                if (_levelsCookObjects.TrueForAll(obj2 => !obj2.ActiveSelf ||
-                                                          (obj2.ActiveSelf &&
-                                                          obj2.CookComplete)))
+                if (_levelsCookObjects.TrueForAll(cookObject => !cookObject.ActiveSelf ||
+                                                                (cookObject.ActiveSelf &&
+                                                                cookObject.CookComplete)))
                 {
                     _keyVoice = "v_d_tutor_cookEnd";
                 }
@@ -682,9 +682,9 @@ namespace Games.Picnic
 
         public void CheckAllCookingProducts()
         {
-            if (_levelsCookObjects.TrueForAll(obj2 => !obj2.ActiveSelf ||
-                                                      (obj2.ActiveSelf &&
-                                                      obj2.CookComplete)))
+            if (_levelsCookObjects.TrueForAll(cookObject => !cookObject.ActiveSelf ||
+                                                            (cookObject.ActiveSelf &&
+                                                            cookObject.CookComplete)))
             {
                 idleSoundsAvailble = false;
 
