@@ -84,7 +84,7 @@ namespace Games.Picnic
         /// </summary>
         public void ShowHelp()
         {
-            var target = this.picnicCharacters.Find(obj => obj.gameObject.activeSelf && obj.BoxCollider.enabled && obj.ProductWish == ProductID);
+            var target = this.picnicCharacters.Find(character => character.gameObject.activeSelf && character.BoxCollider.enabled && character.ProductWish == ProductID);
             // With no such character there is nowhere to point.
             if (target == null)
             {

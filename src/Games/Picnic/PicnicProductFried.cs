@@ -53,11 +53,11 @@ namespace Games.Picnic
         {
             if (!alphaTweeners.IsNullOrEmpty())
             {
-                alphaTweeners.ForEach(obj =>
+                alphaTweeners.ForEach(tween =>
                 {
-                    if (obj != null && obj.IsPlaying())
+                    if (tween != null && tween.IsPlaying())
                     {
-                        obj.Kill();
+                        tween.Kill();
                     }
                 });
             }
@@ -68,9 +68,9 @@ namespace Games.Picnic
 
             _soundManager.PlaySfx("gameCommon_rightAction");
 
-            this.currentStatement.ForEach(obj =>
+            this.currentStatement.ForEach(sprite =>
             {
-                obj.SetAlpha(0f, 0.25f);
+                sprite.SetAlpha(0f, 0.25f);
             });
             this.nextStatement.Activate();
             this.DragEnabled = false;
@@ -107,9 +107,9 @@ namespace Games.Picnic
 
                 seq.AppendCallback(() =>
                 {
-                    this.currentStatement.FindAll(obj2 => obj2 != this.previousStatement).ForEach(obj =>
+                    this.currentStatement.FindAll(sprite => sprite != this.previousStatement).ForEach(sprite =>
                     {
-                        this.alphaTweeners.Add(obj.SetAlpha(1f, 1f).SetDelay(0.5f));
+                        this.alphaTweeners.Add(sprite.SetAlpha(1f, 1f).SetDelay(0.5f));
                     });
                 });
 
@@ -134,9 +134,9 @@ namespace Games.Picnic
 
                 seq.AppendCallback(() =>
                 {
-                    this.currentStatement.ForEach(obj =>
+                    this.currentStatement.ForEach(sprite =>
                     {
-                        this.alphaTweeners.Add(obj.SetAlpha(1f, 0.5f));
+                        this.alphaTweeners.Add(sprite.SetAlpha(1f, 0.5f));
                     });
                 });
 

@@ -28,9 +28,9 @@ namespace Games.Picnic
         /// </summary>
         public void ActivateInHands()
         {
-            this.currentState.ForEach(obj =>
+            this.currentState.ForEach(sprite =>
             {
-                obj.SetAlpha(1f, 0.25f);
+                sprite.SetAlpha(1f, 0.25f);
             });
         }
 
@@ -44,9 +44,9 @@ namespace Games.Picnic
 
             seq.AppendCallback(() =>
             {
-                this.currentState.ForEach(obj =>
+                this.currentState.ForEach(sprite =>
                 {
-                    obj.SetAlpha(1f, 0.25f);
+                    sprite.SetAlpha(1f, 0.25f);
                 });
             });
             seq.AppendInterval(0.25f);
@@ -60,9 +60,9 @@ namespace Games.Picnic
 
         public void Deactivate()
         {
-            this.currentState.ForEach(obj =>
+            this.currentState.ForEach(sprite =>
             {
-                obj.SetAlpha(0f, 0.5f);
+                sprite.SetAlpha(0f, 0.5f);
             });
         }
 

@@ -91,9 +91,9 @@ namespace Games.Picnic
 
             seq.AppendCallback(() =>
             {
-                this.currentSprite.ForEach(obj =>
+                this.currentSprite.ForEach(sprite =>
                 {
-                    obj.SetAlpha(0f, 0.5f);
+                    sprite.SetAlpha(0f, 0.5f);
                 });
             });
             // Matches the fade duration so the two stages do not overlap.
