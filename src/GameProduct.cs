@@ -74,7 +74,7 @@ public class GameProduct : GameDragAndClickItem<ProductId, BasementBucket>, IHel
 
     private void Start()
     {
-        var config = ProductConfig.Config.Find(obj => obj.Product == _productID);
+        var config = ProductConfig.Config.Find(productConfig => productConfig.Product == _productID);
 
         // Locked products stay hidden for the whole scene.
         if (!config.IsUnlocked)
@@ -123,7 +123,7 @@ public class GameProduct : GameDragAndClickItem<ProductId, BasementBucket>, IHel
             .OnComplete(() =>
             {
                 transform.position = originPos;
-                var config = ProductConfig.Config.Find(obj => obj.Product == _productID);
+                var config = ProductConfig.Config.Find(productConfig => productConfig.Product == _productID);
                 // The just-unlocked flag is cleared only when the flight finishes, so an
                 // interrupted flight replays next time.
                 config.IsJustUnlocked = false;

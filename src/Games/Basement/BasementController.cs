@@ -76,11 +76,11 @@ namespace Games.Basement
             // Every just-unlocked product is always requested. Random other unlocked products fill
             // up to winProductCount, e.g. 5 with 2 just unlocked adds 3. A negative Take count
             // adds nothing.
-            wantList = unlockedProducts.FindAll(productConfig => productConfig.IsJustUnlocked).Select(productID => productID.Product).ToList();
+            wantList = unlockedProducts.FindAll(productConfig => productConfig.IsJustUnlocked).Select(productConfig => productConfig.Product).ToList();
 
-            wantList.AddRange(unlockedProducts.FindAll(productConfig => !productConfig.IsJustUnlocked).OrderBy(productConfig2 => UnityEngine.Random.Range(0f, 1f)).Take(winProductCount - wantList.Count).Select(productID => productID.Product).ToList());
+            wantList.AddRange(unlockedProducts.FindAll(productConfig => !productConfig.IsJustUnlocked).OrderBy(productConfig => UnityEngine.Random.Range(0f, 1f)).Take(winProductCount - wantList.Count).Select(productConfig => productConfig.Product).ToList());
             // The shuffle keeps just-unlocked products from always being asked first.
-            wantList = wantList.OrderBy(productConfig2 => UnityEngine.Random.Range(0f, 1f)).ToList();
+            wantList = wantList.OrderBy(productId => UnityEngine.Random.Range(0f, 1f)).ToList();
 
             GameController.ProductsFromBasement = wantList.Select(productID => productID).ToList();
             GameController.BasementGameComplete = false;
@@ -225,11 +225,11 @@ namespace Games.Basement
                 // dragged in.
                 if (wantList.IsNullOrEmpty())
                 {
-                    productsInScene.ForEach(obj =>
+                    productsInScene.ForEach(productInScene =>
                     {
-                        obj.InterruptDrag();
-                        obj.DragEnabled = false;
-                        obj.Collider.enabled = false;
+                        productInScene.InterruptDrag();
+                        productInScene.DragEnabled = false;
+                        productInScene.Collider.enabled = false;
                     });
                 }
                 return true;
