@@ -40,10 +40,10 @@ namespace Games
         /// </summary>
         public string GenerateNewReactionVoice()
         {
-            var tr = _catProductReaction.FindAll(a => a != _cachedVoiceReaction).GetRandomItem();
-            _cachedVoiceReaction = tr;
+            var voice = _catProductReaction.FindAll(reaction => reaction != _cachedVoiceReaction).GetRandomItem();
+            _cachedVoiceReaction = voice;
 
-            return tr;
+            return voice;
         }
     }
 }
