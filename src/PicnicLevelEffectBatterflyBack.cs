@@ -20,9 +20,9 @@ public class PicnicLevelEffectBatterflyBack : MonoBehaviour
     void SpawnBatterfly()
     {
         // One hidden butterfly is launched per tick while fewer than six are shown.
-        if (butterflies.Where(a => a.IsShown).Count() < 6)
+        if (butterflies.Where(butterfly => butterfly.IsShown).Count() < 6)
         {
-            butterflies.Where(a => !a.IsShown).ToList().GetRandomItem().MovementOnPicnicBack();
+            butterflies.Where(butterfly => !butterfly.IsShown).ToList().GetRandomItem().MovementOnPicnicBack();
 
         }
     }

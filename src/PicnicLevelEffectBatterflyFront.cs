@@ -20,9 +20,9 @@ public class PicnicLevelEffectBatterflyFront : MonoBehaviour
 
     void SpawnBatterfly()
     {
-        if (butterflies.Where(a => a.IsShown).Count() < 2)
+        if (butterflies.Where(butterfly => butterfly.IsShown).Count() < 2)
         {
-            lastBatterfly = butterflies.Where(a => !a.IsShown && a != lastBatterfly).ToList().GetRandomItem();
+            lastBatterfly = butterflies.Where(butterfly => !butterfly.IsShown && butterfly != lastBatterfly).ToList().GetRandomItem();
             lastBatterfly.MovementOnPicnicFront();
         }
     }
