@@ -30,20 +30,20 @@ namespace Games.Basement
         /// </summary>
         public void StandHappy()
         {
-            _armNeed.ForEach(a => a.SetAlpha(0f, 0.1f));
+            _armNeed.ForEach(arm => arm.SetAlpha(0f, 0.1f));
             _armHappy.SetAlpha(1f, 0.1f);
             _faceBase.SetAlpha(0f, 0.1f);
             _faceHappy.SetAlpha(1f, 0.1f);
-            _pupils.ForEach(a => a.GoHappy());
+            _pupils.ForEach(pupil => pupil.GoHappy());
         }
 
         public void StandBase()
         {
             _armHappy.SetAlpha(0f, 0.1f);
-            _armNeed.ForEach(a => a.SetAlpha(1f, 0.1f));
+            _armNeed.ForEach(arm => arm.SetAlpha(1f, 0.1f));
             _faceHappy.SetAlpha(0f, 0.1f);
             _faceBase.SetAlpha(1f, 0.1f);
-            _pupils.ForEach(a => a.GoBase());
+            _pupils.ForEach(pupil => pupil.GoBase());
         }
 
         /// <summary>
@@ -51,12 +51,12 @@ namespace Games.Basement
         /// </summary>
         public void LookLeft()
         {
-            _pupils.ForEach(a => a.GoLeft());
+            _pupils.ForEach(pupil => pupil.GoLeft());
         }
 
         public void LookRight()
         {
-            _pupils.ForEach(a => a.GoRight());
+            _pupils.ForEach(pupil => pupil.GoRight());
         }
     }
 }
