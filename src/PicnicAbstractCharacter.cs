@@ -94,7 +94,7 @@ public abstract class PicnicAbstractCharacter : AbstractDragAndDropTarget<Produc
     {
         // Path points are read once, as local positions. Moving the path transforms after Start
         // changes nothing.
-        _mouthPathAr = _mouthPath.Select(a => a.localPosition).ToArray();
+        _mouthPathAr = _mouthPath.Select(point => point.localPosition).ToArray();
         if (_foodBubble != null)
             _foodBubble.localScale = Vector3.zero;
     }
@@ -109,7 +109,7 @@ public abstract class PicnicAbstractCharacter : AbstractDragAndDropTarget<Produc
     {
         // Only products from passed levels qualify, and one is picked at random. If none match,
         // the hands stay empty.
-        var products = this.products.FindAll(obj => passedLevels.Contains(obj.LevelID));
+        var products = this.products.FindAll(product => passedLevels.Contains(product.LevelID));
         if (!products.IsNullOrEmpty())
             products.GetRandomItem().ActivateInHands();
     }
@@ -117,7 +117,7 @@ public abstract class PicnicAbstractCharacter : AbstractDragAndDropTarget<Produc
     public void DeactivatePicnicProductInHands()
     {
         // Deactivates every product, not just the one shown.
-        products.ForEach(obj => obj.Deactivate());
+        products.ForEach(product => product.Deactivate());
     }
 
     [SerializeField]
@@ -135,7 +135,7 @@ public abstract class PicnicAbstractCharacter : AbstractDragAndDropTarget<Produc
     {
         _faceHappy.SetAlpha(0, 0.1f);
         _faceBase.SetAlpha(1, 0.1f);
-        _pupils.ForEach(a => a.LookBase());
+        _pupils.ForEach(pupil => pupil.LookBase());
     }
 
     public virtual void StandHappy()
@@ -155,7 +155,7 @@ public abstract class PicnicAbstractCharacter : AbstractDragAndDropTarget<Produc
     {
         _faceBase.SetAlpha(0, 0.1f);
         _faceHappy.SetAlpha(1, 0.1f);
-        _pupils.ForEach(a => a.LookHappy());
+        _pupils.ForEach(pupil => pupil.LookHappy());
     }
 
     private Tweener _bubbleShowTweener;
@@ -193,7 +193,7 @@ public abstract class PicnicAbstractCharacter : AbstractDragAndDropTarget<Produc
         _faceEat.SetAlpha(1, 0.1f);
         _faceMouthEat.SetAlpha(1, 0.1f);
         MouthEat();
-        _pupils.ForEach(a => a.LookEat());
+        _pupils.ForEach(pupil => pupil.LookEat());
         ArmsEat();
 
         yield return new WaitForSeconds(5f * _mouthEatDuraton);

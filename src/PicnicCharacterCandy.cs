@@ -108,9 +108,9 @@ public class PicnicCharacterCandy : PicnicAbstractCharacter
 			{
 				_faceBase.SetAlpha(0f);
 				_faceClosedEyes.SetAlpha(1f);
-				_pupils.ForEach(delegate(PicnicCharacterPupil a)
+				_pupils.ForEach(delegate(PicnicCharacterPupil pupil)
 				{
-					a.CloseEyes();
+					pupil.CloseEyes();
 				});
 			})
 			.AppendInterval(0.1f)
@@ -118,9 +118,9 @@ public class PicnicCharacterCandy : PicnicAbstractCharacter
 			{
 				_faceBase.SetAlpha(1f);
 				_faceClosedEyes.SetAlpha(0f);
-				_pupils.ForEach(delegate(PicnicCharacterPupil a)
+				_pupils.ForEach(delegate(PicnicCharacterPupil pupil)
 				{
-					a.OpenEyes();
+					pupil.OpenEyes();
 				});
 			})
 			.AppendInterval(0.1f + Random.Range(0.5f, 1.5f))
@@ -143,9 +143,9 @@ public class PicnicCharacterCandy : PicnicAbstractCharacter
 		_legRight.DOKill();
 		_faceBase.SetAlpha(1f);
 		_faceClosedEyes.SetAlpha(0f);
-		_pupils.ForEach(delegate(PicnicCharacterPupil a)
+		_pupils.ForEach(delegate(PicnicCharacterPupil pupil)
 		{
-			a.OpenEyes();
+			pupil.OpenEyes();
 		});
 	}
 }

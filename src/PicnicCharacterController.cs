@@ -17,23 +17,23 @@ public class PicnicCharacterController : MonoBehaviour
 
     private void StandBase()
     {
-        _chars.ForEach(a => a.StandIdle());
+        _chars.ForEach(character => character.StandIdle());
     }
 
     private void StandHappy()
     {
-        _chars.ForEach(a => a.StandHappy());
+        _chars.ForEach(character => character.StandHappy());
     }
 
     private void StandEat()
     {
         // Each character runs its own coroutine and returns to idle after 5 × mouth duration + 1
         // s.
-        _chars.ForEach(a => a.StandEat());
+        _chars.ForEach(character => character.StandEat());
     }
 
     private void StandTakeEat()
     {
-        _chars.ForEach(a => a.StandTakeEat());
+        _chars.ForEach(character => character.StandTakeEat());
     }
 }

@@ -99,9 +99,9 @@ public class PicnicCharacterCookie : PicnicAbstractCharacter
 				{
 					_faceBase.SetAlpha(0f);
 					_faceClosedEyes.SetAlpha(1f);
-					_pupils.ForEach(delegate(PicnicCharacterPupil a)
+					_pupils.ForEach(delegate(PicnicCharacterPupil pupil)
 					{
-						a.CloseEyes();
+						pupil.CloseEyes();
 					});
 				})
 				.AppendInterval(0.1f)
@@ -109,9 +109,9 @@ public class PicnicCharacterCookie : PicnicAbstractCharacter
 				{
 					_faceBase.SetAlpha(1f);
 					_faceClosedEyes.SetAlpha(0f);
-					_pupils.ForEach(delegate(PicnicCharacterPupil a)
+					_pupils.ForEach(delegate(PicnicCharacterPupil pupil)
 					{
-						a.OpenEyes();
+						pupil.OpenEyes();
 					});
 				})
 				.AppendInterval(0.1f + Random.Range(3f, 4f))
@@ -129,9 +129,9 @@ public class PicnicCharacterCookie : PicnicAbstractCharacter
 		// A zero duration restores the open-eyed face at once.
 		_faceBase.SetAlpha(1f, 0f);
 		_faceClosedEyes.SetAlpha(0f, 0f);
-		_pupils.ForEach(delegate(PicnicCharacterPupil a)
+		_pupils.ForEach(delegate(PicnicCharacterPupil pupil)
 		{
-			a.OpenEyes();
+			pupil.OpenEyes();
 		});
 	}
 }

@@ -90,9 +90,9 @@ public class PicnicCharacterDaddy : PicnicAbstractCharacter
 		{
 			_faceBase.SetAlpha(0f);
 			_faceClosedEyes.SetAlpha(1f);
-			_pupils.ForEach(delegate(PicnicCharacterPupil a)
+			_pupils.ForEach(delegate(PicnicCharacterPupil pupil)
 			{
-				a.CloseEyes();
+				pupil.CloseEyes();
 			});
 		})
 			.AppendInterval(0.1f)
@@ -100,9 +100,9 @@ public class PicnicCharacterDaddy : PicnicAbstractCharacter
 			{
 				_faceBase.SetAlpha(1f);
 				_faceClosedEyes.SetAlpha(0f);
-				_pupils.ForEach(delegate(PicnicCharacterPupil a)
+				_pupils.ForEach(delegate(PicnicCharacterPupil pupil)
 				{
-					a.OpenEyes();
+					pupil.OpenEyes();
 				});
 			})
 			.OnComplete(delegate
@@ -120,9 +120,9 @@ public class PicnicCharacterDaddy : PicnicAbstractCharacter
 		_body.DOLocalRotate(Vector3.zero, 0.1f);
 		_faceBase.SetAlpha(1f, 0.1f);
 		_faceClosedEyes.SetAlpha(0f, 0.1f);
-		_pupils.ForEach(delegate(PicnicCharacterPupil a)
+		_pupils.ForEach(delegate(PicnicCharacterPupil pupil)
 		{
-			a.OpenEyes();
+			pupil.OpenEyes();
 		});
 	}
 }

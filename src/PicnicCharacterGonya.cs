@@ -134,7 +134,7 @@ public class PicnicCharacterGonya : PicnicAbstractCharacter
             {
                 _faceBase       .SetAlpha(0, 0.1f);
                 _faceClosedEyes .SetAlpha(1, 0.1f);
-                _pupils.ForEach(a => a.CloseEyes());
+                _pupils.ForEach(pupil => pupil.CloseEyes());
             }
         );
         IdleAnimationSequence.AppendInterval(0.1f).AppendCallback(
@@ -142,7 +142,7 @@ public class PicnicCharacterGonya : PicnicAbstractCharacter
             {
                 _faceBase       .SetAlpha(1, 0.1f);
                 _faceClosedEyes .SetAlpha(0, 0.1f);
-                _pupils.ForEach(a => a.OpenEyes());
+                _pupils.ForEach(pupil => pupil.OpenEyes());
             }
         );
         IdleAnimationSequence.OnComplete(() => ClosedEyesAnimation());
@@ -158,7 +158,7 @@ public class PicnicCharacterGonya : PicnicAbstractCharacter
         // here.
         _faceBase       .SetAlpha(1, 0.1f);
         _faceClosedEyes .SetAlpha(0, 0.1f);
-        _pupils.ForEach(a => a.OpenEyes());
+        _pupils.ForEach(pupil => pupil.OpenEyes());
     }
 
     #endregion

@@ -58,7 +58,7 @@ public class PicnicCharacterGorchica : PicnicAbstractCharacter
     {
         _faceBase       .SetAlpha(0, 0.1f);
         _faceHappy      .SetAlpha(1, 0.1f);
-        _pupils.ForEach(a => a.CloseEyes());
+        _pupils.ForEach(pupil => pupil.CloseEyes());
     }
 
     protected override void ArmsBase()
@@ -139,7 +139,7 @@ public class PicnicCharacterGorchica : PicnicAbstractCharacter
             {
                 _faceBase       .SetAlpha(0,  0.1f);
                 _faceClosedEyes .SetAlpha(1,  0.1f);
-                _pupils.ForEach(a => a.CloseEyes());
+                _pupils.ForEach(pupil => pupil.CloseEyes());
             }
         );
         IdleAnimationSequence.AppendInterval(0.1f).AppendCallback(
@@ -147,7 +147,7 @@ public class PicnicCharacterGorchica : PicnicAbstractCharacter
             {
                 _faceBase       .SetAlpha(1, 0.1f);
                 _faceClosedEyes .SetAlpha(0, 0.1f);
-                _pupils.ForEach(a => a.OpenEyes());
+                _pupils.ForEach(pupil => pupil.OpenEyes());
             }
         );
         // The extra 0.1 s holds the open eyes briefly before the next cycle begins.
@@ -168,7 +168,7 @@ public class PicnicCharacterGorchica : PicnicAbstractCharacter
         _body.DOLocalRotate(Vector3.zero, 0.1f);
         _faceBase       .SetAlpha(1, 0.1f);
         _faceClosedEyes .SetAlpha(0, 0.1f);
-        _pupils.ForEach(a => a.OpenEyes());
+        _pupils.ForEach(pupil => pupil.OpenEyes());
     }
 
     #endregion

@@ -66,7 +66,7 @@ public class PicnicCharacterLavender : PicnicAbstractCharacter
         _faceBase       .SetAlpha(0, 0.1f);
         _faceHappy      .SetAlpha(1, 0.1f);
         // Here the pupils take the eat look instead of closing.
-        _pupils.ForEach(a => a.LookEat());
+        _pupils.ForEach(pupil => pupil.LookEat());
     }
 
     protected override void ArmsBase()
@@ -164,7 +164,7 @@ public class PicnicCharacterLavender : PicnicAbstractCharacter
                 _faceClosedEyes .SetAlpha(1,  0.1f);
                 // This blink moves the pupils with LookEat and LookBase rather than closing and
                 // opening them.
-                _pupils.ForEach(a => a.LookEat());
+                _pupils.ForEach(pupil => pupil.LookEat());
             }
         );
 
@@ -173,7 +173,7 @@ public class PicnicCharacterLavender : PicnicAbstractCharacter
             {
                 _faceBase       .SetAlpha(1, 0.1f);
                 _faceClosedEyes .SetAlpha(0, 0.1f);
-                _pupils.ForEach(a => a.LookBase());
+                _pupils.ForEach(pupil => pupil.LookBase());
             }
         );
         IdleAnimationSequence.OnComplete(
@@ -197,7 +197,7 @@ public class PicnicCharacterLavender : PicnicAbstractCharacter
         _body.DOLocalRotate(Vector3.zero, 0.1f);
         _faceBase       .SetAlpha(1, 0.1f);
         _faceClosedEyes .SetAlpha(0, 0.1f);
-        _pupils.ForEach(a => a.LookBase());
+        _pupils.ForEach(pupil => pupil.LookBase());
     }
 
     #endregion

@@ -46,7 +46,7 @@ public class PicnicCharacterMama : PicnicAbstractCharacter
         _faceHappy.SetAlpha(1.0f, 0.1f);
 
         // Hides the pupils. It has to come after IdleAnimationStop, which sends them back to base.
-        _pupils.ForEach(a => a.LookEat());
+        _pupils.ForEach(pupil => pupil.LookEat());
 
         ArmsHappy();
         TailHappy();
@@ -59,8 +59,8 @@ public class PicnicCharacterMama : PicnicAbstractCharacter
         // it.
         IdleAnimationSequence = DOTween.Sequence().Append(_body.DOLocalRotate(Vector3.forward * 3.0f, 3.0f).SetSpeedBased(true).OnComplete(
             () => _body.DOLocalRotate(Vector3.zero, 3.0f).SetSpeedBased(true).SetDelay(UnityEngine.Random.Range(0.2f, 1.0f))))
-        .AppendInterval(UnityEngine.Random.Range(2.0f, 3.0f)).AppendCallback(() => { _faceBase.SetAlpha(0.0f, 0.1f); _faceClosedEyes.SetAlpha(1.0f, 0.1f); _pupils.ForEach(a => a.LookEat()); })
-        .AppendInterval(0.1f).AppendCallback(() => { _faceBase.SetAlpha(1.0f, 0.1f); _faceClosedEyes.SetAlpha(0.0f, 0.1f); _pupils.ForEach(a => a.LookBase()); })
+        .AppendInterval(UnityEngine.Random.Range(2.0f, 3.0f)).AppendCallback(() => { _faceBase.SetAlpha(0.0f, 0.1f); _faceClosedEyes.SetAlpha(1.0f, 0.1f); _pupils.ForEach(pupil => pupil.LookEat()); })
+        .AppendInterval(0.1f).AppendCallback(() => { _faceBase.SetAlpha(1.0f, 0.1f); _faceClosedEyes.SetAlpha(0.0f, 0.1f); _pupils.ForEach(pupil => pupil.LookBase()); })
         .AppendInterval(0.1f)
         .AppendInterval(UnityEngine.Random.Range(2.0f, 4.0f)).OnComplete(() =>
         {
@@ -76,7 +76,7 @@ public class PicnicCharacterMama : PicnicAbstractCharacter
 
         _faceClosedEyes.SetAlpha(0.0f, 0.1f);
         _faceBase.SetAlpha(1.0f, 0.1f);
-        _pupils.ForEach(a => a.LookBase());
+        _pupils.ForEach(pupil => pupil.LookBase());
 
         _body.DOLocalRotate(Vector3.zero, 0.5f);
     }

@@ -88,10 +88,10 @@ public class PicnicCharacterNoodle : PicnicAbstractCharacter
             _faceClosedEyes.SetAlpha(1.0f, 0.1f);
 
             // Closing the eyes hides the pupils rather than moving them.
-            _pupils.ForEach(a => a.CloseEyes());
+            _pupils.ForEach(pupil => pupil.CloseEyes());
         })
         .AppendInterval(0.1f).AppendCallback(() => { _faceBase.SetAlpha(1.0f, 0.1f); _faceClosedEyes.SetAlpha(0.0f, 0.1f);
-            _pupils.ForEach(a => a.OpenEyes());
+            _pupils.ForEach(pupil => pupil.OpenEyes());
         })
         .AppendInterval(0.1f + UnityEngine.Random.Range(1.0f, 3.0f))
         .OnComplete(() => { IdleAnimationStart(); });
@@ -106,6 +106,6 @@ public class PicnicCharacterNoodle : PicnicAbstractCharacter
         _faceBase.SetAlpha(1.0f, 0.1f);
         _faceClosedEyes.SetAlpha(0.0f, 0.1f);
 
-        _pupils.ForEach(a => a.OpenEyes());
+        _pupils.ForEach(pupil => pupil.OpenEyes());
     }
 }

@@ -87,10 +87,10 @@ public class PicnicCharacterPudding : PicnicAbstractCharacter
         // Blinks every 2.5 to 4 s, with the eyes closed for 0.1 s.
         IdleAnimationSequence = DOTween.Sequence()
         .AppendInterval(UnityEngine.Random.Range(2.5f, 4.0f)).AppendCallback(() => { _faceBase.SetAlpha(0.0f, 0.1f); _faceClosedEyes.SetAlpha(1.0f, 0.1f);
-            _pupils.ForEach(a => a.CloseEyes());
+            _pupils.ForEach(pupil => pupil.CloseEyes());
         })
         .AppendInterval(0.1f).AppendCallback(() => { _faceBase.SetAlpha(1.0f, 0.1f); _faceClosedEyes.SetAlpha(0.0f, 0.1f);
-            _pupils.ForEach(a => a.OpenEyes());
+            _pupils.ForEach(pupil => pupil.OpenEyes());
         })
         .OnComplete(() =>
         {
@@ -104,7 +104,7 @@ public class PicnicCharacterPudding : PicnicAbstractCharacter
         _faceBase.SetAlpha(1.0f, 0.1f);
         _faceClosedEyes.SetAlpha(0.0f, 0.1f);
 
-        _pupils.ForEach(a => a.OpenEyes());
+        _pupils.ForEach(pupil => pupil.OpenEyes());
 
         // Without the kill, the endless sway would keep driving the body against the 0.2 s return
         // to upright.

@@ -97,14 +97,14 @@ public class PicnicCharacterSazhik : PicnicAbstractCharacter
         {
             _faceBase.SetAlpha(0, 0.1f);
             _faceClosedEyes.SetAlpha(1, 0.1f);
-            _pupils.ForEach(a => a.CloseEyes());
+            _pupils.ForEach(pupil => pupil.CloseEyes());
         });
         IdleAnimationSequence.AppendInterval(0.1f);
         IdleAnimationSequence.AppendCallback(() =>
         {
             _faceBase.SetAlpha(1, 0.1f);
             _faceClosedEyes.SetAlpha(0, 0.1f);
-            _pupils.ForEach(a => a.OpenEyes());
+            _pupils.ForEach(pupil => pupil.OpenEyes());
         });
         // Pause of 2.1 to 3.6 s before the cycle repeats.
         IdleAnimationSequence.AppendInterval(0.1f + UnityEngine.Random.Range(2f, 3.5f));
@@ -123,6 +123,6 @@ public class PicnicCharacterSazhik : PicnicAbstractCharacter
         // Reopens the eyes in case the stop came mid-blink.
         _faceBase.SetAlpha(1, 0.1f);
         _faceClosedEyes.SetAlpha(0, 0.1f);
-        _pupils.ForEach(a => a.OpenEyes());
+        _pupils.ForEach(pupil => pupil.OpenEyes());
     }
 }

@@ -89,13 +89,13 @@ public class PicnicCharacterShurup : PicnicAbstractCharacter
         IdleAnimationSequence.AppendCallback(() =>
         {
             _faceClosedEyes.SetAlpha(1, 0.1f);
-            _pupils.ForEach(a => a.CloseEyes());
+            _pupils.ForEach(pupil => pupil.CloseEyes());
         });
         IdleAnimationSequence.AppendInterval(0.1f);
         IdleAnimationSequence.AppendCallback(() =>
         {
             _faceClosedEyes.SetAlpha(0, 0.1f);
-            _pupils.ForEach(a => a.OpenEyes());
+            _pupils.ForEach(pupil => pupil.OpenEyes());
         });
         // Pause of 2.5 to 3 s, then the cycle restarts with new random values.
         IdleAnimationSequence.AppendInterval(UnityEngine.Random.Range(2.5f, 3f));
@@ -117,6 +117,6 @@ public class PicnicCharacterShurup : PicnicAbstractCharacter
         _body.DOKill();
         // Reopens the eyes in case the stop came mid-blink.
         _faceClosedEyes.SetAlpha(0, 0.1f);
-        _pupils.ForEach(a => a.OpenEyes());
+        _pupils.ForEach(pupil => pupil.OpenEyes());
     }
 }
