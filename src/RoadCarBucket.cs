@@ -16,15 +16,15 @@ public class RoadCarBucket : AbstractDragAndDropTarget<RoadCatsId>
     /// <summary>
     /// Matches by RoadCatId and uses the first match only. A cat with no copy just plays the sound.
     /// </summary>
-    public void MoveCatInCar(RoadCatButton locus)
+    public void MoveCatInCar(RoadCatButton cat)
     {
         _soundManager.PlaySfx("gameBatterfly_inJar");
         for (int i = 0; i < _dupeCatInCar.Count; i++)
         {
-            if (_dupeCatInCar[i].RoadCatId == locus.RoadCatId)
+            if (_dupeCatInCar[i].RoadCatId == cat.RoadCatId)
             {
-                locus.Hide(1f, 0.2f);
-                _roadQuestLanding.DropCat(locus.RoadCatId);
+                cat.Hide(1f, 0.2f);
+                _roadQuestLanding.DropCat(cat.RoadCatId);
                 StartCoroutine(ShowCat(_dupeCatInCar[i]));
 
                 return;

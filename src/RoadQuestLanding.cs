@@ -28,11 +28,11 @@ public class RoadQuestLanding : MonoBehaviour
     private List<String> _startLanidngVoice = new List<string>{"v_d_tutor_chooseCharacter"};
     bool _startVoicePlayed;
 
-    public void DropCat(RoadCatsId locus)
+    public void DropCat(RoadCatsId catId)
     {
         for (var i = 0; i < _catsInStreetStack.Count; i++)
         {
-            if (_catsInStreetStack[i].RoadCatId == locus)
+            if (_catsInStreetStack[i].RoadCatId == catId)
             {
                 _catsInStreetStack[i].Collider.enabled = false;
                 _catsInStreetStack.RemoveAt(i);
