@@ -28,7 +28,7 @@ public class RoadPapaDirtAnimatorController : AbstractButton, IHelpObject
     
     private int _userTaps = 0;
     private int _countTapsToFix = 5;
-    private bool _batyaSel = false;
+    private bool _fatherBackInCar = false;
     private const float ActionTime = 2.0f;
     private float _progressBarHiddenPosY = 9f;
     private float _progressBarShowPosY = 6.55f;
@@ -199,7 +199,7 @@ public class RoadPapaDirtAnimatorController : AbstractButton, IHelpObject
         _catsPaws.SetActive(false);
 
         // Setting this flag stops the repeating tutorial voice.
-        _batyaSel = true;
+        _fatherBackInCar = true;
         
         GetComponent<BoxCollider>().enabled = false;
         _papaAnimator.SetBool("carPush", false);
@@ -236,12 +236,12 @@ public class RoadPapaDirtAnimatorController : AbstractButton, IHelpObject
     }
 
     /// <summary>
-    /// Repeats every 10 s until the car is out. Nothing here clears _batyaSel, so it stays stopped
+    /// Repeats every 10 s until the car is out. Nothing here clears _fatherBackInCar, so it stays stopped
     /// after that.
     /// </summary>
     private void PlayTutorialSound()
     {
-        if (!_batyaSel)
+        if (!_fatherBackInCar)
         {
             _soundManager.PlayVoice("v_d_tutor_roadDirt",string.Empty);  
             Invoke("PlayTutorialSound",10);
