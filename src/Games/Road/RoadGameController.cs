@@ -151,12 +151,12 @@ namespace Games.Road
                 AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "finish_L_9" });
 
                 GameController.UnlockNewProduct = false;
-                var unlockedProducts = ProductConfig.Config.FindAll(product => product.IsUnlocked == false);
+                var lockedProducts = ProductConfig.Config.FindAll(product => product.IsUnlocked == false);
 
-                if (!unlockedProducts.IsNullOrEmpty())
+                if (!lockedProducts.IsNullOrEmpty())
                 {
                     // Ordering by a random key picks one locked product uniformly.
-                    var unlockedProduct = unlockedProducts.OrderBy(product2 => Random.Range(0f, 1f)).First();
+                    var unlockedProduct = lockedProducts.OrderBy(product => Random.Range(0f, 1f)).First();
                     Debug.LogFormat("<color=green>{0} is unlocked</color>", unlockedProduct.Product.ToString());
                     unlockedProduct.IsUnlocked = true;
                     PopupUnlockProduct.UnlockedProduct = unlockedProduct.Product;
