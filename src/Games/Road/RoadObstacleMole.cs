@@ -46,9 +46,9 @@ namespace Games.Road
 		{
 			// Only the first unfixed obstacle in road order reacts; taps on later ones are
 			// ignored.
-			var generatedObstacles = BaseGameController<RoadGameController>.Instance.RoadGenerator.GeneratedObstacles.Find(obj => !obj.Fixed);
+			var nextObstacle = BaseGameController<RoadGameController>.Instance.RoadGenerator.GeneratedObstacles.Find(obj => !obj.Fixed);
 			
-			if(generatedObstacles != this)
+			if(nextObstacle != this)
 				return;
 			
 			_boxCollider.enabled = false;

@@ -55,9 +55,9 @@ namespace Games.Road
 		protected override void ButtonPressed()
 		{
 			// Taps count only when this is the first unfixed obstacle on the road.
-			var generatedObstacles = BaseGameController<RoadGameController>.Instance.RoadGenerator.GeneratedObstacles.Find(obj => !obj.Fixed);
+			var nextObstacle = BaseGameController<RoadGameController>.Instance.RoadGenerator.GeneratedObstacles.Find(obj => !obj.Fixed);
 				
-			if(generatedObstacles != this)
+			if(nextObstacle != this)
 				return;
 
 			_boxCollider.enabled = false;
