@@ -19,11 +19,11 @@ public class RoadCatsInCarEyes : MonoBehaviour
     private IEnumerator EyeClosing()
     {
         yield return new WaitForSeconds(Random.Range(0f, 3f));
-        _catEyesOpen.ForEach((a) => a.SetAlpha(0, 0.1f));
-        _catEyesClosed.ForEach((a) => a.SetAlpha(1, 0.1f));
+        _catEyesOpen.ForEach((eye) => eye.SetAlpha(0, 0.1f));
+        _catEyesClosed.ForEach((eye) => eye.SetAlpha(1, 0.1f));
         yield return new WaitForSeconds(0.1f);
-        _catEyesOpen.ForEach((a) => a.SetAlpha(1, 0.1f));
-        _catEyesClosed.ForEach((a) => a.SetAlpha(0, 0.1f));
+        _catEyesOpen.ForEach((eye) => eye.SetAlpha(1, 0.1f));
+        _catEyesClosed.ForEach((eye) => eye.SetAlpha(0, 0.1f));
         yield return new WaitForSeconds(2.1f);
         StartCoroutine(EyeClosing());
     }

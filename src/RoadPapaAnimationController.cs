@@ -184,7 +184,7 @@ public class RoadPapaAnimationController : AbstractButton, IHelpObject
 
     void MoveFreeAir()
     {
-        _pimpAirs.FirstOrDefault(a => !a.IsMoving).Move(_userTaps < _countTapsToFix,_countTapsToFix);
+        _pimpAirs.FirstOrDefault(air => !air.IsMoving).Move(_userTaps < _countTapsToFix,_countTapsToFix);
     }
 
     /// <summary>

@@ -65,7 +65,7 @@ public class RoadPapaDirtAnimatorController : AbstractButton, IHelpObject
 
         // The cats face the other way and their paws show while the car is stuck. MoveFatherInCar
         // undoes both.
-        _3Cats.ForEach(a=>a.DOScaleX(-1,0));
+        _3Cats.ForEach(cat=>cat.DOScaleX(-1,0));
         _catsPaws.SetActive(true);
     }
 
@@ -195,7 +195,7 @@ public class RoadPapaDirtAnimatorController : AbstractButton, IHelpObject
     {
         _carAnimator.transform.SetParent(null);
         _camera.transform.DOMoveX(_camera.transform.position.x+ 3, 1).OnComplete(()=>_carAnimator.transform.SetParent(_camera.transform));
-        _3Cats.ForEach(a=>a.DOScaleX(1,0));
+        _3Cats.ForEach(cat=>cat.DOScaleX(1,0));
         _catsPaws.SetActive(false);
 
         // Setting this flag stops the repeating tutorial voice.

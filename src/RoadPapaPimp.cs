@@ -24,7 +24,7 @@ public class RoadPapaPimp : MonoBehaviour
     private Vector3[] airPath
     {
         // The path is rebuilt from the waypoints' local positions on every read.
-        get { return wps.Select(a => a.localPosition).ToArray(); }
+        get { return wps.Select(waypoint => waypoint.localPosition).ToArray(); }
     }
 
     public bool IsMoving

@@ -303,8 +303,8 @@ namespace Games.Road
 
             selectCharacterComplete = true;
             StopCoroutine(routine);
-            characters.ForEach(a => {
-                a.WaveHandBreak();
+            characters.ForEach(characterInList => {
+                characterInList.WaveHandBreak();
             });
             characters.ForEach(characterInList =>
             {
