@@ -298,7 +298,7 @@ namespace Games.Road
 
             if (sessionTimeString != null)
             {
-                AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "Time_to_finish_L_2", sessionTimeString.ToString() });
+                AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "Time_to_finish_L_2", sessionTimeString });
             }
 
             selectCharacterComplete = true;
@@ -427,7 +427,7 @@ namespace Games.Road
 
                 string sessionTimeString = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
 
-                AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "Time_to_finish_L_3", sessionTimeString.ToString() });
+                AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "Time_to_finish_L_3", sessionTimeString });
 
                 carAnimator.SetFloat("Multiplier", 0);
                 // The state check means EndGame runs only while the game is still started.
