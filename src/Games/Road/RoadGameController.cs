@@ -151,12 +151,12 @@ namespace Games.Road
                 AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "finish_L_9" });
 
                 GameController.UnlockNewProduct = false;
-                var unlockedProducts = ProductConfig.Config.FindAll(product => product.IsUnlocked == false);
+                var lockedProducts = ProductConfig.Config.FindAll(product => product.IsUnlocked == false);
 
-                if (!unlockedProducts.IsNullOrEmpty())
+                if (!lockedProducts.IsNullOrEmpty())
                 {
                     // Ordering by a random key picks one locked product uniformly.
-                    var unlockedProduct = unlockedProducts.OrderBy(product2 => Random.Range(0f, 1f)).First();
+                    var unlockedProduct = lockedProducts.OrderBy(product => Random.Range(0f, 1f)).First();
                     Debug.LogFormat("<color=green>{0} is unlocked</color>", unlockedProduct.Product.ToString());
                     unlockedProduct.IsUnlocked = true;
                     PopupUnlockProduct.UnlockedProduct = unlockedProduct.Product;
@@ -298,13 +298,13 @@ namespace Games.Road
 
             if (sessionTimeString != null)
             {
-                AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "Time_to_finish_L_2", sessionTimeString.ToString() });
+                AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "Time_to_finish_L_2", sessionTimeString });
             }
 
             selectCharacterComplete = true;
             StopCoroutine(routine);
-            characters.ForEach(a => {
-                a.WaveHandBreak();
+            characters.ForEach(characterInList => {
+                characterInList.WaveHandBreak();
             });
             characters.ForEach(characterInList =>
             {
@@ -427,7 +427,7 @@ namespace Games.Road
 
                 string sessionTimeString = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
 
-                AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "Time_to_finish_L_3", sessionTimeString.ToString() });
+                AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "Time_to_finish_L_3", sessionTimeString });
 
                 carAnimator.SetFloat("Multiplier", 0);
                 // The state check means EndGame runs only while the game is still started.
