@@ -15,5 +15,4 @@ namespace AppodealAds.Unity.Common
         void onRewardedVideoFinished(double amount, string name);
         void onRewardedVideoClosed(bool finished);
     }
-
 }

@@ -14,8 +14,6 @@ namespace AppodealAds.Unity.Api
         public const int BANNER_TOP = 16;
         public const int REWARDED_VIDEO = 128;
 
-
-        private static int _initializedKinds;
         private static int _loadedKinds;
         private static int _manualCacheKinds;
         private static IInterstitialAdListener _interstitialListener;
@@ -57,7 +55,6 @@ namespace AppodealAds.Unity.Api
         {
             IsInitialized = true;
             HasConsent = hasConsent;
-            _initializedKinds |= Kinds(adTypes);
             Load(Kinds(adTypes) & ~_manualCacheKinds);
         }
 
@@ -116,7 +113,7 @@ namespace AppodealAds.Unity.Api
 
         public static void Reset()
         {
-            _initializedKinds = _loadedKinds = _manualCacheKinds = 0;
+            _loadedKinds = _manualCacheKinds = 0;
             _interstitialListener = null;
             _rewardedVideoListener = null;
             ShownAds.Clear();
