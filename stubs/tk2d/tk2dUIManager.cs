@@ -83,7 +83,7 @@ public class tk2dUIManager : MonoBehaviour
         Vector3 pointer = Input.mousePosition;
         var ray = new Ray(new Vector3(pointer.x, pointer.y, -100000f), Vector3.forward);
         RaycastHit hit;
-        if (!Physics.Raycast(ray, out hit, Mathf.Infinity, ~0))
+        if (!Physics.Raycast(ray, out hit, Mathf.Infinity, Physics.AllLayers))
         {
             return null;
         }
