@@ -29,8 +29,7 @@ namespace UnityEngine
         {
             get
             {
-                var scale = transform.lossyScale;
-                var worldSize = Vector3.Scale(scale, m_Size);
+                var worldSize = Vector3.Scale(transform.lossyScale, m_Size);
                 return new Bounds(transform.TransformPoint(m_Center),
                     new Vector3(Math.Abs(worldSize.x), Math.Abs(worldSize.y), Math.Abs(worldSize.z)));
             }
