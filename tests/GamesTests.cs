@@ -92,8 +92,6 @@ public class GamesTests : IDisposable
         return Enumerable.Range(0, xy.Length / 2).Select(i => Add<Transform>(parent, xy[2 * i], xy[2 * i + 1])).ToList();
     }
 
-    // ---- the child's hand ----
-
     // ---- what the game records ----
 
     /// <summary>The win as BaseGameController states it: level changes locked, 2 s later the win popup
