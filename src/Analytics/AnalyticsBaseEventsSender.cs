@@ -12,7 +12,7 @@ namespace Analytics
         /// <summary>
         /// The whole minutes that a time-to-finish event may report; a count not listed reports 0.
         /// </summary>
-        public static readonly List<int> PeriodDatas1 = new List<int> { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 15, 20, 30, 45, 60 };
+        public static readonly List<int> PeriodDatas = new List<int> { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 15, 20, 30, 45, 60 };
 
         private readonly IAnalyticsService _analyticsService;
 

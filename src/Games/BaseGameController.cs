@@ -132,7 +132,7 @@ namespace Games
 
             // If no period entry equals the minute count, Find returns the element type's default,
             // and that value is logged.
-            var periodData = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
+            var periodData = AnalyticsBaseEventsSender.PeriodDatas.Find(obj => obj == sessionTimeMin).ToString();
 
             AnalyticsController.LogEventToAppMetrica(
                 "GAME",

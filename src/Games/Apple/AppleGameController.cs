@@ -113,7 +113,7 @@ namespace Games.Apple
             float sessionTimeMin =
                 Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - _startGameTime) / 60f);
             string analyticSessionTime =
-                AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
+                AnalyticsBaseEventsSender.PeriodDatas.Find(obj => obj == sessionTimeMin).ToString();
             AnalyticsController.LogEventToAppMetrica("GAME",
                 new List<string> { "Time_to_finish_mini_game_lovlya_v_korzinu", analyticSessionTime });
             base.EndGame();

@@ -129,7 +129,7 @@ namespace Games.Batterfly
             PicnicController.WinLevel(LevelId.GameBatterfly);
             // Elapsed time is rounded up to whole minutes, so 61 seconds counts as 2.
             var sessionTimeMin = Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - _startGameTime) / 60);
-            var periodData = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
+            var periodData = AnalyticsBaseEventsSender.PeriodDatas.Find(obj => obj == sessionTimeMin).ToString();
             AnalyticsController.LogEventToAppMetrica("GAME", new List<string>()
             {
                 "Time_to_finish_mini_game_lovlya_babochek",

@@ -112,7 +112,7 @@ namespace Games.Berries
                 });
             PicnicController.WinLevel(LevelId.GameBerries);
             var sessionTimeMin = Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - _startGameTime) / 60);
-            var periodData = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
+            var periodData = AnalyticsBaseEventsSender.PeriodDatas.Find(obj => obj == sessionTimeMin).ToString();
             AnalyticsController.LogEventToAppMetrica("GAME", new List<string>()
             {
                 "Time_to_finish_mini_game_sbor_yagod",

@@ -142,7 +142,7 @@ namespace Games.Caterpillar
             // the default value.
             float sessionTimeMin = Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - _startGameTime) / 60f);
 
-            var periodData = Analytics.AnalyticsBaseEventsSender.PeriodDatas1
+            var periodData = Analytics.AnalyticsBaseEventsSender.PeriodDatas
                 .Find(obj => obj == sessionTimeMin).ToString();
 
             AnalyticsController.LogEventToAppMetrica("GAME",

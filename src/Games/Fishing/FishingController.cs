@@ -128,9 +128,9 @@ namespace Games.Fishing
             Picnic.PicnicController.WinLevel(LevelId.GameFish);
             // Minutes are rounded up, so 90 s gives 2.
             float sessionTimeMin = Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - this._startGameTime) / 60f);
-            // If the rounded minutes are not in PeriodDatas1, Find returns the element type's
+            // If the rounded minutes are not in PeriodDatas, Find returns the element type's
             // default value.
-            string sessionPeriod = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
+            string sessionPeriod = AnalyticsBaseEventsSender.PeriodDatas.Find(obj => obj == sessionTimeMin).ToString();
 
             AnalyticsController.LogEventToAppMetrica("GAME", new List<string> { "Time_to_finish_mini_game_rybalka", sessionPeriod });
 

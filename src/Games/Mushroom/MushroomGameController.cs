@@ -105,7 +105,7 @@ namespace Games.Mushroom
             Picnic.PicnicController.WinLevel(LevelId.GameMushroom);
             // Rounds the session length up to whole minutes, so 61 s becomes 2.
             float sessionTimeMin = Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - _startGameTime) / 60);
-            var analyticsData = AnalyticsBaseEventsSender.PeriodDatas1.Find(
+            var analyticsData = AnalyticsBaseEventsSender.PeriodDatas.Find(
                 obj => obj == sessionTimeMin).ToString();
             var sectorEventParams = new List<string>
             {

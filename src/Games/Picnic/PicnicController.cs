@@ -256,7 +256,7 @@ namespace Games.Picnic
                     // Elapsed time is rounded up to whole minutes. For example, 90 seconds gives
                     // 1.5, which becomes 2.
                     float sessionTimeMin = Mathf.Ceil((_timeCounterService.CurrentSessionTimer - _startPhaseTime) / 60f);
-                    var sessionTimeString = AnalyticsBaseEventsSender.PeriodDatas1.Find(period => period == sessionTimeMin).ToString();
+                    var sessionTimeString = AnalyticsBaseEventsSender.PeriodDatas.Find(period => period == sessionTimeMin).ToString();
                     AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "Time_to_finish_L_4", sessionTimeString });
                     _enterPhaseEventSended = true;
                 }
@@ -422,7 +422,7 @@ namespace Games.Picnic
                 float sessionTimeMin = Mathf.Ceil((_timeCounterService.CurrentSessionTimer - _startPhaseTime) / 60f);
                 // Ending requires the Started state, so a second call after EndGame does not log
                 // or end again.
-                var sessionTimeString = AnalyticsBaseEventsSender.PeriodDatas1.Find(period => period == sessionTimeMin).ToString();
+                var sessionTimeString = AnalyticsBaseEventsSender.PeriodDatas.Find(period => period == sessionTimeMin).ToString();
                 AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "Time_to_finish_L_9", sessionTimeString });
                 // end
                 EndGame();

@@ -294,7 +294,7 @@ namespace Games.Road
         {
             // Elapsed time is rounded up to whole minutes, so 61 s gives 2.
             float sessionTimeMin = Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - _startGameTime) / 60f);
-            string sessionTimeString = AnalyticsBaseEventsSender.PeriodDatas1.Where(obj => obj == sessionTimeMin).Select(obj => obj.ToString()).FirstOrDefault();
+            string sessionTimeString = AnalyticsBaseEventsSender.PeriodDatas.Where(obj => obj == sessionTimeMin).Select(obj => obj.ToString()).FirstOrDefault();
 
             if (sessionTimeString != null)
             {
@@ -425,7 +425,7 @@ namespace Games.Road
                 float sessionTimeMin = Mathf.Ceil((_appTimeCounterService.CurrentSessionTimer - _startGameTime)/60f);
 
 
-                string sessionTimeString = AnalyticsBaseEventsSender.PeriodDatas1.Find(obj => obj == sessionTimeMin).ToString();
+                string sessionTimeString = AnalyticsBaseEventsSender.PeriodDatas.Find(obj => obj == sessionTimeMin).ToString();
 
                 AnalyticsController.LogEventToAppMetrica("GAME", new List<string>() { "Time_to_finish_L_3", sessionTimeString });
 
