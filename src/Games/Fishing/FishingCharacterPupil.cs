@@ -43,7 +43,7 @@ namespace Games.Fishing {
             _pupil.DOLocalMove(_baseWp.localPosition, 0.3f);
             // The 0.7 s delay starts the path after the 0.3 s move to the base point has finished.
             // 10 is the path resolution.
-            _pupil.DOLocalPath(_happyPath, 2.1f, PathType.CatmullRom, PathMode.Full3D, 10).SetDelay(0.7f); ;
+            _pupil.DOLocalPath(_happyPath, 2.1f, PathType.CatmullRom, PathMode.Full3D, 10).SetDelay(0.7f);
         }
 
         public void LookWrong() {

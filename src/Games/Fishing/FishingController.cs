@@ -263,7 +263,7 @@ namespace Games.Fishing
                 .OnComplete(() =>
                 {
                     stick.Release();
-                }); ;
+                });
         }
     }
 }
