@@ -53,12 +53,12 @@ public class BatterflyChar : MonoBehaviour
         AnimationsSeq.AppendInterval(Random.Range(2.5f, 4f)).AppendCallback(() =>
         {
             OpenEye.SetAlpha(0f);
-            Pupils.ForEach((a) => a.SetAlpha(0f));
+            Pupils.ForEach((pupil) => pupil.SetAlpha(0f));
             ClosedEye.SetAlpha(1);
         }).AppendInterval(0.1f).AppendCallback(() =>
         {
             OpenEye.SetAlpha(1);
-            Pupils.ForEach((a) => a.SetAlpha(1));
+            Pupils.ForEach((pupil) => pupil.SetAlpha(1));
             ClosedEye.SetAlpha(0f);
         }).OnComplete(() => StartIdleAnimation());
 
@@ -69,7 +69,7 @@ public class BatterflyChar : MonoBehaviour
         AnimationsSeq.Kill();
         ClosedEye.SetAlpha(0f);
         OpenEye.SetAlpha(1);
-        Pupils.ForEach((a) => a.SetAlpha(1));
+        Pupils.ForEach((pupil) => pupil.SetAlpha(1));
     }
 
     public void TailAnimIdle()
@@ -108,7 +108,7 @@ public class BatterflyChar : MonoBehaviour
             AnimationsSeq.AppendCallback(() =>
             {
                 OpenEye.SetAlpha(0f);
-                Pupils.ForEach((a) => a.SetAlpha(0f));
+                Pupils.ForEach((pupil) => pupil.SetAlpha(0f));
                 HappyClosedEye.SetAlpha(1);
             }).AppendInterval(HappyAnimDuration).OnComplete(() => StopHappyAnimation());
         }
@@ -130,7 +130,7 @@ public class BatterflyChar : MonoBehaviour
             HappyMounth.SetAlpha(0);
             HappyClosedEye.SetAlpha(0f);
             OpenEye.SetAlpha(1);
-            Pupils.ForEach((a) => a.SetAlpha(1));
+            Pupils.ForEach((pupil) => pupil.SetAlpha(1));
         }).AppendInterval(0.1f).OnComplete(() => StartIdleAnimation());
 
     }

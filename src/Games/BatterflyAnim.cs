@@ -24,7 +24,7 @@ namespace Games
 
         void OnDisable()
         {
-            wings.ForEach(a => DOTween.Kill(a));
+            wings.ForEach(wing => DOTween.Kill(wing));
         }
 
     }

@@ -88,14 +88,14 @@ namespace Games.Apple
                 faceBase.SetAlpha(0, 0.1f);
                 faceHappy.SetAlpha(1, 0.1f);
 
-                pupils.ForEach(a => a.LookHappy());
+                pupils.ForEach(pupil => pupil.LookHappy());
                 tail.DOLocalRotate(Vector3.forward * 35, 0.3f).SetEase(Ease.Linear);
             }).AppendInterval(0.6f).AppendCallback(() =>
             {
                 faceBase.SetAlpha(1, 0.1f);
                 faceHappy.SetAlpha(0, 0.1f);
 
-                pupils.ForEach(a => a.LookBase());
+                pupils.ForEach(pupil => pupil.LookBase());
                 tail.DOLocalRotate(Vector3.forward * 0, 0.3f).SetEase(Ease.Linear);
             }).AppendInterval(0.3f).AppendCallback(() =>
             {

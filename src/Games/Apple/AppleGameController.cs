@@ -124,7 +124,7 @@ namespace Games.Apple
             _soundManager.PlaySfx("gameCommon_rightAction");
             // The pick excludes the previous line, so the same voice never plays twice in a row.
             _lastVoiceMessage = _rightActionVoice
-                .FindAll(a => a != _lastVoiceMessage)
+                .FindAll(voice => voice != _lastVoiceMessage)
                 .GetRandomItem();
             _soundManager.PlayVoice(_lastVoiceMessage);
             particles.transform.position = pos;

@@ -80,7 +80,7 @@ namespace Games.Apple
 				{
 					// Needs at least two trees, since the list without the current tree must not
 					// be empty.
-					three = threes.Where(a => a != three).ToList().GetRandomItem();
+					three = threes.Where(tree => tree != three).ToList().GetRandomItem();
 					lastThree = three;
 					lastThreeCounter = 1;
 				}

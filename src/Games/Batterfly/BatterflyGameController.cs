@@ -142,9 +142,9 @@ namespace Games.Batterfly
         {
             // At most two butterflies are shown at once. A tick with two already shown spawns
             // nothing.
-            if (butterflies.Where(a => a.IsShown).Count() < 2)
+            if (butterflies.Where(butterfly => butterfly.IsShown).Count() < 2)
             {
-                lastBatterfly = butterflies.Where(a => !a.IsShown && a != lastBatterfly).ToList().GetRandomItem();
+                lastBatterfly = butterflies.Where(butterfly => !butterfly.IsShown && butterfly != lastBatterfly).ToList().GetRandomItem();
                 lastBatterfly.Movement();
             }
         }

@@ -50,9 +50,9 @@ namespace Games.Berries
             _faceWrong.SetAlpha(0f);
             _faceBase.SetAlpha(1f);
             _pupils.ForEach(
-                a =>
+                pupil =>
                 {
-                    a.LookBase();
+                    pupil.LookBase();
                 });
         }
 
@@ -64,9 +64,9 @@ namespace Games.Berries
             _faceBase.SetAlpha(0f);
 
             _pupils.ForEach(
-                a =>
+                pupil =>
                 {
-                    a.LookHappy();
+                    pupil.LookHappy();
                 });
         }
 
@@ -77,9 +77,9 @@ namespace Games.Berries
             _faceWrong.SetAlpha(1f);
             _faceBase.SetAlpha(0f);
             _pupils.ForEach(
-                a =>
+                pupil =>
                 {
-                    a.LookWrong();
+                    pupil.LookWrong();
                 });
         }
     }

@@ -38,7 +38,7 @@ namespace Games.Caterpillar
             }
             // Skipping the previous object changes the look each spawn; a single entry is kept
             // for every spawn.
-            lastObj = objs.Where(a => a != lastObj || objs.Count == 1).ToList().GetRandomItem();
+            lastObj = objs.Where(lookObject => lookObject != lastObj || objs.Count == 1).ToList().GetRandomItem();
             lastObj.SetActive(true);
 
             Collider.enabled = true;
@@ -48,7 +48,7 @@ namespace Games.Caterpillar
             // Sides alternate every spawn, starting opposite the random side chosen in Start.
             lastDirection = -lastDirection;
 
-            lastWp = wps.Where(a => a != lastWp).ToList().GetRandomItem();
+            lastWp = wps.Where(waypoint => waypoint != lastWp).ToList().GetRandomItem();
 
             rootObj.localScale = new Vector3(-lastDirection, 1, 1);
             SelfTransform.localScale = Vector3.one;

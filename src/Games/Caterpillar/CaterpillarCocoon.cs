@@ -21,7 +21,7 @@ namespace Games.Caterpillar
         protected override void OnSpawn()
         {
             // Chooses a flower other than the previous one, from those kept in the scene.
-            lastFlower = BaseGameController<CaterpillarGameController>.Instance.Flowers.Where(a => a != lastFlower).ToList().GetRandomItem();
+            lastFlower = BaseGameController<CaterpillarGameController>.Instance.Flowers.Where(flower => flower != lastFlower).ToList().GetRandomItem();
 
             gameObject.SetActive(true);
             Collider.enabled = true;

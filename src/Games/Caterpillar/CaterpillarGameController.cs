@@ -85,7 +85,7 @@ namespace Games.Caterpillar
             RefreshProgressPanel();
 
             // Cocoons pick among these flowers, so only flowers inside the screen get cocoons.
-            flowers = flowers.Where(a => a.IsInScene).ToList();
+            flowers = flowers.Where(flower => flower.IsInScene).ToList();
 
             base.Start();
         }
@@ -177,7 +177,7 @@ namespace Games.Caterpillar
             // Excludes butterflies in flight and the last one, so at least one other butterfly
             // must be idle.
             lastBatterfly = butterflies
-                  .Where(a => !a.IsMoved && a != lastBatterfly)
+                  .Where(butterfly => !butterfly.IsMoved && butterfly != lastBatterfly)
                   .ToList()
                   .GetRandomItem();
 

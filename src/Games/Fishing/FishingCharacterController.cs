@@ -44,10 +44,10 @@ namespace Games.Fishing {
         /// the other two.
         /// </summary>
         public void StandBase() {
-            _pupils.ForEach(a => a.LookBase());
-            _faceBase.ForEach(a => a.SetAlpha(1));
-            _faceSurprised.ForEach(a => a.SetAlpha(0));
-            _faceHappy.ForEach(a => a.SetAlpha(0));
+            _pupils.ForEach(pupil => pupil.LookBase());
+            _faceBase.ForEach(face => face.SetAlpha(1));
+            _faceSurprised.ForEach(face => face.SetAlpha(0));
+            _faceHappy.ForEach(face => face.SetAlpha(0));
         }
 
 
@@ -56,10 +56,10 @@ namespace Games.Fishing {
         }
 
         public void StandSurprised(bool autoComplete) {
-            _pupils.ForEach(a => a.LookWrong());
-            _faceBase.ForEach(a => a.SetAlpha(0));
-            _faceSurprised.ForEach(a => a.SetAlpha(1));
-            _faceHappy.ForEach(a => a.SetAlpha(0));
+            _pupils.ForEach(pupil => pupil.LookWrong());
+            _faceBase.ForEach(face => face.SetAlpha(0));
+            _faceSurprised.ForEach(face => face.SetAlpha(1));
+            _faceHappy.ForEach(face => face.SetAlpha(0));
             if (autoComplete) {
                 // Invoke looks the method up by its name, so renaming StandBase silently stops the
                 // face from resetting.
@@ -68,10 +68,10 @@ namespace Games.Fishing {
         }
 
         public void StandHappy() {
-            _pupils.ForEach(a => a.LookHappy());
-            _faceBase.ForEach(a => a.SetAlpha(0));
-            _faceSurprised.ForEach(a => a.SetAlpha(0));
-            _faceHappy.ForEach(a => a.SetAlpha(1));
+            _pupils.ForEach(pupil => pupil.LookHappy());
+            _faceBase.ForEach(face => face.SetAlpha(0));
+            _faceSurprised.ForEach(face => face.SetAlpha(0));
+            _faceHappy.ForEach(face => face.SetAlpha(1));
         }
         #endregion
 

@@ -19,7 +19,7 @@ namespace Games.Fishing {
         private void Start() {
             // The path is a snapshot of the waypoint positions at Start, so moving the waypoints
             // later does not change it.
-            _happyPath = _happyWps.Select(a => a.localPosition).ToArray();
+            _happyPath = _happyWps.Select(waypoint => waypoint.localPosition).ToArray();
             LookBase();
         }
 

@@ -32,8 +32,8 @@ namespace Games.Mushroom {
         }
 
         public void StandBase() {
-            _pupils.ForEach((MushroomCharacterPupil a) => {
-                a.LookBase();
+            _pupils.ForEach((MushroomCharacterPupil pupil) => {
+                pupil.LookBase();
             });
             // StandBase and StandSad set all three faces.
             _faceBase.SetAlpha(1, 0.1f);
@@ -42,16 +42,16 @@ namespace Games.Mushroom {
         }
 
         public void StandHappy() {
-            _pupils.ForEach((MushroomCharacterPupil a) => {
-                a.LookHappy();
+            _pupils.ForEach((MushroomCharacterPupil pupil) => {
+                pupil.LookHappy();
             });
             _faceBase.SetAlpha(0, 0.1f);
             _faceHappy.SetAlpha(1, 0.1f);            
         }
 
         public void StandSad() {
-            _pupils.ForEach((MushroomCharacterPupil a) => {
-                a.LookSad();
+            _pupils.ForEach((MushroomCharacterPupil pupil) => {
+                pupil.LookSad();
             });
 
             _faceSad.SetAlpha(1, 0.0f);
@@ -60,8 +60,8 @@ namespace Games.Mushroom {
         }
 
         public void LookBook() {
-            _pupils.ForEach((MushroomCharacterPupil a) => {
-                a.LookBook();
+            _pupils.ForEach((MushroomCharacterPupil pupil) => {
+                pupil.LookBook();
             });
         }
 
